@@ -1,0 +1,17 @@
+using UnityEngine;
+/// <summary>
+/// 绑定宝箱物体
+/// </summary>
+public class ChestBoxMono : MonoBehaviour {
+    public ChestBoxBase bindChestBox;
+
+	void Start () 
+	{
+	    
+	}
+	
+	void Update () 
+	{
+	    
+	}
+}

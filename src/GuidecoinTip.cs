@@ -1,0 +1,24 @@
+using UnityEngine;
+using GameFrameWork;
+using UnityEngine.UI;
+
+/// <summary>
+/// Coin tutorial tip: text only, scaled on full-screen devices.
+/// </summary>
+public class GuidecoinTip : BaseUIForm {
+	void Awake()
+	{
+		this.CurrentUIType.UIForms_Type = UIFormType.PopUp;
+
+		this.CurrentUIType.UIForms_ShowMode = UIFormShowMode.Normal;
+	}
+	void Start()
+	{
+        if (MergeLogic.MergeDef.GetInstance().IsFuLLScreen)
+        {
+            this.transform.localScale = MergeLogic.MergeDef.GetInstance().FullScreenScale;
+        }
+		GameObject tmp1 = UnityHelper.FindTheChildNode (gameObject, "tip_str_1").gameObject;
+		tmp1.GetComponent<Text> ().text = LauguageMgr.GetInstance ().ShowText ("guide_tip_4");
+	}
+}
