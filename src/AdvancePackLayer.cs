@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GameFrameWork;
-using MergitDogToysAcc;
 using GameProject;
 using LitJson;
 using MergeLogic;

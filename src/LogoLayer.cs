@@ -1,6 +1,5 @@
 using GameFrameWork;
 using UnityEngine;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Has no behaviour; Start and Update are empty.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameFrameWork;
-using MergitDogToysAcc;
 using DG.Tweening;
 using GameProject;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameProject.GameDef;
+using static GameProject.GameDef;
 using CollectLogic;
 
 public class SceneConfig {

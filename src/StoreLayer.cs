@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GameFrameWork;
-using GameUIDef;
+using static GameUIDef;
 using MergeLogic;
 using DG.Tweening;
 using GameProject; 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameProject.GameDef;
+using static GameProject.GameDef;
 
 namespace CollectLogic
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GameFrameWork;
-using LoadState;
 using System;
 using GameProject;
 using MergeLogic;

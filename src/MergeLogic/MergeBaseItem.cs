@@ -1,10 +1,10 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using GameFrameWork;
-using GameProject.GameDef;
+using static GameProject.GameDef;
 using UnityEngine.UI;
 using System;
-using MergeDef;
+using static MergeLogic.MergeDef;
 using DG.Tweening;
 
 namespace MergeLogic

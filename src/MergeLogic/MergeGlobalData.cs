@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using MergeDef;
+using static MergeLogic.MergeDef;
 using GameProject;
 using UnityEngine;
 using GameFrameWork;
 using System.Text;
 using IxlaTorGame.Tools;
-using GameProject.GameDef;
+using static GameProject.GameDef;
 
 namespace MergeLogic
 {

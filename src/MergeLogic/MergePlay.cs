@@ -7,7 +7,7 @@ using GameProject;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using GameProject.GameDef;
+using static GameProject.GameDef;
 
 /**
  * 合成游戏玩法逻辑

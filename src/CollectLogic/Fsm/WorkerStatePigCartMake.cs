@@ -1,8 +1,4 @@
 using UnityEngine;
-using UGFramework;
-using PelriZo;
-using NewResource;
-using PelriZo.Proto;
 using DG.Tweening;
 
 

@@ -1,11 +1,6 @@
 using UnityEngine;
-using UGFramework;
-using PelriZo;
-using NewResource;
-using PelriZo.Proto;
 using DG.Tweening;
 using UnityEngine.UI;
-using team.common;
 
 
 namespace CollectLogic.Fsm
