@@ -64,24 +64,24 @@ public class AskChestOpenLayer : BaseUIForm {
                 UnityHelper.FindTheChildNode(gameObject, "icon").gameObject.SetActive(false);
                 
                 btTipOk.transform.localPosition = new Vector3(0, 0, 0);
-                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1","chest_lv1_ask");
-                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_1");
+                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1","chest_lv1_ask", false, true);
+                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_1", false, true);
                 _chestName = "Wooden";
                 break;
             case 2://video
-                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1","chest_lv2_ask");
-                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_2");
+                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1","chest_lv2_ask", false, true);
+                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_2", false, true);
                 _chestName = "Silver";
                 break;
             case 4://video
-                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "chest_lv4_ask");
-                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_4");
+                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "chest_lv4_ask", false, true);
+                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_4", false, true);
                 _chestName = "Diamond";
                 break;
             case 3://diamond
                 _chestName = "Gold";
-                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "chest_lv3_ask");
-                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_3");
+                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "chest_lv3_ask", false, true);
+                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_3", false, true);
                 // The gem chest hides the plain "open" label and shows the gem-price root instead.
                 // The guide block below can undo this.
                 UnityHelper.FindTheChildNode(gameObject, "icon").gameObject.SetActive(false);
@@ -89,8 +89,8 @@ public class AskChestOpenLayer : BaseUIForm {
                 UnityHelper.FindTheChildNode(gameObject, "droot").gameObject.SetActive(true);
                 break;
             default:
-                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1","chest_lv1");
-                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_1");
+                chestObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1","chest_lv1", false, true);
+                chestLightObjRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_chest_bg_light_1", false, true);
                 break;
         }
 

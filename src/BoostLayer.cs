@@ -251,7 +251,7 @@ public class BoostLayer : BaseUIForm  {
         Transform targetTran = UnityHelper.FindTheChildNode(gameObject, "getbt");
         UnityHelper.FindTheChildNode(targetTran.gameObject, "getStr").gameObject.GetComponent<Text>().text = "  " + LauguageMgr.GetInstance().ShowText("bt_free");
 
-        GameObject hendResource = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+        GameObject hendResource = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
         //手
         _guideHand = GameObject.Instantiate(hendResource);
         _guideHand.transform.SetParent(targetTran);

@@ -48,11 +48,11 @@ public class BounsScrollMain : MonoBehaviour
         // initialized.
         _itemType = new Dictionary<int, ShopItemType>();
         _itemCatch = new Dictionary<int, ShopItem>();
-        _itemObjTmp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "shopbonusitem");
+        _itemObjTmp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "shopbonusitem", false, true);
         ItemSort();
 
         _scrollContent = gameObject.GetComponent<ScrollContent>();
-        _scrollContent.ItemPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "shopbonusroot");
+        _scrollContent.ItemPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "shopbonusroot", false, true);
         _scrollContent.OnInitializeItem = onInitializeItem;
         _scrollContent.InitContent(_itemCount);
         // Runs after InitContent because the hand is parented to the cached row at index 0.
@@ -397,7 +397,7 @@ public class BounsScrollMain : MonoBehaviour
         {
             return;
         }
-        GameObject helpHandObj = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand_1");
+        GameObject helpHandObj = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand_1", false, true);
         _guideHand = GameObject.Instantiate(helpHandObj);
         // Index 0 is the first visible entry, Bonus_6, so the hand points at the free upgrade.
         // That row must already be cached.

@@ -247,7 +247,7 @@ public class GameBottomLayer : BaseUIForm
 
         tipIndex = type;
 
-        GameObject _tipObj = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "no_more_tip");
+        GameObject _tipObj = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "no_more_tip", false, true);
         GameObject _nomoreTipObj = GameObject.Instantiate(_tipObj) as GameObject;
         switch (type)
         {
@@ -418,7 +418,7 @@ public class GameBottomLayer : BaseUIForm
     /// </summary>
     void CreateGuideToShopBuyItem()
     {
-        GameObject _objRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+        GameObject _objRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
         _guideToShopHand = GameObject.Instantiate(_objRes) as GameObject;
         _guideToShopHand.transform.SetParent(shopBt);
         _guideToShopHand.transform.localPosition = new Vector3(-130f, 82f, -1000f);

@@ -592,7 +592,7 @@ public class GameMainLayer : BaseUIForm
         // this is expected to run once per layer.
         RigisterButtonObjectEvent("pack1bt", Pack1BtFunc);
 
-        GameObject tmpPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "main_starterpack", false);
+        GameObject tmpPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "main_starterpack", false, true);
         GameObject tmpObj = GameObject.Instantiate(tmpPrefab);
 
         tmpObj.transform.SetParent(UnityHelper.FindTheChildNode(this.gameObject, "pack1bt"));
@@ -621,7 +621,7 @@ public class GameMainLayer : BaseUIForm
         }
         RigisterButtonObjectEvent("pack2bt", Pack2BtFunc);
 
-        GameObject tmpPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "main_advancepack", false);
+        GameObject tmpPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "main_advancepack", false, true);
         GameObject tmpObj = GameObject.Instantiate(tmpPrefab);
 
         tmpObj.transform.SetParent(UnityHelper.FindTheChildNode(this.gameObject, "pack2bt"));
@@ -707,7 +707,7 @@ public class GameMainLayer : BaseUIForm
         // instance.
         if (_videobonusObjType_1 == null)
         {
-            GameObject prefabObj = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_buff", false);
+            GameObject prefabObj = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_buff", false, true);
             _videobonusObjType_1 = GameObject.Instantiate(prefabObj);
             _videobonusObjType_1.transform.parent = this.gameObject.transform;
             _videobonusObjType_1.transform.localPosition = new Vector3(0, 1632, 200);

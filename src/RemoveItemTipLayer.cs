@@ -104,7 +104,7 @@ public class RemoveItemTipLayer : BaseUIForm
             UnityHelper.FindTheChildNode(gameObject, "okbt").gameObject.GetComponent<Image>()
                 .sprite = ResourcesMgr.GetInstance().LoadSpResource("merge_ui_tex", "game_mergetex_1", "tip_bt_lock");
 
-            GameObject tmpHelpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject tmpHelpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             GameObject _guideHand = Instantiate(tmpHelpHand);
             _guideHand.transform.SetParent(UnityHelper.FindTheChildNode(gameObject, "cancelbt"));
             // A large negative z is used so the hand draws in front of the cancel button.

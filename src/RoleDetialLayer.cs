@@ -181,7 +181,7 @@ public class RoleDetialLayer : BaseUIForm
         iconRoot.localScale = Vector3.one * 0.5f;
         roleType = index;
         GameObject tmpLoad = ResourcesMgr.GetInstance()
-            .LoadResource<GameObject>("merge_worker_preb", "RoleItem_" + index.ToString());
+            .LoadResource<GameObject>("merge_worker_preb", "RoleItem_" + index.ToString(), false, true);
         role = GameObject.Instantiate(tmpLoad);
         // The board behaviour is turned off so the preview copy does not act like a board unit.
         role.GetComponent<MergeLogic.MergeBaseItem>().enabled = false;

@@ -280,7 +280,7 @@ public class ShopLayer : BaseUIForm
         if (_guideHand != null)
             return;
 
-        var guideHandRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+        var guideHandRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
         _guideHand = GameObject.Instantiate(guideHandRes);
         _guideHand.transform.SetParent(_bonusTab.transform);
         _guideHand.transform.localPosition = new Vector3(400, -70, -1000);

@@ -527,9 +527,9 @@ namespace MergeLogic
             {
                 GameObject temp;
                 if (_boxType == 0)
-                    temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom", false);
+                    temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom", false, true);
                 else
-                    temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom_shop", false);
+                    temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom_shop", false, true);
                 _boxBoomObj = GameObject.Instantiate(temp);
             }
             boxBoomParticle = _boxBoomObj.GetComponentsInChildren<ParticleSystem>();
@@ -592,7 +592,7 @@ namespace MergeLogic
             _roleShowParticleObj = GameObjectPoolManager.GetInstance().GetPool("RoleShowParticle").New();
             if (_roleShowParticleObj == null)
             {
-                GameObject temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_hecheng", false);
+                GameObject temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_hecheng", false, true);
                 _roleShowParticleObj = GameObject.Instantiate(temp);
             }
             roleShowParticle = _roleShowParticleObj.GetComponentsInChildren<ParticleSystem>();
@@ -679,7 +679,7 @@ namespace MergeLogic
                     _BoxObj = GameObjectPoolManager.GetInstance().GetPool("merge_box_normal").New();
                     if (_BoxObj == null)
                     {
-                        GameObject temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_normal", false);
+                        GameObject temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_normal", false, true);
                         _BoxObj = GameObject.Instantiate(temp);
                     }
                     break;
@@ -687,7 +687,7 @@ namespace MergeLogic
                     _BoxObj = GameObjectPoolManager.GetInstance().GetPool("merge_box_shop").New();
                     if (_BoxObj == null)
                     {
-                        GameObject temp1 = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_shop", false);
+                        GameObject temp1 = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_shop", false, true);
                         _BoxObj = GameObject.Instantiate(temp1);
                     }
                     break;

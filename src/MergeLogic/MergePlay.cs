@@ -2014,7 +2014,7 @@ namespace MergeLogic
 
         private void CreateGuideHand(GameObject parent)
         {
-            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             _guideHand = GameObject.Instantiate(helpHand);
             _guideHand.transform.SetParent(parent.transform);
             _guideHand.transform.localPosition = MergeDef.GetInstance().GuideHandStartPos;
@@ -2050,7 +2050,7 @@ namespace MergeLogic
             
             
             //手指进入动画播放
-            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             _guideHand = GameObject.Instantiate(helpHand);
             _guideHand.transform.SetParent(UnityHelper.FindTheChildNode(gameBottomLayer.gameObject, "quickbuy"));
             _guideHand.transform.localPosition = new Vector3(255,25, 0 - 1000f);
@@ -2090,7 +2090,7 @@ namespace MergeLogic
             _circleMaskObj.transform.localPosition = Vector3.zero;
             
             //手指进入动画播放
-            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             _guideHand = GameObject.Instantiate(helpHand);
             // The hand is a child of tile (0,2) and slides left toward (0,1), where the mask is
             // centred.
@@ -2134,7 +2134,7 @@ namespace MergeLogic
             
             _circleMaskObj.transform.localPosition = Vector3.zero;
             
-            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             _guideHand = GameObject.Instantiate(helpHand);
             for (int i = 0; i < mapRowAndCol.Count; i++)
             {
@@ -2396,7 +2396,7 @@ namespace MergeLogic
             
             
             //手指进入动画播放
-            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             _guideHand = GameObject.Instantiate(helpHand);
             _guideHand.transform.SetParent(firstNode.transform);
             _guideHand.transform.localPosition = MergeDef.GetInstance().GuideHandStartPos;
@@ -2466,7 +2466,7 @@ namespace MergeLogic
                 _circleMask.SetPosAndSize(new Vector2(0,0),0, false);
                 _circleMask.SetBgSize(new Vector2(0, 767.99994f));
             }
-            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             _guideHand = GameObject.Instantiate(helpHand);
             Transform mainLayer = UnityHelper.FindTheChildNode(this.MergeRoot.transform.parent.gameObject, "Gamemainlayer");
             _guideHand.transform.SetParent(UnityHelper.FindTheChildNode(mainLayer.gameObject, "fixscenebt"));
@@ -2502,7 +2502,7 @@ namespace MergeLogic
             
             
             //手指进入动画播放
-            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             _guideHand = GameObject.Instantiate(helpHand);
             _guideHand.transform.SetParent(shopT);
             _guideHand.transform.localPosition = new Vector3(-130f, 82f, 0 - 1000f);
@@ -2537,7 +2537,7 @@ namespace MergeLogic
             
             }
             //手指进入动画播放
-            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             _guideHand = GameObject.Instantiate(helpHand);
             Transform mainLayer = UnityHelper.FindTheChildNode(this.MergeRoot.transform.parent.gameObject, "Gamemainlayer");
             _guideHand.transform.SetParent(UnityHelper.FindTheChildNode(mainLayer.gameObject, "videobonus"));
@@ -2597,7 +2597,7 @@ namespace MergeLogic
             }
             
             SceneProcessManager.m_Instance.PauseSceneCtrl(true);
-            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+            GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
             Vector3 stPos = MergeDef.GetInstance().GuideHandStartPos;
             _guideHand = GameObject.Instantiate(helpHand);
             _guideHand.transform.SetParent(dragObj.transform);
@@ -2636,7 +2636,7 @@ namespace MergeLogic
             //游戏内点击区域提示文字
             if (type == (int)GuideTipType.TIP_GAMECLICK)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideclicktip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideclicktip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 _guideTip.transform.localPosition = new Vector3(MergeDef.VisibleWidth / 2f, 1075.2f, 1000f);
@@ -2645,7 +2645,7 @@ namespace MergeLogic
                 tipObj.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("guide_tip_1");
             }else if (type == (int)GuideTipType.TIP_GAMEMERGE)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guidemergetip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guidemergetip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 _guideTip.transform.localPosition = new Vector3(MergeDef.VisibleWidth / 2f, 1075.2f, 1000f);
@@ -2654,7 +2654,7 @@ namespace MergeLogic
                 tipObj.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("guide_tip_2");
             }else if (type == (int)GuideTipType.TIP_GAMEWORK)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideworktip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideworktip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 _guideTip.transform.localPosition = new Vector3(MergeDef.VisibleWidth / 2f, 288f, 1000f);
@@ -2663,7 +2663,7 @@ namespace MergeLogic
                 tipObj.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("guide_tip_3");
             }else if (type == (int)GuideTipType.TIP_GAMEWORKBACK)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideworkbacktip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideworkbacktip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 _guideTip.transform.localPosition = new Vector3(MergeDef.VisibleWidth / 2f, 1075.2f, 1000f);
@@ -2672,7 +2672,7 @@ namespace MergeLogic
                 tipObj.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("guide_tip_6");
             }else if (type == (int)GuideTipType.TIP_GAMECLIC2)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guidequickbuytip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guidequickbuytip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 
@@ -2684,7 +2684,7 @@ namespace MergeLogic
             //TIP_GAMEFIXSCENE
             else if (type == (int)GuideTipType.TIP_GAMEFIXSCENE)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideresetscenetip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideresetscenetip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 _guideTip.transform.localPosition = new Vector3(MergeDef.VisibleWidth / 2f, 1440f,  1000f);
@@ -2694,7 +2694,7 @@ namespace MergeLogic
             }
             else if (type == (int)GuideTipType.TIP_GOTOSHOP)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guidetoshoptip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guidetoshoptip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 _guideTip.transform.localPosition = new Vector3(MergeDef.VisibleWidth / 2f, 288f, -200f);
@@ -2703,7 +2703,7 @@ namespace MergeLogic
                 tipObj.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("guide_tip_18");
             }else if (type == (int)GuideTipType.TIP_GAMESHOPCLICK)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideshopbuytip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideshopbuytip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 _guideTip.transform.localPosition = new Vector3(MergeDef.VisibleWidth / 2f, 1152f, 1000f);
@@ -2713,7 +2713,7 @@ namespace MergeLogic
             }
             else if (type == (int)GuideTipType.TIP_GAMEBONUS)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideclickbounstip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideclickbounstip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 _guideTip.transform.localPosition = new Vector3(MergeDef.VisibleWidth / 2f, 710.4f, -300f);
@@ -2722,7 +2722,7 @@ namespace MergeLogic
                 tipObj.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("guide_tip_22");
             }else if (type == (int)GuideTipType.TIP_GAMEBONUSCLICK)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guidefreebonustip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guidefreebonustip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
 
@@ -2741,7 +2741,7 @@ namespace MergeLogic
                 tipObj.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("guide_tip_23");
             }else if (type == (int)GuideTipType.TIP_REMOVE)
             {
-                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideremovetip");
+                GameObject helpNode = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_guide", "guideremovetip", false, true);
                 _guideTip = GameObject.Instantiate(helpNode);
                 _guideTip.transform.SetParent(MergeRoot.transform);
                 _guideTip.transform.localPosition = new Vector3(MergeDef.VisibleWidth / 2f, 1152f, -300f);
@@ -3045,7 +3045,7 @@ namespace MergeLogic
             //执行合并指引
             if (_extraGuideIndex == 1)
             {   
-                GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+                GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
                 _extraGuideHand = GameObject.Instantiate(helpHand);
                 _extraGuideHand.transform.SetParent(dragObj.transform);
                 _extraGuideHand.transform.localPosition = MergeDef.GetInstance().GuideHandStartPos;
@@ -3072,7 +3072,7 @@ namespace MergeLogic
                 {
                     _extraGuideIndex = 2;
                     //执行购买指引
-                    GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+                    GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
                     _extraGuideHand = GameObject.Instantiate(helpHand);
                     Transform gameBottomLayer = UnityHelper.FindTheChildNode(this.MergeRoot.transform.parent.gameObject, "GameBottomLayer");
                     _extraGuideHand.transform.SetParent(UnityHelper.FindTheChildNode(gameBottomLayer.gameObject, "quickbuy"));
@@ -3114,7 +3114,7 @@ namespace MergeLogic
                     
                     if (dragOneObj != null)
                     {
-                        GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand");
+                        GameObject helpHand = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
                         _extraGuideHand = GameObject.Instantiate(helpHand);
                         _extraGuideHand.transform.SetParent(dragOneObj.transform);
                         _extraGuideHand.transform.localPosition = MergeDef.GetInstance().GuideHandStartPos;
