@@ -1,0 +1,147 @@
+// Plain stand-in for Unity's Animator: the controller is data (states with lengths, `>next` exits, trigger targets).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public int intParameter { get; set; }
+        public float floatParameter { get; set; }
+        public string stringParameter { get; set; }
+    }
+
+    public sealed class AnimationClip : Object
+    {
+        public float length { get; internal set; } = 1f;
+        internal string next;
+        internal List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        internal List<AnimationClip> clips = new List<AnimationClip>();
+        internal Dictionary<string, string> triggers = new Dictionary<string, string>();
+        public AnimationClip[] animationClips { get { return clips.ToArray(); } }
+
+        internal AnimationClip Clip(string state)
+        {
+            foreach (var c in clips) if (c.name == state) return c;
+            return null;
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string state;
+        public float normalizedTime { get; internal set; }
+        public float length { get; internal set; }
+        public bool IsName(string name) { return name == state || name == "Base Layer." + state; }
+    }
+
+    public class Animator : Behaviour
+    {
+        RuntimeAnimatorController controller = new RuntimeAnimatorController();
+        string state = "", pending;
+        float time, pendingTime;
+        public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get { return controller; } }
+
+        internal void SetData(string key, string value)
+        {
+            foreach (var item in value.Split('|'))
+            {
+                string[] kv = item.Split(':');
+                if (key == "triggers") { controller.triggers[kv[0]] = kv[1]; continue; }
+                var clip = new AnimationClip { name = kv[0] };
+                if (kv.Length > 1)
+                {
+                    string[] ln = kv[1].Split('>');
+                    clip.length = float.Parse(ln[0], CultureInfo.InvariantCulture);
+                    if (ln.Length > 1) clip.next = ln[1];
+                }
+                controller.clips.Add(clip);
+            }
+            if (key == "states") Rebind();
+        }
+
+        float Length(string s) { var c = controller.Clip(s); return c != null && c.length > 0 ? c.length : 1f; }
+
+        internal override void OnWake() { World.animators.Add(this); }
+        internal override void OnActivated() { Rebind(); }
+
+        public void Rebind()
+        {
+            state = controller.clips.Count > 0 ? controller.clips[0].name : "";
+            time = 0;
+            pending = null;
+        }
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            pending = stateName;
+            pendingTime = normalizedTime;
+        }
+
+        public void Play(string stateName) { Play(stateName, 0, 0f); }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
+        {
+            Play(stateName, layer, normalizedTimeOffset);
+        }
+
+        public void SetTrigger(string name)
+        {
+            Play(controller.triggers.TryGetValue(name, out string s) ? s : name, 0, 0f);
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            float len = Length(state);
+            return new AnimatorStateInfo { state = state, normalizedTime = time / len, length = len };
+        }
+
+        internal void Tick(float dt)
+        {
+            if (pending != null)
+            {
+                state = pending;
+                time = pendingTime * Length(state);
+                pending = null;
+            }
+            float prev = time;
+            time += dt * speed;
+            var clip = controller.Clip(state);
+            if (clip == null) return;
+            foreach (var e in clip.events.ToArray())
+                if (prev < e.time && e.time <= time) Fire(e);
+            while (clip != null && clip.next != null && time >= Length(state))
+            {
+                time -= Length(state);
+                state = clip.next;
+                clip = controller.Clip(state);
+            }
+        }
+
+        void Fire(AnimationEvent e)
+        {
+            foreach (var c in gameObject.components.ToArray())
+            {
+                if (!(c is MonoBehaviour)) continue;
+                var m = World.FindMethod(c.GetType(), e.functionName);
+                if (m == null) continue;
+                var ps = m.GetParameters();
+                object[] args = ps.Length == 0 ? null : new object[] {
+                    ps[0].ParameterType == typeof(int) ? e.intParameter :
+                    ps[0].ParameterType == typeof(float) ? e.floatParameter :
+                    ps[0].ParameterType == typeof(string) ? (object)e.stringParameter : e };
+                try { m.Invoke(c, args); }
+                catch (Exception ex) { World.LogException(ex); }
+            }
+        }
+    }
+}
