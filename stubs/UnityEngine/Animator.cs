@@ -10,8 +10,6 @@ namespace UnityEngine
         public string functionName { get; set; }
         public float time { get; set; }
         public int intParameter { get; set; }
-        public float floatParameter { get; set; }
-        public string stringParameter { get; set; }
     }
 
     public sealed class AnimationClip : Object
@@ -39,7 +37,6 @@ namespace UnityEngine
     {
         internal string state;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
         public bool IsName(string name) { return name == state || name == "Base Layer." + state; }
     }
 
@@ -87,8 +84,6 @@ namespace UnityEngine
             pendingTime = normalizedTime;
         }
 
-        public void Play(string stateName) { Play(stateName, 0, 0f); }
-
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
         {
             Play(stateName, layer, normalizedTimeOffset);
@@ -102,7 +97,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             float len = Length(state);
-            return new AnimatorStateInfo { state = state, normalizedTime = time / len, length = len };
+            return new AnimatorStateInfo { state = state, normalizedTime = time / len };
         }
 
         internal void Tick(float dt)
@@ -135,10 +130,7 @@ namespace UnityEngine
                 var m = World.FindMethod(c.GetType(), e.functionName);
                 if (m == null) continue;
                 var ps = m.GetParameters();
-                object[] args = ps.Length == 0 ? null : new object[] {
-                    ps[0].ParameterType == typeof(int) ? e.intParameter :
-                    ps[0].ParameterType == typeof(float) ? e.floatParameter :
-                    ps[0].ParameterType == typeof(string) ? (object)e.stringParameter : e };
+                object[] args = ps.Length == 0 ? null : new object[] { ps[0].ParameterType == typeof(int) ? e.intParameter : (object)e };
                 try { m.Invoke(c, args); }
                 catch (Exception ex) { World.LogException(ex); }
             }

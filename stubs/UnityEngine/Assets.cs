@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public class Sprite : Object { }
 
-    public class Texture : Object { }
-
     public class TextAsset : Object
     {
         public string text { get; internal set; }
@@ -135,11 +133,10 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         string file;
         public WWW(string url) { file = url.StartsWith("file://") ? url.Substring(7) : url; }
-        public bool isDone { get { return true; } }
 
         public AudioClip GetAudioClip()
         {
@@ -147,7 +144,5 @@ namespace UnityEngine
                 foreach (var o in AssetText.Parse(File.ReadAllText(file), false)) if (o is AudioClip c) return c;
             return new AudioClip { name = Path.GetFileNameWithoutExtension(file) };
         }
-
-        public void Dispose() { }
     }
 }

@@ -16,14 +16,14 @@ namespace UnityEngine
         public bool loop;
         public AudioRolloffMode rolloffMode;
         bool playing;
-        double started;
+        double startTime;
 
-        public void Play() { playing = true; started = World.time; }
+        public void Play() { playing = true; startTime = World.time; }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
         public bool isPlaying
         {
-            get { return playing && clip != null && (loop || World.time < started + clip.length / Math.Abs(pitch == 0 ? 1 : pitch)); }
+            get { return playing && clip != null && (loop || World.time < startTime + clip.length / Math.Abs(pitch == 0 ? 1 : pitch)); }
         }
     }
 
@@ -32,12 +32,12 @@ namespace UnityEngine
         public bool loop = true;
         public float duration = 1f;
         bool playing;
-        double started;
+        double startTime;
 
         internal override void OnActivated() { Play(); }
-        public void Play() { playing = true; started = World.time; }
+        public void Play() { playing = true; startTime = World.time; }
         public void Stop() { playing = false; }
-        public bool isStopped { get { return !playing || (!loop && World.time >= started + duration); } }
+        public bool isStopped { get { return !playing || (!loop && World.time >= startTime + duration); } }
     }
 
     public class Shader : Object
@@ -66,7 +66,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { props[name] = value; }
         public void SetVector(string name, Vector4 value) { props[name] = value; }
         public float GetFloat(string name) { return props.TryGetValue(name, out object v) ? (float)v : 0f; }
-        public Color GetColor(string name) { return props.TryGetValue(name, out object v) ? (Color)v : new Color(0, 0, 0, 0); }
         public Vector4 GetVector(string name) { return props.TryGetValue(name, out object v) ? (Vector4)v : new Vector4(0, 0, 0, 0); }
     }
 
@@ -74,7 +73,6 @@ namespace UnityEngine
     {
         public Material sharedMaterial;
         bool instanced;
-        public bool enabled = true;
 
         public Material material
         {
@@ -93,13 +91,10 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
     public class SkinnedMeshRenderer : Renderer { }
-
-    public class MeshRenderer : Renderer { }
 
     public class TextMesh : Component
     {

@@ -22,7 +22,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
     }
 
@@ -113,7 +112,6 @@ namespace UnityEngine.EventSystems
 
         internal static void Move(GameObject over, Vector2 pos)
         {
-            ev.delta = pos - ev.position;
             ev.position = pos;
             Hover(over);
             if (drag == null) return;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, DontSave = 52 }
+    public enum HideFlags { DontSave = 52 }
 
     public class Object
     {
@@ -67,7 +67,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return _go; } }
         public Transform transform { get { return _go.transform; } }
         public T GetComponent<T>() { return _go.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>() { return _go.GetComponentsInChildren<T>(); }
 
         internal virtual void OnAdded() { }
         internal virtual void OnWake() { }
@@ -87,8 +86,6 @@ namespace UnityEngine
         {
             World.invokes.Add(new World.InvokeCall { target = this, method = methodName, due = World.time + time });
         }
-
-        public void CancelInvoke() { World.invokes.RemoveAll(i => i.target == this); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

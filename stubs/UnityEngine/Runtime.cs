@@ -10,13 +10,12 @@ namespace UnityEngine
         public static float deltaTime { get { return World.dt; } }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
 
-    public enum KeyCode { None = 0, Escape = 27, A = 97, G = 103, M = 109, N = 110, Q = 113, S = 115, UpArrow = 273, DownArrow = 274 }
+    public enum KeyCode { Escape = 27, A = 97, G = 103, M = 109, N = 110, Q = 113, S = 115, UpArrow = 273, DownArrow = 274 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }

@@ -68,7 +68,7 @@ namespace UnityEngine.UI
 
         public bool horizontal = true, vertical = true;
         ScrollRectEvent _onValueChanged = new ScrollRectEvent();
-        public ScrollRectEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
+        public ScrollRectEvent onValueChanged { get { return _onValueChanged; } }
 
         internal override void OnAdded() { World.MakeRect(gameObject); }
     }

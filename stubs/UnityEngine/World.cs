@@ -156,7 +156,7 @@ namespace UnityEngine
             {
                 bool stub = t.Assembly == stubs;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (stub || f.IsPublic) && Serializable(f.FieldType)) list.Add(f);
+                    if (!f.IsInitOnly && (stub || f.IsPublic) && Serializable(f.FieldType)) list.Add(f);
             }
             copyFields[type] = list;
             return list;
