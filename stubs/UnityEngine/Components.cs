@@ -57,8 +57,8 @@ namespace UnityEngine
     public class Material : Object
     {
         internal Dictionary<string, object> props = new Dictionary<string, object>();
+        internal Renderer owner;
         public Material(Shader shader) { name = shader.name; }
-        public Material(Material source) { name = source.name; props = new Dictionary<string, object>(source.props); }
         internal Material() { }
 
         public void SetFloat(string name, float value) { props[name] = value; }
@@ -72,20 +72,15 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material sharedMaterial;
-        bool instanced;
 
         public Material material
         {
             get
             {
-                if (!instanced)
-                {
-                    sharedMaterial = sharedMaterial == null ? new Material { name = "Default-Material (Instance)" } : new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" };
-                    instanced = true;
-                }
+                if (sharedMaterial == null || sharedMaterial.owner != this)
+                    sharedMaterial = new Material { name = sharedMaterial == null ? "Default-Material (Instance)" : sharedMaterial.name + " (Instance)", props = sharedMaterial == null ? new Dictionary<string, object>() : new Dictionary<string, object>(sharedMaterial.props), owner = this };
                 return sharedMaterial;
             }
-            set { sharedMaterial = value; instanced = true; }
         }
     }
 
@@ -190,7 +185,7 @@ namespace UnityEngine
     {
         public Vector3 angularVelocity;
         public float maxAngularVelocity = 7f;
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { angularVelocity += transform.rotation * torque * World.dt; }
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { }
     }
 
     public class Canvas : Behaviour

@@ -85,7 +85,7 @@ namespace UnityEngine
 
         static void Collect<T>(GameObject go, List<T> list, bool self)
         {
-            if (!self && !go._active) return;
+            if (self ? !go.activeInHierarchy : !go._active) return;
             foreach (var c in go.components) if (c is T t && !c.destroyed) list.Add(t);
             foreach (var ch in go._tr.children) Collect(ch._go, list, false);
         }

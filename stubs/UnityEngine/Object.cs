@@ -34,6 +34,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
+            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go) return World.Clone(go, null) as T;
             if (original is Component c)
             {
