@@ -102,7 +102,7 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object
         {
-            if (typeof(T) == typeof(TextAsset) || (File.Exists(Base(path) + ".csv") && typeof(T).IsAssignableFrom(typeof(TextAsset))))
+            if (typeof(T) == typeof(TextAsset))
             {
                 string f = File.Exists(Base(path) + ".csv") ? Base(path) + ".csv" : Base(path) + ".txt";
                 if (!File.Exists(f)) return null;
@@ -111,8 +111,6 @@ namespace UnityEngine
             foreach (var o in Objects(path)) if (o is T t) return t;
             return null;
         }
-
-        public static Object Load(string path) { return Load<Object>(path); }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {

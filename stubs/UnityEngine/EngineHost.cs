@@ -37,7 +37,7 @@ namespace UnityEngine
 
         public static void Release(GameObject go)
         {
-            PointerInput.Up(go, ScreenPoint(go));
+            PointerInput.Release(go);
             World.Step();
         }
 

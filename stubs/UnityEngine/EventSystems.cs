@@ -132,7 +132,8 @@ namespace UnityEngine.EventSystems
         internal static void Up(GameObject over, Vector2 pos)
         {
             if (ev == null) return;
-            if (pos != ev.position || over != hover) Move(over, pos);
+            if (pos != ev.position) Move(over, pos);
+            else Hover(over);
             Execute<IPointerUpHandler>(press, h => h.OnPointerUp(ev));
             if (press != null && press == Handler<IPointerClickHandler>(over) && eligible)
                 Execute<IPointerClickHandler>(press, h => h.OnPointerClick(ev));
@@ -144,6 +145,11 @@ namespace UnityEngine.EventSystems
             hovered.Clear();
             press = drag = null;
             ev = null;
+        }
+
+        internal static void Release(GameObject go)
+        {
+            if (ev != null) Up(go, go == hover ? ev.position : EngineHost.ScreenPoint(go));
         }
 
         internal static GameObject HitTest(Vector2 pos)
