@@ -52,15 +52,11 @@ namespace UnityEngine
         {
             foreach (var item in value.Split('|'))
             {
-                string[] kv = item.Split(':');
+                string[] kv = item.Split('>')[0].Split(':');
                 if (key == "triggers") { controller.triggers[kv[0]] = kv[1]; continue; }
                 var clip = new AnimationClip { name = kv[0] };
-                if (kv.Length > 1)
-                {
-                    string[] ln = kv[1].Split('>');
-                    clip.length = float.Parse(ln[0], CultureInfo.InvariantCulture);
-                    if (ln.Length > 1) clip.next = ln[1];
-                }
+                if (kv.Length > 1) clip.length = float.Parse(kv[1], CultureInfo.InvariantCulture);
+                if (item.Contains(">")) clip.next = item.Substring(item.IndexOf('>') + 1);
                 controller.clips.Add(clip);
             }
             if (key == "states") Rebind();
