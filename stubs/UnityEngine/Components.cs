@@ -101,7 +101,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
+        const float nearClipPlane = 0.3f;
 
         public Ray ScreenPointToRay(Vector3 pos)
         {

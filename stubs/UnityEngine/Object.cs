@@ -104,11 +104,6 @@ namespace UnityEngine
 
         // Unity's string overload only stops coroutines started by name; the stand-in starts none that way.
         public void StopCoroutine(string methodName) { }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var co in World.coroutines) if (co.owner == this) co.done = true;
-        }
     }
 
     public class YieldInstruction { }
