@@ -184,17 +184,17 @@ public class BounsScrollMain : MonoBehaviour
                     {
 
                         case GameProject.GameDef.BonusType.Bonus_2:
-                            Messenger.Broadcast(MyNotification.MSG_BONUS_UNLOCK_TYPE_2);
+                            Messenger.Broadcast(MergeMsg.MSG_BONUS_UNLOCK_TYPE_2);
                             break;
                         case GameProject.GameDef.BonusType.Bonus_3:
-                            Messenger.Broadcast(MyNotification.MSG_BONUS_UNLOCK_TYPE_3);
+                            Messenger.Broadcast(MergeMsg.MSG_BONUS_UNLOCK_TYPE_3);
                             break;
                         case GameProject.GameDef.BonusType.Bonus_4:
-                            Messenger.Broadcast(MyNotification.MSG_BONUS_UNLOCK_TYPE_4);
+                            Messenger.Broadcast(MergeMsg.MSG_BONUS_UNLOCK_TYPE_4);
                             break;
                         case GameProject.GameDef.BonusType.Bonus_5:
                             AddTile++;
-                            Messenger.Broadcast(MyNotification.MSG_BONUS_UNLOCK_TILE_LOGIC);
+                            Messenger.Broadcast(MergeMsg.MSG_BONUS_UNLOCK_TILE_LOGIC);
                             break;
                         case GameProject.GameDef.BonusType.Bonus_6:
                             GroundLv++;
@@ -208,10 +208,10 @@ public class BounsScrollMain : MonoBehaviour
                             }
                             break;
                         case GameProject.GameDef.BonusType.Bonus_7:
-                            Messenger.Broadcast(MyNotification.MSG_BONUS_UNLOCK_TYPE_7);
+                            Messenger.Broadcast(MergeMsg.MSG_BONUS_UNLOCK_TYPE_7);
                             break;
                         case GameProject.GameDef.BonusType.Bonus_8:
-                            Messenger.Broadcast(MyNotification.MSG_BONUS_UNLOCK_TYPE_8);
+                            Messenger.Broadcast(MergeMsg.MSG_BONUS_UNLOCK_TYPE_8);
                             break;
                         default:
                             break;
@@ -222,8 +222,8 @@ public class BounsScrollMain : MonoBehaviour
                     // Gems changed, so every row's button sprite is re-evaluated, not just this
                     // one.
                     CheckCanBuyItem();
-                    Messenger.Broadcast(GameFrameWork.MyNotification.MSG_REFRESH_COINS);
-                    Messenger.Broadcast(GameFrameWork.MyNotification.MSG_REFRESH_BONUS_TO_OUTPUT);
+                    Messenger.Broadcast(MergeMsg.MSG_REFRESH_COINS);
+                    Messenger.Broadcast(MergeMsg.MSG_REFRESH_BONUS_TO_OUTPUT);
                     Single<ABAudioManagerDepend>.m_Instance.AddSound(GameDef.Audio_UI_Buy_01, 1);
 
                     // The analytics name comes from the level after the upgrade, localized, with
