@@ -13,6 +13,7 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
+        internal const float Eps = 1e-4f;
         internal object target;
         internal float duration, position;
         internal int loops = 1, loopsDone;
@@ -29,7 +30,7 @@ namespace DG.Tweening
             while (true)
             {
                 float from = position;
-                position = Math.Min(position + dt, duration);
+                position = position + dt >= duration - Eps ? duration : position + dt;
                 dt -= position - from;
                 Apply(from, position);
                 started = true;
@@ -111,11 +112,11 @@ namespace DG.Tweening
                 if (!active) return;
                 if (cb != null)
                 {
-                    if ((at > from || from == 0) && at <= to) DOTween.Call(cb);
+                    if ((at > from + Eps || from == 0) && at <= to + Eps) DOTween.Call(cb);
                 }
-                else if (t.active && !t.finished && to >= at)
+                else if (t.active && !t.finished && to + Eps >= at)
                 {
-                    float local = Math.Min(to - at, t.duration);
+                    float local = to - at >= t.duration - Eps ? t.duration : Math.Max(to - at, 0);
                     t.Apply(t.position, local);
                     t.position = local;
                     t.started = true;

@@ -1,5 +1,7 @@
 // Stands in for the SDK's Json helper (namespace Json): a flat JSON object, written out by System.Text.Json.
 using System.Collections.Generic;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 
 namespace Json
 {
@@ -14,10 +16,11 @@ namespace Json
 
     public class JsonObject
     {
+        static readonly JsonSerializerOptions Options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
         public JsonProperty this[string key] { set { _values[key] = value.Value; } }
 
-        public override string ToString() => System.Text.Json.JsonSerializer.Serialize(_values);
+        public override string ToString() => JsonSerializer.Serialize(_values, Options);
     }
 }
