@@ -97,7 +97,7 @@ namespace DG.Tweening
     {
         readonly List<(float at, Tween tween, TweenCallback callback)> _items = new List<(float, Tween, TweenCallback)>();
 
-        internal Sequence() { ease = Ease.Linear; }
+        internal Sequence() { }
 
         internal void Add(Tween t, TweenCallback cb, float length)
         {
@@ -203,7 +203,7 @@ namespace DG.Tweening
         }
     }
 
-    public class DOTweenComponent : MonoBehaviour
+    internal class DOTweenComponent : MonoBehaviour
     {
         void Update() => DOTween.Tick(Time.deltaTime);
         void OnDestroy() => DOTween.Clear();

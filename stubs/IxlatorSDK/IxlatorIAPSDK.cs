@@ -120,7 +120,7 @@ namespace IxlaTorGame.Tools
         }
     }
 
-    public class IxlatorSDKUpdater : MonoBehaviour
+    internal class IxlatorSDKUpdater : MonoBehaviour
     {
         void OnDestroy() => IxlatorIAPSDK.Clear();
     }
