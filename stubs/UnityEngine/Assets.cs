@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public class Sprite : Object { }
 
-    public class Texture : Object { }
-
     public class TextAsset : Object
     {
         public string text { get; internal set; }
@@ -104,7 +102,7 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object
         {
-            if (typeof(T) == typeof(TextAsset) || (File.Exists(Base(path) + ".csv") && typeof(T).IsAssignableFrom(typeof(TextAsset))))
+            if (typeof(T) == typeof(TextAsset))
             {
                 string f = File.Exists(Base(path) + ".csv") ? Base(path) + ".csv" : Base(path) + ".txt";
                 if (!File.Exists(f)) return null;
@@ -113,8 +111,6 @@ namespace UnityEngine
             foreach (var o in Objects(path)) if (o is T t) return t;
             return null;
         }
-
-        public static Object Load(string path) { return Load<Object>(path); }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
@@ -135,11 +131,10 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         string file;
         public WWW(string url) { file = url.StartsWith("file://") ? url.Substring(7) : url; }
-        public bool isDone { get { return true; } }
 
         public AudioClip GetAudioClip()
         {
@@ -147,7 +142,5 @@ namespace UnityEngine
                 foreach (var o in AssetText.Parse(File.ReadAllText(file), false)) if (o is AudioClip c) return c;
             return new AudioClip { name = Path.GetFileNameWithoutExtension(file) };
         }
-
-        public void Dispose() { }
     }
 }

@@ -16,14 +16,14 @@ namespace UnityEngine
         public bool loop;
         public AudioRolloffMode rolloffMode;
         bool playing;
-        double started;
+        double startTime;
 
-        public void Play() { playing = true; started = World.time; }
+        public void Play() { playing = true; startTime = World.time; }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
         public bool isPlaying
         {
-            get { return playing && clip != null && (loop || World.time < started + clip.length / Math.Abs(pitch == 0 ? 1 : pitch)); }
+            get { return playing && clip != null && (loop || World.time < startTime + clip.length / Math.Abs(pitch == 0 ? 1 : pitch)); }
         }
     }
 
@@ -32,12 +32,12 @@ namespace UnityEngine
         public bool loop = true;
         public float duration = 1f;
         bool playing;
-        double started;
+        double startTime;
 
         internal override void OnActivated() { Play(); }
-        public void Play() { playing = true; started = World.time; }
+        public void Play() { playing = true; startTime = World.time; }
         public void Stop() { playing = false; }
-        public bool isStopped { get { return !playing || (!loop && World.time >= started + duration); } }
+        public bool isStopped { get { return !playing || (!loop && World.time >= startTime + duration); } }
     }
 
     public class Shader : Object
@@ -57,8 +57,8 @@ namespace UnityEngine
     public class Material : Object
     {
         internal Dictionary<string, object> props = new Dictionary<string, object>();
+        internal Renderer owner;
         public Material(Shader shader) { name = shader.name; }
-        public Material(Material source) { name = source.name; props = new Dictionary<string, object>(source.props); }
         internal Material() { }
 
         public void SetFloat(string name, float value) { props[name] = value; }
@@ -66,40 +66,30 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { props[name] = value; }
         public void SetVector(string name, Vector4 value) { props[name] = value; }
         public float GetFloat(string name) { return props.TryGetValue(name, out object v) ? (float)v : 0f; }
-        public Color GetColor(string name) { return props.TryGetValue(name, out object v) ? (Color)v : new Color(0, 0, 0, 0); }
         public Vector4 GetVector(string name) { return props.TryGetValue(name, out object v) ? (Vector4)v : new Vector4(0, 0, 0, 0); }
     }
 
     public class Renderer : Component
     {
         public Material sharedMaterial;
-        bool instanced;
-        public bool enabled = true;
 
         public Material material
         {
             get
             {
-                if (!instanced)
-                {
-                    sharedMaterial = sharedMaterial == null ? new Material { name = "Default-Material (Instance)" } : new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" };
-                    instanced = true;
-                }
+                if (sharedMaterial == null || sharedMaterial.owner != this)
+                    sharedMaterial = new Material { name = sharedMaterial == null ? "Default-Material (Instance)" : sharedMaterial.name + " (Instance)", props = sharedMaterial == null ? new Dictionary<string, object>() : new Dictionary<string, object>(sharedMaterial.props), owner = this };
                 return sharedMaterial;
             }
-            set { sharedMaterial = value; instanced = true; }
         }
     }
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
     public class SkinnedMeshRenderer : Renderer { }
-
-    public class MeshRenderer : Renderer { }
 
     public class TextMesh : Component
     {
@@ -195,7 +185,7 @@ namespace UnityEngine
     {
         public Vector3 angularVelocity;
         public float maxAngularVelocity = 7f;
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { angularVelocity += transform.rotation * torque * World.dt; }
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { }
     }
 
     public class Canvas : Behaviour

@@ -85,7 +85,7 @@ namespace UnityEngine
 
         static void Collect<T>(GameObject go, List<T> list, bool self)
         {
-            if (!self && !go._active) return;
+            if (self ? !go.activeInHierarchy : !go._active) return;
             foreach (var c in go.components) if (c is T t && !c.destroyed) list.Add(t);
             foreach (var ch in go._tr.children) Collect(ch._go, list, false);
         }
@@ -247,17 +247,6 @@ namespace UnityEngine
                 Vector2 d = value - offsetMax;
                 sizeDelta += d;
                 anchoredPosition += Vector2.Scale(d, pivot);
-            }
-        }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
-            set
-            {
-                Vector2 d = value - offsetMin;
-                sizeDelta -= d;
-                anchoredPosition += Vector2.Scale(d, Vector2.one - pivot);
             }
         }
     }

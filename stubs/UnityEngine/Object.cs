@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, DontSave = 52 }
+    public enum HideFlags { DontSave = 52 }
 
     public class Object
     {
@@ -34,6 +34,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
+            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go) return World.Clone(go, null) as T;
             if (original is Component c)
             {
@@ -67,7 +68,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return _go; } }
         public Transform transform { get { return _go.transform; } }
         public T GetComponent<T>() { return _go.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>() { return _go.GetComponentsInChildren<T>(); }
 
         internal virtual void OnAdded() { }
         internal virtual void OnWake() { }
@@ -87,8 +87,6 @@ namespace UnityEngine
         {
             World.invokes.Add(new World.InvokeCall { target = this, method = methodName, due = World.time + time });
         }
-
-        public void CancelInvoke() { World.invokes.RemoveAll(i => i.target == this); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
