@@ -53,22 +53,22 @@ public class GameMainLayer : BaseUIForm
         RigisterButtonObjectEvent("add", AddToShopFunc);
 
 
-        Messenger.AddListener<Vector3>(GameDef.MSG_GAMEBOX_GETCOIN_AINM, MsgGetCoinfunc);
-        Messenger.AddListener<Vector3, float>(GameDef.MSG_GAMEBOX_DAIMOND, MsgGetDaimondfunc);
-        Messenger.AddListener<MergeCoin, MergeCoin,int>(GameDef.MSG_MERGE_GAEMBOX_ALL_DAIMOND_BACK, MsgGetCoinsAndDaimondNumAnim);
-        Messenger.AddListener<MergeGlobalData.LevelUpInfo>(GameDef.MSG_EXP_UP, SetLevelProgressAnim);
-        Messenger.AddListener(GameDef.MSG_REFRESH_COINS, MsgRefreshCoinsAndDaimond);
+        Messenger.AddListener<Vector3>(MergeMsg.MSG_GAMEBOX_GETCOIN_AINM, MsgGetCoinfunc);
+        Messenger.AddListener<Vector3, float>(MergeMsg.MSG_GAMEBOX_DAIMOND, MsgGetDaimondfunc);
+        Messenger.AddListener<MergeCoin, MergeCoin,int>(MergeMsg.MSG_MERGE_GAEMBOX_ALL_COINS_DAIMNOD_BACK, MsgGetCoinsAndDaimondNumAnim);
+        Messenger.AddListener<MergeGlobalData.LevelUpInfo>(MergeMsg.MSG_EXP_UP, SetLevelProgressAnim);
+        Messenger.AddListener(MergeMsg.MSG_REFRESH_COINS, MsgRefreshCoinsAndDaimond);
         mianGetCoinAnddDaimondAnim = this.gameObject.GetComponent<GetCoinAnddDaimondAnim>();
-        Messenger.AddListener<double>(GameDef.MSG_WORK_EARN_COINS, MsgWorkEarnCoins);
-        Messenger.AddListener<double>(GameDef.MSG_GAMECOLLECT_OUTPUT, MsgRefreshAllOutPut);
-        Messenger.AddListener<GameDef.MergeItemType, int>(GameDef.MSG_DRAG_ITEMTOWORK, AddOutPut);
-        Messenger.AddListener<GameDef.MergeItemType>(GameDef.MSG_SUB_OUTPUT, SubOutPut);
+        Messenger.AddListener<double>(MergeMsg.MSG_WORK_EARN_COINS, MsgWorkEarnCoins);
+        Messenger.AddListener<double>(MergeMsg.MSG_GAMECOLLECT_OUTPUT, MsgRefreshAllOutPut);
+        Messenger.AddListener<GameDef.MergeItemType, int>(MergeMsg.MSG_DRAG_ITEMTOWORK, AddOutPut);
+        Messenger.AddListener<GameDef.MergeItemType>(MergeMsg.MSG_SUB_OUTPUT, SubOutPut);
 
-        Messenger.AddListener<int, int>(GameDef.MSG_SHOW_GAME_CHEST, ShowGameChest);
+        Messenger.AddListener<int, int>(MergeMsg.MSG_SHOW_GAME_CHEST, ShowGameChest);
 
-        Messenger.AddListener(GameDef.MSG_BONUS_UNLOCK_TYPE_1, CheckVideoBonus);
+        Messenger.AddListener(MergeMsg.MSG_BONUS_UNLOCK_TYPE_1, CheckVideoBonus);
 
-        Messenger.AddListener<int>(GameDef.MSG_GUIDE_SHOWUI, MsgGuideShowUI);
+        Messenger.AddListener<int>(MergeMsg.MSG_GUIDE_SHOWUI, MsgGuideShowUI);
 
         Messenger.AddListener("MSG_SHOW_STARTER_PACK", MsgShowStarterPack);
         Messenger.AddListener("MSG_SHOW_ADVANCE_PACK", MsgShowAdvancePack);
@@ -82,21 +82,21 @@ public class GameMainLayer : BaseUIForm
 
     private void OnDestroy()
     {
-        Messenger.RemoveListener<Vector3>(GameDef.MSG_GAMEBOX_GETCOIN_AINM, MsgGetCoinfunc);
-        Messenger.RemoveListener<Vector3, float>(GameDef.MSG_GAMEBOX_DAIMOND, MsgGetDaimondfunc);
-        Messenger.RemoveListener<MergeCoin, MergeCoin, int>(GameDef.MSG_MERGE_GAEMBOX_ALL_DAIMOND_BACK, MsgGetCoinsAndDaimondNumAnim);
-        Messenger.RemoveListener<MergeGlobalData.LevelUpInfo>(GameDef.MSG_EXP_UP, SetLevelProgressAnim);
-        Messenger.RemoveListener(GameDef.MSG_REFRESH_COINS, MsgRefreshCoinsAndDaimond);
-        Messenger.RemoveListener<double>(GameDef.MSG_WORK_EARN_COINS, MsgWorkEarnCoins);
-        Messenger.RemoveListener<double>(GameDef.MSG_GAMECOLLECT_OUTPUT, MsgRefreshAllOutPut);
-        Messenger.RemoveListener<GameDef.MergeItemType, int>(GameDef.MSG_DRAG_ITEMTOWORK, AddOutPut);
-        Messenger.RemoveListener<GameDef.MergeItemType>(GameDef.MSG_SUB_OUTPUT, SubOutPut);
+        Messenger.RemoveListener<Vector3>(MergeMsg.MSG_GAMEBOX_GETCOIN_AINM, MsgGetCoinfunc);
+        Messenger.RemoveListener<Vector3, float>(MergeMsg.MSG_GAMEBOX_DAIMOND, MsgGetDaimondfunc);
+        Messenger.RemoveListener<MergeCoin, MergeCoin, int>(MergeMsg.MSG_MERGE_GAEMBOX_ALL_COINS_DAIMNOD_BACK, MsgGetCoinsAndDaimondNumAnim);
+        Messenger.RemoveListener<MergeGlobalData.LevelUpInfo>(MergeMsg.MSG_EXP_UP, SetLevelProgressAnim);
+        Messenger.RemoveListener(MergeMsg.MSG_REFRESH_COINS, MsgRefreshCoinsAndDaimond);
+        Messenger.RemoveListener<double>(MergeMsg.MSG_WORK_EARN_COINS, MsgWorkEarnCoins);
+        Messenger.RemoveListener<double>(MergeMsg.MSG_GAMECOLLECT_OUTPUT, MsgRefreshAllOutPut);
+        Messenger.RemoveListener<GameDef.MergeItemType, int>(MergeMsg.MSG_DRAG_ITEMTOWORK, AddOutPut);
+        Messenger.RemoveListener<GameDef.MergeItemType>(MergeMsg.MSG_SUB_OUTPUT, SubOutPut);
 
-        Messenger.RemoveListener<int, int>(GameDef.MSG_SHOW_GAME_CHEST, ShowGameChest);
+        Messenger.RemoveListener<int, int>(MergeMsg.MSG_SHOW_GAME_CHEST, ShowGameChest);
 
-        Messenger.RemoveListener(GameDef.MSG_BONUS_UNLOCK_TYPE_1, CheckVideoBonus);
+        Messenger.RemoveListener(MergeMsg.MSG_BONUS_UNLOCK_TYPE_1, CheckVideoBonus);
 
-        Messenger.RemoveListener<int>(GameDef.MSG_GUIDE_SHOWUI, MsgGuideShowUI);
+        Messenger.RemoveListener<int>(MergeMsg.MSG_GUIDE_SHOWUI, MsgGuideShowUI);
 
         Messenger.RemoveListener("MSG_SHOW_STARTER_PACK", MsgShowStarterPack);
         Messenger.RemoveListener("MSG_SHOW_ADVANCE_PACK", MsgShowAdvancePack);
@@ -197,7 +197,7 @@ public class GameMainLayer : BaseUIForm
             // At guide step 22 a press moves the guide on to step 23 before the boost page opens.
             if (tmpGuideId==22)
             {
-                Messenger.Broadcast(GameDef.MSG_GUIDE_2, 23);
+                Messenger.Broadcast(MergeMsg.MSG_GUIDE_2, 23);
             }
         }
         // While a boost is still running the button does nothing, so the boost page cannot be
@@ -493,11 +493,11 @@ public class GameMainLayer : BaseUIForm
         // button moves the guide on to 17.
         if (MergeGlobalData.GetInstance().GetNewPlayerGuide()==16)
         {
-            Messenger.Broadcast(GameDef.MSG_GUIDE_6, 17);
+            Messenger.Broadcast(MergeMsg.MSG_GUIDE_6, 17);
         }
 
         ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Button_01, 1);
-        Messenger.Broadcast(GameDef.MSG_RESET_SCENE_CAMERA);
+        Messenger.Broadcast(MergeMsg.MSG_RESET_SCENE_CAMERA);
         MySdkTool.GetInstance().MyFireBaseEvent("Main_Camera");
         MySdkTool.GetInstance().MyTGAEvent("Main_Camera");
     }

@@ -21,6 +21,8 @@ public class GameUIDef  {
         LEVELUP = 7,
         NEWMINER = 8,
         BOOST = 9,
+        GAME = MAIN,
+        MAINLAYER = MAIN,
     }
     //UILAYER PATH
     public const string UILAYER_PATH_HOME = "merge_ui_1";

@@ -88,7 +88,7 @@ public class GameboxLayer : BaseUIForm {
 			// later frames use 0.8.
 			targetTime = 0.4f;
 
-			GameObject soundObj = ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Open_Treasure_chest_01, 1);
+			ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Open_Treasure_chest_01, 1);
 		}
 		//开始弹跳出卡片
 		if (_boxType == 2 && info.normalizedTime  > targetTime ) {
@@ -181,7 +181,7 @@ public class GameboxLayer : BaseUIForm {
 
 
 
-		GameObject soundObj = ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Button_01, 1);
+		ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Button_01, 1);
 
 		CloseFunc (null);
 	}
@@ -353,7 +353,7 @@ public class GameboxLayer : BaseUIForm {
 		if (_curShowCard == _cardObjList.Count) {
 			CardAllShow ();
 		} else { 
-			GameObject soundObj = ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Treasure_box_card_01, 1);
+			ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Treasure_box_card_01, 1);
 			     
 			_cardRootAnimator.speed = 1;
 			GameObject nextItem = _cardObjList [_curShowCard++];

@@ -83,7 +83,7 @@ public class GrowUpContainer
     /// Each axis start is a fraction of the total duration and its lerp runs for the remaining
     /// time; for example duration 2 and start 0.25 gives 1.5 seconds.
     /// </summary>
-    public void Begin(float beginScale,float endScale,float dutation,float xBeignNormalize,float yBeginNormalize,float zBeginNormalize)
+    public void Begin(float beginScale,float endScale,float dutation,float xBeignNormalize = 0,float yBeginNormalize = 0,float zBeginNormalize = 0)
     {
         mIsRunning = true;
         mBeginScale = beginScale;

@@ -46,16 +46,16 @@ public class ShopLayer : BaseUIForm
         _curCoinsStr = UnityHelper.FindTheChildNode(gameObject, "coinNum").gameObject.GetComponent<Text>();
         _diamondStr = UnityHelper.FindTheChildNode(gameObject, "diamondNum").gameObject.GetComponent<Text>();
         // Each listener added here is removed in OnDestroy; the two lists must stay paired.
-        Messenger.AddListener(GameDef.MSG_REFRESH_COINS, MsgRefreshCoinsAndDiamond);
-        Messenger.AddListener<double>(GameDef.MSG_WORK_EARN_COINS, MsgRefreshWorkCoins);
-        Messenger.AddListener(GameDef.MSG_OFFLINE_REWARD_BACK, MsgOfflineRefresh);
+        Messenger.AddListener(MergeMsg.MSG_REFRESH_COINS, MsgRefreshCoinsAndDiamond);
+        Messenger.AddListener<double>(MergeMsg.MSG_WORK_EARN_COINS, MsgRefreshWorkCoins);
+        Messenger.AddListener(MergeMsg.MSG_OFFLINE_REWARD_BACK, MsgOfflineRefresh);
     }
 
     void OnDestroy()
     {
-        Messenger.RemoveListener(GameDef.MSG_REFRESH_COINS, MsgRefreshCoinsAndDiamond);
-        Messenger.RemoveListener<double>(GameDef.MSG_WORK_EARN_COINS, MsgRefreshWorkCoins);
-        Messenger.RemoveListener(GameDef.MSG_OFFLINE_REWARD_BACK, MsgOfflineRefresh);
+        Messenger.RemoveListener(MergeMsg.MSG_REFRESH_COINS, MsgRefreshCoinsAndDiamond);
+        Messenger.RemoveListener<double>(MergeMsg.MSG_WORK_EARN_COINS, MsgRefreshWorkCoins);
+        Messenger.RemoveListener(MergeMsg.MSG_OFFLINE_REWARD_BACK, MsgOfflineRefresh);
     }
 
     // Use this for initialization
@@ -206,19 +206,19 @@ public class ShopLayer : BaseUIForm
             _bonusMain.ResetInfo();
             if (oldUnlock > 0)
             {
-                Messenger.Broadcast<int>(GameDef.MSG_BONUS_UNLOCK_TILE_ANIM, oldUnlock);
+                Messenger.Broadcast<int>(MergeMsg.MSG_BONUS_UNLOCK_TILE_ANIM, oldUnlock);
             }
             if (oldGround > 0)
             {
                 int newLv = MergeGlobalData.GetInstance().GetBonusLevel(GameDef.BonusType.Bonus_6);
                 // The first value is the level before growth. For example, newLv 5 and oldGround 2
                 // broadcast (3, 5).
-                Messenger.Broadcast<int, int>(GameDef.MSG_BONUS_GROUND_LEVELUP, newLv-oldGround, newLv);
+                Messenger.Broadcast<int, int>(MergeMsg.MSG_BONUS_GROUND_LEVELUP, newLv-oldGround, newLv);
                 ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Tree_growth_01);
             }
         }
         CloseUIForm();
-        Messenger.Broadcast(GameDef.MSG_MERGE_SHOP_BACK);
+        Messenger.Broadcast(MergeMsg.MSG_MERGE_SHOP_BACK);
         SceneProcessManager.m_Instance.ResumeSceneCtrl();
         MergeGlobalData.GetInstance().CurLayerIndex = UILAYERINDEX.MAIN;
     }

@@ -42,8 +42,8 @@ public class StoreLayer : BaseUIForm
         // The list stays locked for 0.3 s after opening.
         Invoke("DelayScroll", 0.3f);
         // Each listener added here is removed in OnDestroy.
-        Messenger.AddListener<double>(GameDef.MSG_WORK_EARN_COINS, MsgRefreshWorkCoins);
-        Messenger.AddListener(GameDef.MSG_OFFLINE_REWARD_BACK, MsgRefreshCoinsAndDiamond);
+        Messenger.AddListener<double>(MergeMsg.MSG_WORK_EARN_COINS, MsgRefreshWorkCoins);
+        Messenger.AddListener(MergeMsg.MSG_OFFLINE_REWARD_BACK, MsgRefreshCoinsAndDiamond);
     }
     void DelayScroll()
     {
@@ -55,8 +55,8 @@ public class StoreLayer : BaseUIForm
 	}
     void OnDestroy()
     {
-        Messenger.RemoveListener<double>(GameDef.MSG_WORK_EARN_COINS, MsgRefreshWorkCoins);
-        Messenger.RemoveListener(GameDef.MSG_OFFLINE_REWARD_BACK, MsgRefreshCoinsAndDiamond);
+        Messenger.RemoveListener<double>(MergeMsg.MSG_WORK_EARN_COINS, MsgRefreshWorkCoins);
+        Messenger.RemoveListener(MergeMsg.MSG_OFFLINE_REWARD_BACK, MsgRefreshCoinsAndDiamond);
     } 
     public override void BackMsg()
     {

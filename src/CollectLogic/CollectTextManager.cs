@@ -169,9 +169,9 @@ namespace CollectLogic
                                float textPosYBegin,
                                float textPosYEnd,
                                float duration,
-                               float alphaEnterRate,
-                               float alphaExitRate,
-                               float scale)
+                               float alphaEnterRate = 0.2f,
+                               float alphaExitRate = 0.8f,
+                               float scale = 1f)
         {
             var item = mPool.Get();
             // An empty pool yields null, so a new label object is built and parented under the

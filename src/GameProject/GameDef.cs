@@ -117,5 +117,11 @@ namespace GameProject
 		/// Key for the coin sound rather than an asset name.
 		/// </summary>
 		public static readonly string Limit_Audio_Get_Coins = "getCoins";
+
+		/// <summary>
+		/// New-player guide steps, the same numbers as MergeDef.MergeTutorialState.T_22 and T_24.
+		/// </summary>
+		public const int GUIDE_NEWPLAYER_22 = 22;
+		public const int GUIDE_NEWPLAYER_24 = 24;
 	}
 }

@@ -669,11 +669,11 @@ namespace MergeLogic
         /// type 0 gets the normal box and type 1 the shop box. The same value later chooses the
         /// burst effect, the box states and the pool used when storing.
         /// </summary>
-        public void SetItemBoxType(int type, bool ifActive = true)
+        public void SetItemBoxType(MergeItemBoxType type, bool ifActive = true)
         {
-            _boxType = type;
+            _boxType = (int)type;
             //0常规商店宝箱 1上级商店宝箱 
-            switch (type)
+            switch (_boxType)
             {
                 case 0:
                     _BoxObj = GameObjectPoolManager.GetInstance().GetPool("merge_box_normal").New();

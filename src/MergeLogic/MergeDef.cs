@@ -67,6 +67,10 @@ namespace MergeLogic
             IAP_3300 = 9,
             IAP_NEWPLAYER_400_1500_DEF = 10,
             IAP_ADVANCED_700_1500_DEF = 11,
+            IAP_NOADS1oo = 12,
+            IAP_NOADS_adv = 13,
+            IAP_NEWPLAYER_OFF = 14,
+            IAP_STARTER_200_700 = 15,
         }
 
         public enum MergePlayState : byte
@@ -81,6 +85,50 @@ namespace MergeLogic
         {
             WORKER = 1,
             NULL,
+        }
+
+        /// <summary>
+        /// New-player guide steps; each value is its step number, as saved under "id_14".
+        /// </summary>
+        public enum MergeTutorialState
+        {
+            T_1_MERGE_WITHBTCLICK = 1,
+            T_2_MERGE_WITHBTCLICK2 = 2,
+            T_3_DRAG_MERGE = 3,
+            T_4 = 4,
+            T_5 = 5,
+            T_6 = 6,
+            T_7_CLICK2 = 7,
+            T_8 = 8,
+            T_11 = 11,
+            T_12 = 12,
+            T_13 = 13,
+            T_14 = 14,
+            T_15 = 15,
+            T_16 = 16,
+            T_17 = 17,
+            T_18 = 18,
+            T_19 = 19,
+            T_20 = 20,
+            T_22 = 22,
+            T_23 = 23,
+            T_24 = 24,
+            T_25 = 25,
+            T_26 = 26,
+        }
+
+        /// <summary>
+        /// The box kinds of MergeBaseItem.SetItemBoxType.
+        /// </summary>
+        public enum MergeItemBoxType
+        {
+            NORMAL = 0,
+            SHOP = 1,
+        }
+
+        public enum MergeGlobalConst
+        {
+            MergeMaxItem = 16,
         }
 
         public const int MapRowMax = 5;
@@ -177,6 +225,10 @@ namespace MergeLogic
             BOX_IDLE = 19,
             BOX_IDLE_SHOP = 20,
             NULL = 21,
+            // A tile saved mid-drag is stored as UPGRADE and loads back as its idle miner.
+            UPGRADE = IDLE,
+            // Upper bound of the saved states that MergePlay.CreateTile rebuilds.
+            WORK_TO_IDEL = 22,
         };
 
         /// <summary>

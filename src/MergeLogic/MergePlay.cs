@@ -296,9 +296,9 @@ namespace MergeLogic
             }
             //修改Item 的大小
             tmpBg.transform.localScale = _stageBgScale;
-            // Only saved states between IDLE_SHOW_QUCIK and WORK_TO_IDEL, with a real item type,
+            // Only saved states between NO_ITEM and WORK_TO_IDEL, with a real item type,
             // get an item; anything else loads as an empty or locked tile.
-            if (tileData != null && tileData.state > MergeDef.MergeItemState.IDLE_SHOW_QUCIK && tileData.state < MergeDef.MergeItemState.WORK_TO_IDEL && (int)tileData.itemType > 0 && (int)tileData.itemType < (int)MergeItemType.LV_END)
+            if (tileData != null && tileData.state > MergeDef.MergeItemState.NO_ITEM && tileData.state < MergeDef.MergeItemState.WORK_TO_IDEL && (int)tileData.itemType > 0 && (int)tileData.itemType < (int)MergeItemType.LV_END)
             {
                 InstantiateBaseItem(tmpTile,tileData.itemType,true);
                 
