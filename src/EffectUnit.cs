@@ -1,8 +1,6 @@
+// Stands in for the project's effect marker component (missing from the project).
 using UnityEngine;
 
-/// <summary>
-/// Marks an effect prefab; the scripts use no members of it.
-/// </summary>
 public class EffectUnit : MonoBehaviour
 {
 }

@@ -1,6 +1,6 @@
+// Stands in for the project's helper and extension methods (missing from the project).
 using System;
 using UnityEngine;
-using GameFrameWork;
 
 /// <summary>
 /// Small helpers and extension methods: colours, random rolls, XZ angles and transform shortcuts.
@@ -91,11 +91,6 @@ public static class Extension
     public static Transform ExtFindChild(this Transform tf, string path)
     {
         return tf.Find(path);
-    }
-
-    public static Transform FindTheChildNode(this Transform tf, string name)
-    {
-        return UnityHelper.FindTheChildNode(tf.gameObject, name);
     }
 
     public static void SetLocalScale(this GameObject go, float scale)

@@ -1,3 +1,4 @@
+// Stands in for the project's carried-stone component (missing from the project).
 using UnityEngine;
 
 /// <summary>

@@ -1,3 +1,4 @@
+// Stands in for the project's event list (missing from the project).
 using System.Collections.Generic;
 
 /// <summary>

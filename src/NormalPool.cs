@@ -1,8 +1,6 @@
+// Stands in for the project's object pool (missing from the project).
 using System.Collections.Generic;
 
-/// <summary>
-/// Keeps returned objects for reuse; Get gives null when the pool is empty.
-/// </summary>
 public class NormalPool<T> where T : class
 {
     Stack<T> mStack = new Stack<T>();

@@ -1,3 +1,4 @@
+// Stands in for the project's timed lerp helper (missing from the project).
 using UnityEngine;
 
 /// <summary>

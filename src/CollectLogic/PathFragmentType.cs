@@ -1,3 +1,4 @@
+// Stands in for the project's path leg kinds (missing from the project).
 namespace CollectLogic
 {
     /// <summary>

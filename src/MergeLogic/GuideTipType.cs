@@ -1,3 +1,4 @@
+// Stands in for the project's guide tip kinds (missing from the project).
 namespace MergeLogic
 {
     /// <summary>

@@ -1,3 +1,4 @@
+// Stands in for the project's worker state ids (missing from the project).
 namespace CollectLogic.Fsm
 {
     /// <summary>

@@ -1,8 +1,6 @@
+// Stands in for the Post-processing Stack v1 helper that MaterialFactory calls.
 namespace UnityEngine.PostProcessing
 {
-    /// <summary>
-    /// The Post-processing Stack helper that MaterialFactory calls.
-    /// </summary>
     public static class GraphicsUtils
     {
         public static void Destroy(Object obj)
