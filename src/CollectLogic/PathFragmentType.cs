@@ -1,0 +1,21 @@
+// Stands in for the project's path leg kinds (missing from the project).
+namespace CollectLogic
+{
+    /// <summary>
+    /// Kind of a path leg. Normal is a plain level leg (the path nodes no code names).
+    /// </summary>
+    public enum PathFragmentType
+    {
+        Normal = 0,
+        MoveUp,
+        MoveDown,
+        MoveEnd,
+        PigFirst,
+        PigLast,
+        PigFirstBack,
+        NormalFirstBack,
+        HandCartOffGo,
+        HandCartOffBack,
+        PigPause,
+    }
+}

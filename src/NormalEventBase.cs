@@ -1,0 +1,8 @@
+// Stands in for the project's event base class (missing from the project).
+/// <summary>
+/// An event ticked by NormalEventContainer; Run returns true when the event is finished.
+/// </summary>
+public abstract class NormalEventBase
+{
+    public abstract bool Run(float SecTime);
+}
