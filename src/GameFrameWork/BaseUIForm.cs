@@ -34,6 +34,9 @@ namespace GameFrameWork
         {
         }
 
+        /// <summary>
+        /// Clicks on the descendant childName call handler. The flag has no known use and is ignored.
+        /// </summary>
         protected void RigisterButtonObjectEvent(string childName, EventTriggerListener.VoidDelegate handler, bool flag = false)
         {
             Transform child = UnityHelper.FindTheChildNode(gameObject, childName);
