@@ -1,0 +1,27 @@
+// Stands in for the project's worker state ids (missing from the project).
+namespace CollectLogic.Fsm
+{
+    /// <summary>
+    /// Ids of the worker states, only compared with each other (WorkerStateBase.IsTypeOf).
+    /// </summary>
+    public enum WorkerState
+    {
+        eWorkerReady,
+        eWorkerFoward,
+        eWorkerMake,
+        eWorkerBack,
+        eHandCartWorkerReady,
+        eHandCartWorkerFoward,
+        eHandCartWorkerMake,
+        eHandCartWorkerBack,
+        eHandCartWorkerOn,
+        eHandCartWorkerOff,
+        eHandCartWorkerOffBack,
+        ePigCartHumanReady,
+        ePigCartHumanForward,
+        ePigCartHumanMake,
+        ePigCartHumanBack,
+        ePigCartToolReady,
+        ePigCartToolForward,
+    }
+}
