@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using GameFrameWork;
+using UnityEngine;
+
+namespace Tests
+{
+    // What a player's device does: start the app as the example does, look at the screen, and read the save.
+    public static class Play
+    {
+        public static StringWriter Log;
+
+        // Boots from build scene 0 and runs the given game time (the main screen is up after about 4.5 s).
+        public static void Start(float seconds = 8f)
+        {
+            Log = new StringWriter();
+            Console.SetOut(Log);
+            EngineHost.LoadScene(0);
+            EngineHost.Run(seconds);
+        }
+
+        public static GameObject Form(string name)
+        {
+            return GameObject.Find("Canvas/" + name);
+        }
+
+        public static bool Shown(string name)
+        {
+            GameObject form = Form(name);
+            return form != null && form.activeInHierarchy;
+        }
+
+        public static GameObject Node(string form, string name)
+        {
+            return Form(form).FindTheChildNode(name).gameObject;
+        }
+
+        public static void Click(string form, string name)
+        {
+            EngineHost.Click(Node(form, name));
+        }
+
+        public static int Int(string key)
+        {
+            return UserFileData.GetInstance().GetIntForKey(key);
+        }
+    }
+}
