@@ -31,6 +31,10 @@ namespace MergeLogic
             {IAP_ITEM_ID.IAP_700,"com.fentaria.happyminers.mergegame.7hgems" },
             {IAP_ITEM_ID.IAP_1500,"com.fentaria.happyminers.mergegame.1kgems" },
             {IAP_ITEM_ID.IAP_3300,"com.fentaria.happyminers.mergegame.3kgems" },
+            {IAP_ITEM_ID.IAP_ADVANCED_700_1500,"iap.advanced" },
+            {IAP_ITEM_ID.IAP_NOADS,"iap.noads" },
+            {IAP_ITEM_ID.IAP_MOBILIZE_FOREVER,"iap.mobilize" },
+            {IAP_ITEM_ID.IAP_NEWPLAYER_OFF,"iap.newplayer_off" },
         };
         /// <summary>
         /// Prices to use when the store returns none. They match the keys in IapPurchaseId.
