@@ -1,0 +1,231 @@
+using System;
+using CollectLogic;
+using GameFrameWork;
+using IxlaTorGame.Tools;
+using MergeLogic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    // J2, J21, J22, J25, J30-J33, J39: reminders, store, starter pack, prices, settings, miner list, exit, debug keys.
+    public class StoreTests
+    {
+        [Fact] public void BuyingAGemPackGrantsGemsOnlyOncePaid() { Run(nameof(BuyGems)); }
+        [Fact] public void StarterPackIsBoughtWithinItsDayOrExpires() { Run(nameof(BuyStarterPack)); Run(nameof(StarterPackExpires)); }
+        [Fact] public void StorePricesFromTheSdkReplaceTheBuyLabels() { Run(nameof(StorePrices)); }
+        [Fact] public void SoundAndMusicTogglesAreSavedAndAppliedAtTheNextStart() { Run(nameof(ToggleSound), nameof(SoundStaysOff)); }
+        [Fact] public void SettingsRateFacebookAndEmailCallTheSdk() { Run(nameof(RateFacebookEmail)); }
+        [Fact] public void MinerListShowsDiscoveredMinersAndLocksTheRest() { Run(nameof(MinerList)); }
+        [Fact] public void BackKeyAsksBeforeQuitting() { Run(nameof(ExitDialog)); }
+        [Fact] public void StartSchedulesTheReminders() { Run(nameof(Reminders)); }
+        [Fact] public void DebugKeysActOnTheMine() { Run(nameof(DebugKeys)); }
+
+        private static void BuyGems()
+        {
+            Start();
+            Play.Click("GameBottomLayer", "storebt");
+            Play.Click("StoreLayer", "AddItem");
+            EngineHost.Run(1);
+            Assert.Equal(0, Play.Int("id_10"));
+            IxlatorIAPSDK.SetNextPurchaseResult(true);
+            Play.Click("StoreLayer", "AddItem");
+            EngineHost.Run(3);
+            Assert.Equal(250, Play.Int("id_10"));
+            Assert.Equal("250", Text(Play.Form("StoreLayer"), "diamondNum"));
+            Play.Click("StoreLayer", "closebt");
+            Assert.False(Play.Shown("StoreLayer"));
+            Assert.Equal(GameUIDef.UILAYERINDEX.MAIN, MergeGlobalData.GetInstance().CurLayerIndex);
+            Done();
+        }
+
+        private static void BuyStarterPack()
+        {
+            Start(3600);
+            Play.Click("Gamemainlayer", "pack1bt");
+            Assert.StartsWith("22:", Text(Play.Form("StarterPackLayer"), "timeStr"));
+            Play.Click("StarterPackLayer", "yesbt");
+            EngineHost.Run(1);
+            Assert.Equal(1, Play.Int("id_21"));
+            IxlatorIAPSDK.SetNextPurchaseResult(true);
+            Play.Click("StarterPackLayer", "yesbt");
+            EngineHost.Run(3);
+            Assert.False(Play.Shown("StarterPackLayer"));
+            Assert.Equal(1900, Play.Int("id_10"));
+            Assert.Equal(2, Play.Int("id_21"));
+            Assert.False(Play.Node("Gamemainlayer", "pack1bt").activeSelf);
+            Done();
+        }
+
+        private static void StarterPackExpires()
+        {
+            Start(24 * 3600 - 8);
+            Assert.True(Play.Node("Gamemainlayer", "pack1bt").activeSelf);
+            EngineHost.Run(10);
+            Assert.Equal(2, Play.Int("id_21"));
+            Assert.False(Play.Node("Gamemainlayer", "pack1bt").activeSelf);
+            Assert.Equal(0, Play.Int("id_10"));
+            Done();
+        }
+
+        private static void StorePrices()
+        {
+            Start(0);
+            // As the native SDK answers the price request: "id:currency:price:ok", sent to the registered object by method name.
+            MySdkTool sdk = GameObject.Find("MySdkTool").GetComponent<MySdkTool>();
+            sdk.GetPriceCallBack("bad:reply");
+            foreach (var product in MergeDef.GetInstance().IapPurchaseId)
+            {
+                sdk.GetPriceCallBack(product.Value + ":USD:$" + (int)product.Key + ".99:1");
+            }
+            Play.Click("GameBottomLayer", "storebt");
+            Assert.Equal("$1.99", Text(Play.Node("StoreLayer", "item_0"), "price"));
+            Assert.Equal("$9.99", Text(Play.Node("StoreLayer", "item_5"), "price"));
+            Play.Click("StoreLayer", "AddItem");
+            Assert.Equal("$1.99", Text(Play.Form("StarterPackLayer"), "yesStr"));
+            Assert.Equal("$14.99", Text(Play.Form("StarterPackLayer"), "price"));
+            Done();
+        }
+
+        private static void ToggleSound()
+        {
+            Start();
+            Play.Click("Gamemainlayer", "setbt");
+            Play.Click("SetLayer", "soundbt");
+            Play.Click("SetLayer", "musicbt");
+            Assert.False(UserFileData.GetInstance().GetBoolForKey("id_11") || UserFileData.GetInstance().GetBoolForKey("id_33"));
+            Assert.Equal(0f, ABAudioManagerDepend.m_Instance.mSoundValue + ABAudioManagerDepend.m_Instance.mMusicValue);
+            Assert.Equal("set_soundno", Play.Node("SetLayer", "soundbt").GetComponent<Image>().sprite.name);
+            Play.Click("SetLayer", "closebt");
+            EngineHost.Run(1);
+            Assert.False(Play.Shown("SetLayer"));
+            Assert.Equal(GameUIDef.UILAYERINDEX.MAIN, MergeGlobalData.GetInstance().CurLayerIndex);
+            Done();
+        }
+
+        private static void SoundStaysOff()
+        {
+            Play.Start();
+            Assert.Equal(0f, ABAudioManagerDepend.m_Instance.mSoundValue + ABAudioManagerDepend.m_Instance.mMusicValue);
+            Play.Click("Gamemainlayer", "setbt");
+            Play.Click("SetLayer", "musicbt");
+            Assert.True(UserFileData.GetInstance().GetBoolForKey("id_33"));
+            Assert.Equal(0.7f, ABAudioManagerDepend.m_Instance.mMusicValue);
+            Done();
+        }
+
+        private static void RateFacebookEmail()
+        {
+            Start();
+            Play.Click("Gamemainlayer", "setbt");
+            foreach (string button in new[] { "ratebt", "fbbt", "emailbt" }) Play.Click("SetLayer", button);
+            Assert.Matches("showRateApp(.|\n)*faceBook(.|\n)*emailTo", Play.Log.ToString());
+            EngineHost.Click(Play.Form("SetLayer"));
+            EngineHost.Run(1);
+            Assert.False(Play.Shown("SetLayer"));
+            Done();
+        }
+
+        private static void MinerList()
+        {
+            UserFileData.GetInstance().SetIntForKey("id_8_0", 3);
+            Start();
+            Play.Click("Gamemainlayer", "setbt");
+            Play.Click("SetLayer", "listbt");
+            Assert.Equal("Miner 3", Text(Play.Node("MinerListLayer", "item_3"), "name"));
+            Assert.True(Play.Node("MinerListLayer", "item_3").FindTheChildNode("cur1").gameObject.activeSelf);
+            Assert.Equal("???", Text(Play.Node("MinerListLayer", "item_4"), "name"));
+            Assert.False(Play.Node("MinerListLayer", "item_4").FindTheChildNode("cur1").gameObject.activeSelf);
+            Play.Click("MinerListLayer", "closebt");
+            Assert.False(Play.Shown("MinerListLayer"));
+            Done();
+        }
+
+        private static void ExitDialog()
+        {
+            Start();
+            foreach (bool yes in new[] { false, false, true })
+            {
+                Key(KeyCode.Escape);
+                Assert.True(Play.Shown("ExitLayer"));
+                if (yes) Play.Click("ExitLayer", "yesbt"); else if (Play.Form("ExitLayer").activeSelf) Key(KeyCode.Escape);
+                Assert.Equal(yes, EngineHost.HasQuit);
+            }
+            Done();
+        }
+
+        private static void Reminders()
+        {
+            DateTime before = DateTime.Now;
+            Start();
+            string log = Play.Log.ToString();
+            Assert.True(Due(log, before) || Due(log, DateTime.Now));
+            Assert.Equal(4, log.Split(LauguageMgr.GetInstance().ShowText("push_notifytion_2")).Length - 1);
+            Done();
+        }
+
+        private static void DebugKeys()
+        {
+            Start();
+            Key(KeyCode.S);
+            Assert.Equal(1, GameObject.Find("chest3").transform.childCount);
+            Key(KeyCode.N);
+            Assert.True(WorkerManager.m_Instance.mWorkMap.ContainsKey(16));
+            Assert.Equal(0f, ABAudioManagerDepend.m_Instance.mSoundValue);
+            Key(KeyCode.M);
+            Assert.Equal(1f, ABAudioManagerDepend.m_Instance.mSoundValue);
+            Key(KeyCode.G);
+            Assert.Contains("grow Up Index:0", Play.Log.ToString());
+            Key(KeyCode.A);
+            Assert.Equal(0, ABManagerDepend.GetInstance().AssetBundleNum());
+            Done();
+        }
+
+        // Plays each body in turn on one new save, as restarts of the app.
+        private static void Run(params string[] bodies)
+        {
+            string dir = Isolated.NewDataDir();
+            foreach (string body in bodies) Isolated.Run(dir, typeof(StoreTests), body);
+        }
+
+        // A save past the tutorial (first start's install done, sound and music on); with an offer age, a level-10
+        // player whose starter pack was offered that many seconds ago.
+        private static void Start(int offerAge = -1)
+        {
+            UserFileData data = UserFileData.GetInstance();
+            data.SetBoolForKey("id_1", true);
+            data.SetIntForKey("id_14", 26);
+            data.SetBoolForKey("id_11", true);
+            data.SetBoolForKey("id_33", true);
+            if (offerAge >= 0)
+            {
+                data.SetIntForKey("id_2_0", 10);
+                data.SetIntForKey("id_21", 1);
+                data.SetIntForKey("id_23", MergeGlobalData.GetInstance().GetCurSec() - offerAge);
+            }
+            Play.Start();
+        }
+
+        private static void Done()
+        {
+            Assert.DoesNotContain("Exception", Play.Log.ToString());
+        }
+
+        private static void Key(KeyCode key)
+        {
+            EngineHost.PressKey(key);
+            EngineHost.Run(1);
+        }
+
+        private static string Text(GameObject root, string node) { return root.FindTheChildNode(node).GetComponent<Text>().text; }
+
+        // Whether the noon reminder's delay ("at h:m" from now) falls on 12:01.
+        private static bool Due(string log, DateTime now)
+        {
+            string[] hm = log.Split("startNotification 1001 type 0 at ")[1].Split(' ')[0].Split(':');
+            DateTime due = now.AddHours(int.Parse(hm[0])).AddMinutes(int.Parse(hm[1]));
+            return due.Hour == 12 && due.Minute == 1;
+        }
+    }
+}
