@@ -85,6 +85,14 @@ namespace Tests
             Play.Click("StoreLayer", "AddItem");
             Assert.Equal("$1.99", Text(Play.Form("StarterPackLayer"), "yesStr"));
             Assert.Equal("$14.99", Text(Play.Form("StarterPackLayer"), "price"));
+            IxlatorIAPSDK.SetNextPurchaseResult(true);
+            Play.Click("StarterPackLayer", "yesbt");
+            EngineHost.Run(2);
+            Assert.False(Play.Shown("StarterPackLayer"));
+            Assert.Equal(1900, Play.Int("id_10"));
+            Assert.False(Play.Node("StoreLayer", "item_0").FindTheChildNode("price").gameObject.activeSelf);
+            Play.Click("StoreLayer", "AddItem");
+            Assert.False(Play.Shown("StarterPackLayer"));
             Done();
         }
 
@@ -145,12 +153,14 @@ namespace Tests
         private static void ExitDialog()
         {
             Start();
-            foreach (bool yes in new[] { false, false, true })
+            foreach (string answer in new[] { "nobt", "back", "yesbt" })
             {
                 Key(KeyCode.Escape);
                 Assert.True(Play.Shown("ExitLayer"));
-                if (yes) Play.Click("ExitLayer", "yesbt"); else if (Play.Form("ExitLayer").activeSelf) Key(KeyCode.Escape);
-                Assert.Equal(yes, EngineHost.HasQuit);
+                if (answer == "back") Key(KeyCode.Escape); else Play.Click("ExitLayer", answer);
+                EngineHost.Run(1);
+                Assert.Equal(answer == "yesbt", EngineHost.HasQuit);
+                Assert.True(EngineHost.HasQuit || !Play.Shown("ExitLayer"));
             }
             Done();
         }
@@ -175,6 +185,7 @@ namespace Tests
             Assert.Equal(0f, ABAudioManagerDepend.m_Instance.mSoundValue);
             Key(KeyCode.M);
             Assert.Equal(1f, ABAudioManagerDepend.m_Instance.mSoundValue);
+            EngineHost.PressKey(KeyCode.Q);
             Key(KeyCode.G);
             Assert.Contains("grow Up Index:0", Play.Log.ToString());
             Key(KeyCode.A);
