@@ -72,7 +72,7 @@ namespace Tests
         private static void StorePrices()
         {
             Start(0);
-            // As the native SDK answers the price request: "id:currency:price:ok", sent to the registered object by method name.
+            // As the native SDK answers the price request ("id:currency:price:ok") on the object that registered for it.
             MySdkTool sdk = GameObject.Find("MySdkTool").GetComponent<MySdkTool>();
             sdk.GetPriceCallBack("bad:reply");
             foreach (var product in MergeDef.GetInstance().IapPurchaseId)
