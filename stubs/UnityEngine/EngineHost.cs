@@ -17,6 +17,8 @@ namespace UnityEngine
         }
 
         public static bool HasQuit { get { return World.quit; } }
+        // The app goes to the background (true) or comes back (false), as Unity's OnApplicationPause(bool).
+        public static void ApplicationPause(bool paused) { World.ApplicationPause(paused); }
         public static void PressKey(KeyCode key) { World.nextKeys.Add(key); }
         public static void SetTouches(params Touch[] t) { World.nextTouches = t; }
         public static void SetAxis(string name, float v) { World.nextAxes[name] = v; }

@@ -246,6 +246,18 @@ namespace UnityEngine
             axes.Clear();
         }
 
+        internal static void ApplicationPause(bool paused)
+        {
+            foreach (var b in behaviours.ToArray())
+            {
+                if (b.destroyed || !b.gameObject.activeInHierarchy) continue;
+                var m = FindMethod(b.GetType(), "OnApplicationPause");
+                if (m == null || m.GetParameters().Length != 1 || m.GetParameters()[0].ParameterType != typeof(bool)) continue;
+                try { m.Invoke(b, new object[] { paused }); }
+                catch (Exception e) { LogException(e); }
+            }
+        }
+
         internal static void ProcessDestroy()
         {
             while (pendingDestroy.Count > 0)
