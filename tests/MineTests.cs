@@ -4,6 +4,7 @@ using System.Linq;
 using GameFrameWork;
 using MergeLogic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -12,14 +13,11 @@ namespace Tests
     public class MineTests
     {
         [Fact]
-        public void DraggingAMinerUpIntoTheMineStartsItsTeam()
-        {
-            Isolated.Run(Isolated.NewDataDir(), typeof(MineTests), nameof(DragUp));
-        }
+        public void DraggingAMinerUpIntoTheMineStartsItsTeam() => New(nameof(DragUp));
 
         private static void DragUp()
         {
-            Seed("0*0-11*1-10*0-0*0,0*0-10*0-10*0-0*0,0*0-10*0-10*0-0*0");
+            Seed(Board("11*1"));
             Play.Start();
             Assert.Equal(0, Workers("worker1"));
             Assert.Equal("0 ", Output());
@@ -31,14 +29,11 @@ namespace Tests
         }
 
         [Fact]
-        public void TappingAWorkingTileRecallsItsTeam()
-        {
-            Isolated.Run(Isolated.NewDataDir(), typeof(MineTests), nameof(Recall));
-        }
+        public void TappingAWorkingTileRecallsItsTeam() => New(nameof(Recall));
 
         private static void Recall()
         {
-            Seed("0*0-12*1-10*0-0*0,0*0-10*0-10*0-0*0,0*0-10*0-10*0-0*0");
+            Seed(Board("12*1"));
             Play.Start(25);
             Assert.Equal(3, Workers("worker1"));
             Assert.Equal("1 ", Output());
@@ -53,14 +48,11 @@ namespace Tests
         }
 
         [Fact]
-        public void WorkersOnFootWithAHandCartOrAPigCartDeliverCoins()
-        {
-            Isolated.Run(Isolated.NewDataDir(), typeof(MineTests), nameof(Deliver));
-        }
+        public void WorkersOnFootWithAHandCartOrAPigCartDeliverCoins() => New(nameof(Deliver));
 
         private static void Deliver()
         {
-            Seed("0*0-12*1-12*8-0*0,0*0-12*14-10*0-0*0,0*0-10*0-10*0-0*0");
+            Seed(Board("12*1", "12*8", "12*14"));
             List<double> paid = new List<double>();
             Messenger.AddListener<double>("MSG_WORK_EARN_COINS", paid.Add);
             Play.Start(40);
@@ -82,7 +74,7 @@ namespace Tests
 
         private static void SendToWork()
         {
-            Seed("0*0-11*2-10*0-0*0,0*0-10*0-10*0-0*0,0*0-10*0-10*0-0*0");
+            Seed(Board("11*2"));
             Play.Start();
             EngineHost.Drag(Miner("RoleItem_2"), new Vector2(540, 1700));
             EngineHost.Run(1.5f);
@@ -96,10 +88,186 @@ namespace Tests
             Assert.NotEqual("0 ", Output());
         }
 
+        [Fact]
+        public void MineChestsAppearAndExpireAfterTheirTime() => New(nameof(ChestExpires));
+
+        private static void ChestExpires()
+        {
+            // From level 7 the lake brings a diamond chest after 120 to 300 s; it stays 60 s.
+            Seed(Teams, 7);
+            Play.Start();
+            GameObject lake = Chest(4);
+            Assert.Equal("chest4", lake.transform.parent.name);
+            EngineHost.Run(55);
+            Assert.True(lake.activeInHierarchy);
+            EngineHost.Run(7);
+            Assert.False(lake.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TappingAChestAsksThenDealsRewardCards() => New(nameof(OpenChests));
+
+        private static void OpenChests()
+        {
+            Seed(Teams, 7, 10, true);
+            Play.Start();
+            GameObject wooden = Tap(Chest(1));
+            Assert.True(Play.Shown("AskChestOpenLayer"));
+            Play.Click("AskChestOpenLayer", "okbt");
+            Assert.Equal(10 + Claim(), Play.Int("id_10"));
+            Assert.False(wooden.activeInHierarchy || Play.Shown("GameboxLayer"));
+            int gems = Play.Int("id_10") - 10;
+            Tap(Chest(3));
+            Play.Click("AskChestOpenLayer", "okbt");
+            Assert.Equal(gems, Play.Int("id_10"));
+            gems += Claim();
+            Assert.Equal(gems, Play.Int("id_10"));
+            Tap(Chest(2));
+            Play.Click("AskChestOpenLayer", "okbt");
+            Assert.Contains("showIncentivizedVideo", Play.Log.ToString());
+            Assert.Equal(gems + Claim(), Play.Int("id_10"));
+        }
+
+        [Fact]
+        public void ChestsWithoutGemsOrVideoStayShutAndDecliningRemovesThem() => New(nameof(Mistakes));
+
+        private static void Mistakes()
+        {
+            Seed(Teams, 7, 9, true);
+            Play.Start();
+            GameObject gold = Tap(Chest(3));
+            Play.Click("AskChestOpenLayer", "okbt");
+            Assert.True(Play.Shown("NomoreGemsLayer"));
+            Assert.Equal(9, Play.Int("id_10"));
+            Play.Click("NomoreGemsLayer", "nobt");
+            EngineHost.Run(1);
+            Play.Click("AskChestOpenLayer", "cancelbt");
+            EngineHost.Run(1);
+            Assert.False(gold.activeInHierarchy || Play.Shown("NomoreGemsLayer") || Play.Shown("AskChestOpenLayer"));
+            IxlaTorGame.Tools.IxlatorIAPSDK.SetRewardedVideo(false, false);
+            Tap(Chest(2));
+            Play.Click("AskChestOpenLayer", "okbt");
+            Assert.Equal("No video available, try again later", Play.Form("GameBottomLayer").transform.Find("no_more_tip(Clone)/str").GetComponent<Text>().text);
+            Assert.True(Play.Shown("AskChestOpenLayer"));
+        }
+
+        [Fact]
+        public void TheFirstSilverGoldAndDiamondChestOpensFree() => New(nameof(FirstChests));
+
+        private static void FirstChests()
+        {
+            Seed(Teams, 7);
+            IxlaTorGame.Tools.IxlatorIAPSDK.SetRewardedVideo(false, false);
+            Play.Start();
+            foreach (int type in new[] { 2, 3, 4 })
+            {
+                Tap(Chest(type));
+                Play.Click("AskChestOpenLayer", "okbt");
+                Claim();
+            }
+            Assert.All(new[] { "id_16", "id_17", "id_18" }, key => Assert.True(UserFileData.GetInstance().GetBoolForKey(key)));
+            Assert.Equal(12, Play.Int("id_29"));
+            Assert.Equal(12, Play.Int("id_30"));
+        }
+
+        [Fact]
+        public void TheMineCameraRotatesZoomsAndResets() => New(nameof(Turn));
+
+        private static void Turn()
+        {
+            Seed(Teams);
+            Play.Start();
+            Transform cam = GameObject.Find("CollectRoot/3DCamera").transform;
+            Vector3 start = cam.position;
+            Touches(TouchPhase.Began, new Vector2(540, 1500));
+            for (int i = 1; i <= 10; i++)
+            {
+                EngineHost.SetAxis("Mouse X", 2);
+                Touches(TouchPhase.Moved, new Vector2(540 + 20 * i, 1500));
+            }
+            EngineHost.Run(1);
+            Assert.True((cam.position - start).magnitude > 1 && Math.Abs(cam.position.magnitude - 30) < 0.01);
+            for (int i = 0; i <= 10; i++)
+            {
+                Touches(i == 0 ? TouchPhase.Began : TouchPhase.Moved, new Vector2(400 - 10 * i, 1500), new Vector2(680 + 10 * i, 1500));
+            }
+            EngineHost.Run(1);
+            Assert.Equal(24, cam.position.magnitude, 2);
+            Play.Click("Gamemainlayer", "fixscenebt");
+            EngineHost.Run(1);
+            Assert.True((cam.position - start).magnitude < 0.01);
+        }
+
+        private static readonly string Teams = Board("12*5", "12*5", "12*5");
+
+        // A fresh install played once.
+        private static void New(string body)
+        {
+            Isolated.Run(Isolated.NewDataDir(), typeof(MineTests), body);
+        }
+
+        // Three open tiles in the top row and two below; the rest is locked.
+        private static string Board(string a, string b = "10*0", string c = "10*0")
+        {
+            return "0*0-" + a + "-" + b + "-0*0,0*0-" + c + "-10*0-0*0,0*0-10*0-10*0-0*0";
+        }
+
+        // Waits until a chest of the type stands in the mine, clickable (its timer bar shows).
+        private static GameObject Chest(int type)
+        {
+            for (int i = 0; i < 600; i++)
+            {
+                EngineHost.Run(1);
+                foreach (ChestBoxMono chest in GameObject.Find("CollectRoot/ground").GetComponentsInChildren<ChestBoxMono>())
+                {
+                    if (chest.name == "chest" + type + "(Clone)" && chest.transform.Find("finger/bar").gameObject.activeSelf)
+                    {
+                        return chest.gameObject;
+                    }
+                }
+            }
+            throw new Exception("no chest " + type);
+        }
+
+        // A one-finger tap on the 3D chest.
+        private static GameObject Tap(GameObject chest)
+        {
+            Vector2 point = EngineHost.ScreenPoint(chest);
+            Touches(TouchPhase.Began, point);
+            Touches(TouchPhase.Ended, point);
+            EngineHost.Run(0.5f);
+            return chest;
+        }
+
+        // Holds the fingers at these points for one frame.
+        private static void Touches(TouchPhase phase, params Vector2[] points)
+        {
+            EngineHost.SetTouches(points.Select(p => new Touch { position = p, phase = phase }).ToArray());
+            EngineHost.Step();
+        }
+
+        // Lets the cards be dealt, claims them and returns the gems the cards showed.
+        private static int Claim()
+        {
+            for (int i = 0; i < 20 && !(Play.Shown("GameboxLayer") && Play.Node("GameboxLayer", "getbt").activeSelf); i++)
+            {
+                EngineHost.Run(1);
+            }
+            int gems = Play.Form("GameboxLayer").GetComponentsInChildren<Transform>().Where(t => t.name == "gamebox_item_daimond(Clone)")
+                .Sum(t => int.Parse(t.Find("num").GetComponent<Text>().text));
+            Play.Click("GameboxLayer", "getbt");
+            EngineHost.Run(1);
+            return gems;
+        }
+
         // The tutorial is over; the board (id_3_0) holds the given miners.
-        private static void Seed(string board, int level = 1, int gems = 0)
+        private static void Seed(string board, int level = 1, int gems = 0, bool firstChestsOpened = false)
         {
             UserFileData data = UserFileData.GetInstance();
+            foreach (string key in new[] { "id_16", "id_17", "id_18" })
+            {
+                data.SetBoolForKey(key, firstChestsOpened);
+            }
             data.SetBoolForKey("id_1", true);
             data.SetIntForKey("id_14", 26);
             data.SetIntForKey("id_2_0", level);
@@ -125,7 +293,7 @@ namespace Tests
 
         private static string Output()
         {
-            return Play.Node("Gamemainlayer", "outputNum").GetComponent<UnityEngine.UI.Text>().text;
+            return Play.Node("Gamemainlayer", "outputNum").GetComponent<Text>().text;
         }
 
         private static string Coins()
