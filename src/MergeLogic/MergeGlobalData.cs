@@ -461,9 +461,9 @@ namespace MergeLogic
                     
             
                     string save2 = ((int)0).ToString();
-                    // Empty and NULL tiles store type 0. Every other tile's Item must carry a
-                    // MergeBaseItem component.
-                    if (state != MergeItemState.NO_ITEM && state != MergeItemState.NULL)
+                    // Locked, empty and NULL tiles store type 0. Every other tile's Item must carry
+                    // a MergeBaseItem component.
+                    if (state != MergeItemState.TILE_LOCK && state != MergeItemState.NO_ITEM && state != MergeItemState.NULL)
                     {
                         // An item caught mid-drag is stored as UPGRADE so it is not lost.
                         if(state == MergeItemState.DRAG)
