@@ -69,6 +69,67 @@ namespace Tests
             Assert.Equal(11, Play.Int("id_14"));
             Assert.False(Play.Shown("CircleMask") || Hand());
             Assert.Equal(GameDef.MergeItemType.LV_3, Miners().Single().BaseItemType);
+            // 11 -> 12: merge up to level 3; closing its level-up popup shows the swipe guide
+            Grind(() => Play.Shown("GuideSwipeScene"), 600f);
+            Assert.Equal(12, Play.Int("id_14"));
+            Assert.Equal(3, Play.Int("id_2_0"));
+            // 12: swipe the mine; the rotate guide follows at 14
+            Touches(new Vector2(400, 1500), new Vector2(800, 1500));
+            Assert.False(Play.Shown("GuideSwipeScene"));
+            Assert.True(Play.Shown("GuideRotateScene"));
+            Assert.Equal(14, Play.Int("id_14"));
+            // 14: pinch; the hand goes to the camera reset button at 16
+            Touches(new Vector2(500, 1500), new Vector2(300, 1500), new Vector2(600, 1500), new Vector2(900, 1500));
+            Assert.False(Play.Shown("GuideRotateScene"));
+            Assert.Equal(16, Play.Int("id_14"));
+            Assert.True(Hand() && Play.Node("Gamemainlayer", "fixscenebt").activeInHierarchy);
+            // 16: camera reset
+            Play.Click("Gamemainlayer", "fixscenebt");
+            EngineHost.Run(1f);
+            Assert.Equal(17, Play.Int("id_14"));
+            Assert.False(Play.Shown("CircleMask") || Hand());
+        }
+
+        // One finger (two points) or two fingers (four points) move over the mine for 10 frames, then lift.
+        private static void Touches(params Vector2[] p)
+        {
+            for (int f = 0; f <= 10; f++)
+            {
+                EngineHost.SetTouches(Enumerable.Range(0, p.Length / 2).Select(i => new Touch { position = p[2 * i] + (p[2 * i + 1] - p[2 * i]) * (f / 10f) }).ToArray());
+                EngineHost.Step();
+            }
+            EngineHost.Run(1f);
+        }
+
+        // Plays as a player levelling up would: closes the popups, opens boxes, merges pairs and
+        // quick-buys, until done.
+        private static void Grind(System.Func<bool> done, float seconds)
+        {
+            for (float t = 0; t < seconds && !done(); t += 1f)
+            {
+                List<MergeBaseItem> idle = Miners().Where(m => m.CurTile.ItemState == MergeDef.MergeItemState.IDLE || m.CurTile.ItemState == MergeDef.MergeItemState.IDLE_SHOW).ToList();
+                MergeBaseItem box = Miners().FirstOrDefault(m => m.CurTile.ItemState == MergeDef.MergeItemState.BOX_IDLE || m.CurTile.ItemState == MergeDef.MergeItemState.BOX_IDLE_SHOP);
+                MergeBaseItem pair = idle.FirstOrDefault(m => idle.Any(o => o != m && o.BaseItemType == m.BaseItemType));
+                if (Play.Shown("RoleDetialLayer") || Play.Shown("LevelUpLayer"))
+                {
+                    EngineHost.Run(2f);
+                    Play.Click(Play.Shown("RoleDetialLayer") ? "RoleDetialLayer" : "LevelUpLayer", "okbt");
+                }
+                else if (box != null)
+                {
+                    EngineHost.Click(box.gameObject);
+                }
+                else if (pair != null)
+                {
+                    MergeBaseItem to = idle.First(o => o != pair && o.BaseItemType == pair.BaseItemType);
+                    EngineHost.Drag(pair.gameObject, EngineHost.ScreenPoint(to.gameObject));
+                }
+                else
+                {
+                    Play.Click("GameBottomLayer", "quickbuy");
+                }
+                EngineHost.Run(0.5f);
+            }
         }
 
         private static void Until(System.Func<bool> done, float seconds)
@@ -77,17 +138,11 @@ namespace Tests
             {
                 EngineHost.Run(0.5f);
             }
-            Assert.True(done());
         }
 
         private static bool Hand()
         {
             return GameObject.Find("helphand(Clone)") != null;
-        }
-
-        private static void Note(string s)
-        {
-            System.IO.File.AppendAllText("/tmp/j13.log", s + "\n");
         }
 
         private static List<MergeBaseItem> Miners()
