@@ -88,6 +88,70 @@ namespace Tests
             EngineHost.Run(1f);
             Assert.Equal(17, Play.Int("id_14"));
             Assert.False(Play.Shown("CircleMask") || Hand());
+            // 17 -> 18: level 4; the hand points at the shop
+            Grind(() => Play.Int("id_14") == 18 && !Play.Shown("LevelUpLayer"), 900f);
+            EngineHost.Run(1f);
+            Assert.True(Play.Shown("CircleMask") && Hand() && Tip("guidetoshoptip"));
+            // 18: open the shop (19) and buy the LV_2 it points at (20)
+            Play.Click("GameBottomLayer", "shopbt");
+            EngineHost.Run(1f);
+            Assert.True(Play.Shown("ShopLayer") && Play.Shown("CircleMaskForShop") && Hand());
+            Assert.False(Play.Shown("CircleMask") || Tip("guidetoshoptip"));
+            EngineHost.Click(Play.Form("ShopLayer").FindTheChildNode("item_2").gameObject.FindTheChildNode("AddItem").gameObject);
+            EngineHost.Run(1f);
+            Assert.Equal(20, Play.Int("id_14"));
+            Assert.False(Play.Shown("CircleMaskForShop") || Hand());
+            Play.Click("ShopLayer", "closebt");
+            EngineHost.Run(2f);
+            Assert.False(Play.Shown("ShopLayer"));
+            Assert.Contains(Miners(), m => m.BaseItemType == GameDef.MergeItemType.LV_2 && m.CurTile.ItemState == MergeDef.MergeItemState.BOX_IDLE_SHOP);
+            // 20 -> 22: level 5; the hand points at the boost button
+            Grind(() => Play.Int("id_14") == 22 && !Play.Shown("LevelUpLayer"), 900f);
+            EngineHost.Run(1f);
+            Assert.True(Play.Shown("CircleMask") && Hand() && Tip("guideclickbounstip"));
+            // 22: press boost (23), then take the free boost it points at (24)
+            Play.Click("Gamemainlayer", "videobonus");
+            EngineHost.Run(2f);
+            Assert.True(Play.Shown("BoostLayer") && Play.Shown("CircleMaskForShop") && Hand() && Tip("guidefreebonustip"));
+            Assert.False(Play.Shown("CircleMask") || Tip("guideclickbounstip"));
+            Play.Click("BoostLayer", "getbt");
+            EngineHost.Run(2f);
+            Assert.Equal(24, Play.Int("id_14"));
+            Assert.False(Play.Shown("BoostLayer") || Play.Shown("CircleMaskForShop") || Hand() || Tip("guidefreebonustip"));
+            Assert.True(MergeGlobalData.GetInstance().VideoBonusResTime > 0);
+            // 24 -> 25: level 7 brings the first lake chest, level 8 the remove guide
+            Grind(() => Play.Int("id_2_0") == 7 && !Play.Shown("LevelUpLayer"), 900f);
+            EngineHost.Run(1f);
+            Assert.NotNull(CollectLogic.MergeLogicManager.m_Instance.mScene.chestBoxList[3]);
+            Assert.Equal(24, Play.Int("id_14"));
+            Grind(() => Play.Int("id_14") == 25 && !Play.Shown("LevelUpLayer"), 900f);
+            EngineHost.Run(1f);
+            Assert.Equal(8, Play.Int("id_2_0"));
+            Assert.True(Play.Shown("CircleMask") && Hand() && Tip("guideremovetip"));
+            Assert.True(Play.Node("GameBottomLayer", "removebt").activeInHierarchy);
+            // 25: drag the miner the hand points at onto the remove button; the confirm offers only Cancel
+            MergeBaseItem guided = Miners().Single(m => m.CurTile.MapIndex_x == MergeGlobalData.GetInstance().GuideMustDragX && m.CurTile.MapIndex_y == MergeGlobalData.GetInstance().GuideMustDragY);
+            EngineHost.Drag(guided.gameObject, EngineHost.ScreenPoint(Play.Node("GameBottomLayer", "removebt")));
+            EngineHost.Run(1f);
+            Assert.Equal(26, Play.Int("id_14"));
+            Assert.False(MergeGlobalData.GetInstance().IfNewPlayerGuide);
+            Assert.False(Play.Shown("CircleMask") || Tip("guideremovetip"));
+            Assert.True(Play.Shown("RemoveItemTipLayer") && Hand());
+            Play.Click("RemoveItemTipLayer", "okbt");
+            EngineHost.Run(1f);
+            Assert.True(Play.Shown("RemoveItemTipLayer"));
+            Play.Click("RemoveItemTipLayer", "cancelbt");
+            EngineHost.Run(1f);
+            Assert.False(Play.Shown("RemoveItemTipLayer") || Hand());
+            Assert.True(guided.gameObject.activeInHierarchy && guided.CurTile.Item == guided.gameObject);
+            // 26: the guide is over, the free boxes drop again
+            EngineHost.Run(30f);
+            Assert.Contains(Miners(), m => m.CurTile.ItemState == MergeDef.MergeItemState.BOX_IDLE);
+        }
+
+        private static bool Tip(string name)
+        {
+            return GameObject.Find(name + "(Clone)") != null;
         }
 
         // One finger (two points) or two fingers (four points) move over the mine for 10 frames, then lift.
