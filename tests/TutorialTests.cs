@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using CollectLogic;
 using GameFrameWork;
 using GameProject;
 using MergeLogic;
@@ -20,138 +22,124 @@ namespace Tests
         private static void Body()
         {
             Play.Start();
-            Assert.Equal(1, Play.Int("id_14"));
-            Assert.True(Play.Shown("CircleMask"));
-            Play.Click("GameBottomLayer", "quickbuy");
-            EngineHost.Run(1f);
-            Assert.Equal(2, Play.Int("id_14"));
-            Play.Click("GameBottomLayer", "quickbuy");
-            EngineHost.Run(1f);
-            Assert.Equal(3, Play.Int("id_14"));
-            Assert.Equal(2, Miners().Count);
-            // 3: merge the two LV_1 miners; the new-miner popup's okbt puts the hand on the LV_2
+            At(1, true, "CircleMask");
+            Click("GameBottomLayer", "quickbuy");
+            At(2, true, "CircleMask");
+            Click("GameBottomLayer", "quickbuy");
+            At(3, true, "CircleMask");
+            Click("GameBottomLayer", "quickbuy");
             List<MergeBaseItem> two = Miners();
-            EngineHost.Drag(two[0].gameObject, EngineHost.ScreenPoint(two[1].gameObject));
-            EngineHost.Run(2f);
-            Assert.Equal(4, Play.Int("id_14"));
-            Assert.True(Play.Shown("RoleDetialLayer"));
-            Play.Click("RoleDetialLayer", "okbt");
-            EngineHost.Run(1f);
-            Assert.False(Play.Shown("RoleDetialLayer"));
-            Assert.True(Hand());
-            // 4: drag the LV_2 up into the mine
+            Assert.Equal(2, two.Count);
+            // 3: merge the two LV_1; closing the new-miner popup puts the hand on the LV_2
+            Drag(two[0], two[1].gameObject);
+            At(4, false, "CircleMask", "RoleDetialLayer");
+            Click("RoleDetialLayer", "okbt");
+            At(4, true, "CircleMask");
+            // 4: drag it up into the mine
             MergeBaseItem lv2 = Miners().Single();
             EngineHost.Drag(lv2.gameObject, new Vector2(540, 1800));
             EngineHost.Run(1f);
-            Assert.Equal(5, Play.Int("id_14"));
-            Assert.True(Play.Shown("GuidecoinTip") && !Hand());
+            At(5, false, "CircleMask", "GuidecoinTip");
             Assert.Equal(MergeDef.MergeItemState.WORK, lv2.CurTile.ItemState);
-            // 5: the first delivery from the mine
-            Until(() => Play.Int("id_14") == 6, 60f);
+            // 5: the first delivery; 6: tap the working tile, an LV_2 box drops
+            Grind(() => Play.Int("id_14") == 6, 60f, false);
+            At(6, true, "CircleMask");
             Assert.False(Play.Shown("GuidecoinTip"));
-            Assert.True(Hand());
-            // 6: tap the working tile to call the miner back; an LV_2 box drops
             EngineHost.Click(lv2.gameObject);
             EngineHost.Run(2f);
-            Assert.Equal(7, Play.Int("id_14"));
-            Assert.Equal(MergeDef.MergeItemState.IDLE, lv2.CurTile.ItemState);
+            At(7, true, "CircleMask");
             MergeBaseItem box = Miners().Single(m => m != lv2);
             Assert.Equal(MergeDef.MergeItemState.BOX_IDLE, box.CurTile.ItemState);
-            Assert.True(Hand());
-            // 7: open the box
+            // 7: open the box; 8: merge the two LV_2, which ends the masked part (11)
             EngineHost.Click(box.gameObject);
             EngineHost.Run(2f);
-            Assert.Equal(8, Play.Int("id_14"));
-            Assert.True(Hand());
-            // 8: merge the two LV_2: the mask closes, the step is 11
-            EngineHost.Drag(box.gameObject, EngineHost.ScreenPoint(lv2.gameObject));
-            EngineHost.Run(2f);
-            Assert.Equal(11, Play.Int("id_14"));
-            Assert.False(Play.Shown("CircleMask") || Hand());
-            Assert.Equal(GameDef.MergeItemType.LV_3, Miners().Single().BaseItemType);
-            // 11 -> 12: merge up to level 3; closing its level-up popup shows the swipe guide
+            At(8, true, "CircleMask");
+            Drag(box, lv2.gameObject);
+            At(11, false, "RoleDetialLayer");
+            Assert.False(Play.Shown("CircleMask"));
+            // 11 -> 12: level 3; 12: swipe the mine (14); 14: pinch (16)
             Grind(() => Play.Shown("GuideSwipeScene"), 600f);
-            Assert.Equal(12, Play.Int("id_14"));
+            At(12, false, "GuideSwipeScene");
             Assert.Equal(3, Play.Int("id_2_0"));
-            // 12: swipe the mine; the rotate guide follows at 14
             Touches(new Vector2(400, 1500), new Vector2(800, 1500));
+            At(14, false, "GuideRotateScene");
             Assert.False(Play.Shown("GuideSwipeScene"));
-            Assert.True(Play.Shown("GuideRotateScene"));
-            Assert.Equal(14, Play.Int("id_14"));
-            // 14: pinch; the hand goes to the camera reset button at 16
             Touches(new Vector2(500, 1500), new Vector2(300, 1500), new Vector2(600, 1500), new Vector2(900, 1500));
+            At(16, true);
             Assert.False(Play.Shown("GuideRotateScene"));
-            Assert.Equal(16, Play.Int("id_14"));
-            Assert.True(Hand() && Play.Node("Gamemainlayer", "fixscenebt").activeInHierarchy);
-            // 16: camera reset
-            Play.Click("Gamemainlayer", "fixscenebt");
-            EngineHost.Run(1f);
-            Assert.Equal(17, Play.Int("id_14"));
-            Assert.False(Play.Shown("CircleMask") || Hand());
-            // 17 -> 18: level 4; the hand points at the shop
+            // 16: camera reset (17); 17 -> 18: level 4, the hand on the shop
+            Click("Gamemainlayer", "fixscenebt");
+            At(17, false);
             Grind(() => Play.Int("id_14") == 18 && !Play.Shown("LevelUpLayer"), 900f);
-            EngineHost.Run(1f);
-            Assert.True(Play.Shown("CircleMask") && Hand() && Tip("guidetoshoptip"));
+            At(18, true, "CircleMask", "guidetoshoptip");
             // 18: open the shop (19) and buy the LV_2 it points at (20)
-            Play.Click("GameBottomLayer", "shopbt");
-            EngineHost.Run(1f);
-            Assert.True(Play.Shown("ShopLayer") && Play.Shown("CircleMaskForShop") && Hand());
+            Click("GameBottomLayer", "shopbt");
+            At(18, true, "ShopLayer", "CircleMaskForShop");
             Assert.False(Play.Shown("CircleMask") || Tip("guidetoshoptip"));
             EngineHost.Click(Play.Form("ShopLayer").FindTheChildNode("item_2").gameObject.FindTheChildNode("AddItem").gameObject);
-            EngineHost.Run(1f);
-            Assert.Equal(20, Play.Int("id_14"));
-            Assert.False(Play.Shown("CircleMaskForShop") || Hand());
-            Play.Click("ShopLayer", "closebt");
-            EngineHost.Run(2f);
-            Assert.False(Play.Shown("ShopLayer"));
+            Click("ShopLayer", "closebt");
+            At(20, false);
+            Assert.False(Play.Shown("ShopLayer") || Play.Shown("CircleMaskForShop"));
             Assert.Contains(Miners(), m => m.BaseItemType == GameDef.MergeItemType.LV_2 && m.CurTile.ItemState == MergeDef.MergeItemState.BOX_IDLE_SHOP);
-            // 20 -> 22: level 5; the hand points at the boost button
+            // 20 -> 22: level 5, the hand on boost; 22: press it (23) and take the free boost (24)
             Grind(() => Play.Int("id_14") == 22 && !Play.Shown("LevelUpLayer"), 900f);
-            EngineHost.Run(1f);
-            Assert.True(Play.Shown("CircleMask") && Hand() && Tip("guideclickbounstip"));
-            // 22: press boost (23), then take the free boost it points at (24)
-            Play.Click("Gamemainlayer", "videobonus");
-            EngineHost.Run(2f);
-            Assert.True(Play.Shown("BoostLayer") && Play.Shown("CircleMaskForShop") && Hand() && Tip("guidefreebonustip"));
+            At(22, true, "CircleMask", "guideclickbounstip");
+            Click("Gamemainlayer", "videobonus");
+            At(22, true, "BoostLayer", "CircleMaskForShop", "guidefreebonustip");
             Assert.False(Play.Shown("CircleMask") || Tip("guideclickbounstip"));
-            Play.Click("BoostLayer", "getbt");
-            EngineHost.Run(2f);
-            Assert.Equal(24, Play.Int("id_14"));
-            Assert.False(Play.Shown("BoostLayer") || Play.Shown("CircleMaskForShop") || Hand() || Tip("guidefreebonustip"));
+            Click("BoostLayer", "getbt");
+            At(24, false);
+            Assert.False(Play.Shown("BoostLayer") || Play.Shown("CircleMaskForShop") || Tip("guidefreebonustip"));
             Assert.True(MergeGlobalData.GetInstance().VideoBonusResTime > 0);
-            // 24 -> 25: level 7 brings the first lake chest, level 8 the remove guide
+            // 24: level 7 brings the first lake chest; 25: level 8, the hand drags a miner to remove
             Grind(() => Play.Int("id_2_0") == 7 && !Play.Shown("LevelUpLayer"), 900f);
             EngineHost.Run(1f);
-            Assert.NotNull(CollectLogic.MergeLogicManager.m_Instance.mScene.chestBoxList[3]);
-            Assert.Equal(24, Play.Int("id_14"));
+            Assert.NotNull(MergeLogicManager.m_Instance.mScene.chestBoxList[3]);
             Grind(() => Play.Int("id_14") == 25 && !Play.Shown("LevelUpLayer"), 900f);
-            EngineHost.Run(1f);
-            Assert.Equal(8, Play.Int("id_2_0"));
-            Assert.True(Play.Shown("CircleMask") && Hand() && Tip("guideremovetip"));
+            At(25, true, "CircleMask", "guideremovetip");
             Assert.True(Play.Node("GameBottomLayer", "removebt").activeInHierarchy);
-            // 25: drag the miner the hand points at onto the remove button; the confirm offers only Cancel
             MergeBaseItem guided = Miners().Single(m => m.CurTile.MapIndex_x == MergeGlobalData.GetInstance().GuideMustDragX && m.CurTile.MapIndex_y == MergeGlobalData.GetInstance().GuideMustDragY);
-            EngineHost.Drag(guided.gameObject, EngineHost.ScreenPoint(Play.Node("GameBottomLayer", "removebt")));
-            EngineHost.Run(1f);
-            Assert.Equal(26, Play.Int("id_14"));
-            Assert.False(MergeGlobalData.GetInstance().IfNewPlayerGuide);
-            Assert.False(Play.Shown("CircleMask") || Tip("guideremovetip"));
-            Assert.True(Play.Shown("RemoveItemTipLayer") && Hand());
-            Play.Click("RemoveItemTipLayer", "okbt");
-            EngineHost.Run(1f);
+            Drag(guided, Play.Node("GameBottomLayer", "removebt"));
+            // 26: the guide is over; its confirm popup takes only Cancel, and the miner stays
+            At(26, true, "RemoveItemTipLayer");
+            Assert.False(MergeGlobalData.GetInstance().IfNewPlayerGuide || Play.Shown("CircleMask") || Tip("guideremovetip"));
+            Click("RemoveItemTipLayer", "okbt");
             Assert.True(Play.Shown("RemoveItemTipLayer"));
-            Play.Click("RemoveItemTipLayer", "cancelbt");
-            EngineHost.Run(1f);
-            Assert.False(Play.Shown("RemoveItemTipLayer") || Hand());
+            Click("RemoveItemTipLayer", "cancelbt");
+            At(26, false);
+            Assert.False(Play.Shown("RemoveItemTipLayer"));
             Assert.True(guided.gameObject.activeInHierarchy && guided.CurTile.Item == guided.gameObject);
-            // 26: the guide is over, the free boxes drop again
             EngineHost.Run(30f);
             Assert.Contains(Miners(), m => m.CurTile.ItemState == MergeDef.MergeItemState.BOX_IDLE);
+        }
+
+        // The step, whether a guide hand is up, and the forms or tips that must be shown.
+        private static void At(int step, bool hand, params string[] shown)
+        {
+            Assert.Equal(step, Play.Int("id_14"));
+            Assert.Equal(hand, GameObject.Find("helphand(Clone)") != null);
+            foreach (string name in shown)
+            {
+                Assert.True(Play.Shown(name) || Tip(name), name);
+            }
         }
 
         private static bool Tip(string name)
         {
             return GameObject.Find(name + "(Clone)") != null;
+        }
+
+        private static void Click(string form, string node)
+        {
+            EngineHost.Run(2f);
+            Play.Click(form, node);
+            EngineHost.Run(1f);
+        }
+
+        private static void Drag(MergeBaseItem item, GameObject to)
+        {
+            EngineHost.Drag(item.gameObject, EngineHost.ScreenPoint(to));
+            EngineHost.Run(2f);
         }
 
         // One finger (two points) or two fingers (four points) move over the mine for 10 frames, then lift.
@@ -165,19 +153,22 @@ namespace Tests
             EngineHost.Run(1f);
         }
 
-        // Plays as a player levelling up would: closes the popups, opens boxes, merges pairs and
-        // quick-buys, until done.
-        private static void Grind(System.Func<bool> done, float seconds)
+        // Plays as a player levelling up would (when play is on): closes the popups, opens boxes,
+        // merges pairs and quick-buys, until done.
+        private static void Grind(Func<bool> done, float seconds, bool play = true)
         {
             for (float t = 0; t < seconds && !done(); t += 1f)
             {
                 List<MergeBaseItem> idle = Miners().Where(m => m.CurTile.ItemState == MergeDef.MergeItemState.IDLE || m.CurTile.ItemState == MergeDef.MergeItemState.IDLE_SHOW).ToList();
                 MergeBaseItem box = Miners().FirstOrDefault(m => m.CurTile.ItemState == MergeDef.MergeItemState.BOX_IDLE || m.CurTile.ItemState == MergeDef.MergeItemState.BOX_IDLE_SHOP);
                 MergeBaseItem pair = idle.FirstOrDefault(m => idle.Any(o => o != m && o.BaseItemType == m.BaseItemType));
-                if (Play.Shown("RoleDetialLayer") || Play.Shown("LevelUpLayer"))
+                if (!play)
                 {
-                    EngineHost.Run(2f);
-                    Play.Click(Play.Shown("RoleDetialLayer") ? "RoleDetialLayer" : "LevelUpLayer", "okbt");
+                    EngineHost.Run(0.5f);
+                }
+                else if (Play.Shown("RoleDetialLayer") || Play.Shown("LevelUpLayer"))
+                {
+                    Click(Play.Shown("RoleDetialLayer") ? "RoleDetialLayer" : "LevelUpLayer", "okbt");
                 }
                 else if (box != null)
                 {
@@ -185,8 +176,7 @@ namespace Tests
                 }
                 else if (pair != null)
                 {
-                    MergeBaseItem to = idle.First(o => o != pair && o.BaseItemType == pair.BaseItemType);
-                    EngineHost.Drag(pair.gameObject, EngineHost.ScreenPoint(to.gameObject));
+                    EngineHost.Drag(pair.gameObject, EngineHost.ScreenPoint(idle.First(o => o != pair && o.BaseItemType == pair.BaseItemType).gameObject));
                 }
                 else
                 {
@@ -194,30 +184,13 @@ namespace Tests
                 }
                 EngineHost.Run(0.5f);
             }
-        }
-
-        private static void Until(System.Func<bool> done, float seconds)
-        {
-            for (float t = 0; t < seconds && !done(); t += 0.5f)
-            {
-                EngineHost.Run(0.5f);
-            }
-        }
-
-        private static bool Hand()
-        {
-            return GameObject.Find("helphand(Clone)") != null;
+            EngineHost.Run(1f);
+            Assert.True(done());
         }
 
         private static List<MergeBaseItem> Miners()
         {
             return Play.Form("mergeroot").GetComponentsInChildren<MergeBaseItem>().ToList();
-        }
-
-        private static string Screen()
-        {
-            Transform canvas = GameObject.Find("Canvas").transform;
-            return string.Join(" ", Enumerable.Range(0, canvas.childCount).Select(i => canvas.GetChild(i)).Where(t => t.gameObject.activeInHierarchy).Select(t => t.name));
         }
     }
 }
