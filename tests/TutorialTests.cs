@@ -16,7 +16,19 @@ namespace Tests
         [Fact]
         public void NewPlayerPlaysTheTutorialStepByStep()
         {
-            Isolated.Run(Isolated.NewDataDir(), typeof(TutorialTests), nameof(Body));
+            string dir = Isolated.NewDataDir();
+            Isolated.Run(dir, typeof(TutorialTests), nameof(Body));
+            Isolated.Run(dir, typeof(TutorialTests), nameof(Restart));
+        }
+
+        // The next start has no guide and every button it hid.
+        private static void Restart()
+        {
+            Play.Start();
+            Assert.Equal(26, Play.Int("id_14"));
+            Assert.False(MergeGlobalData.GetInstance().IfNewPlayerGuide || Play.Shown("CircleMask"));
+            Assert.True(new[] { "shopbt", "storebt", "removebt" }.All(b => Play.Node("GameBottomLayer", b).activeInHierarchy));
+            Assert.True(new[] { "setbt", "fixscenebt", "videobonus" }.All(b => Play.Node("Gamemainlayer", b).activeInHierarchy));
         }
 
         private static void Body()
