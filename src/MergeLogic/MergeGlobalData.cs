@@ -461,8 +461,8 @@ namespace MergeLogic
                     
             
                     string save2 = ((int)0).ToString();
-                    // Empty and NULL tiles store type 0. Every other tile's Item must carry a
-                    // MergeBaseItem component.
+                    // Empty, locked and NULL tiles store type 0. Every other tile's Item must
+                    // carry a MergeBaseItem component.
                     if (state != MergeItemState.NO_ITEM && state != MergeItemState.NULL && state != MergeItemState.TILE_LOCK)
                     {
                         // An item caught mid-drag is stored as UPGRADE so it is not lost.
