@@ -197,8 +197,7 @@ namespace UnityEngine
         {
             RectTransform rt = World.MakeRect(gameObject);
             if (rt._parent != null) return;
-            // The root canvas's origin is the screen's bottom-left corner: views give screen points.
-            rt.lp = Vector3.zero;
+            rt.lp = new Vector3(Screen.width / 2, Screen.height / 2, 0);
             rt.lr = Quaternion.identity;
             rt.ls = Vector3.one;
             rt.sizeDelta = new Vector2(Screen.width, Screen.height);
