@@ -34,6 +34,7 @@ namespace Tests
         private static void Body()
         {
             Play.Start();
+            // 1, 2: quick-buy twice; a third is refused at step 3
             At(1, true, "CircleMask");
             Click("GameBottomLayer", "quickbuy");
             At(2, true, "CircleMask");
