@@ -42,9 +42,20 @@ namespace Tests
 
         private static void BuyStarterPack()
         {
-            Start(3600);
+            UserFileData.GetInstance().SetIntForKey("id_2_0", 9);
+            UserFileData.GetInstance().SetFloatForKey("id_4_0", 129f);
+            UserFileData.GetInstance().SetStringForKey("id_3_0", "11*1-11*1-10*0-10*0,10*0-10*0-10*0-10*0,10*0-10*0-0*0-0*0");
+            Start();
+            MergeBaseItem[] miners = Play.Form("mergeroot").GetComponentsInChildren<MergeBaseItem>();
+            EngineHost.Drag(miners[0].gameObject, EngineHost.ScreenPoint(miners[1].gameObject));
+            EngineHost.Run(1);
+            Play.Click("LevelUpLayer", "okbt");
+            EngineHost.Run(1);
+            Assert.True(Play.Shown("StarterPackLayer"));
+            Assert.Equal(1, Play.Int("id_21"));
+            Play.Click("StarterPackLayer", "nobt");
             Play.Click("Gamemainlayer", "pack1bt");
-            Assert.StartsWith("22:", Text(Play.Form("StarterPackLayer"), "timeStr"));
+            Assert.StartsWith("23:59:", Text(Play.Form("StarterPackLayer"), "timeStr"));
             Play.Click("StarterPackLayer", "yesbt");
             EngineHost.Run(1);
             Assert.Equal(1, Play.Int("id_21"));
