@@ -268,8 +268,7 @@ namespace Tests
             {
                 data.SetBoolForKey(key, firstChestsOpened);
             }
-            data.SetBoolForKey("id_1", true);
-            data.SetIntForKey("id_14", 26);
+            Play.PastTutorial();
             data.SetIntForKey("id_2_0", level);
             data.SetIntForKey("id_10", gems);
             data.SetStringForKey("id_3_0", board);
@@ -293,7 +292,7 @@ namespace Tests
 
         private static string Output()
         {
-            return Play.Node("Gamemainlayer", "outputNum").GetComponent<Text>().text;
+            return Play.Text("Gamemainlayer", "outputNum");
         }
 
         private static string Coins()

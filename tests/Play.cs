@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using GameFrameWork;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Tests
 {
@@ -38,6 +39,18 @@ namespace Tests
         public static void Click(string form, string name)
         {
             EngineHost.Click(Node(form, name));
+        }
+
+        public static string Text(string form, string node)
+        {
+            return Node(form, node).GetComponent<Text>().text;
+        }
+
+        // A save whose first-start install is done and whose tutorial is over (step 26).
+        public static void PastTutorial()
+        {
+            UserFileData.GetInstance().SetBoolForKey("id_1", true);
+            UserFileData.GetInstance().SetIntForKey("id_14", 26);
         }
 
         public static int Int(string key)

@@ -216,8 +216,7 @@ namespace Tests
         private static void Start(int offerAge = -1)
         {
             UserFileData data = UserFileData.GetInstance();
-            data.SetBoolForKey("id_1", true);
-            data.SetIntForKey("id_14", 26);
+            Play.PastTutorial();
             data.SetBoolForKey("id_11", true);
             data.SetBoolForKey("id_33", true);
             if (offerAge >= 0)
