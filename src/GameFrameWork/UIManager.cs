@@ -7,8 +7,8 @@ namespace GameFrameWork
     /// <summary>
     /// Sits on the one UI root, a GameObject "Canvas" (RectTransform + Canvas, DontDestroyOnLoad).
     /// Each form is instantiated under it once, with its origin at the screen's bottom-left corner
-    /// (the root canvas sits at the screen's centre), named exactly the form name, and cached until
-    /// CloseUIFormsAndClearCatch.
+    /// (the root canvas sits at the screen's centre) plus the prefab's own local position, named
+    /// exactly the form name, and cached until CloseUIFormsAndClearCatch.
     /// </summary>
     public class UIManager : MonoBehaviour
     {
@@ -53,7 +53,7 @@ namespace GameFrameWork
             GameObject prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>(abName, uiFormName, false, true);
             form = Instantiate(prefab);
             form.transform.SetParent(transform, false);
-            form.transform.localPosition = new Vector3(-Screen.width / 2, -Screen.height / 2, 0);
+            form.transform.localPosition += new Vector3(-Screen.width / 2, -Screen.height / 2, 0);
             form.name = uiFormName;
             _allUIForms[uiFormName] = form;
             return form;

@@ -23,11 +23,13 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] t) { World.nextTouches = t; }
         public static void SetAxis(string name, float v) { World.nextAxes[name] = v; }
 
+        // A tap on the object's screen point: a UI object gets it only if it lies on top there, as under a finger.
         public static void Click(GameObject go)
         {
             Vector2 p = ScreenPoint(go);
-            PointerInput.Down(go, p);
-            PointerInput.Up(go, p);
+            GameObject over = go.transform is RectTransform ? PointerInput.HitTest(p) : go;
+            PointerInput.Down(over, p);
+            PointerInput.Up(over, p);
             World.Step();
         }
 
