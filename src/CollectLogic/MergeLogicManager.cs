@@ -49,6 +49,7 @@ namespace CollectLogic
             GameFrameWork.Messenger.AddListener("MSG_BONUS_UNLOCK_TYPE_2", OnBonusUpForBonus2);
             GameFrameWork.Messenger.AddListener("MSG_BONUS_UNLOCK_TYPE_3", OnBonusUpForBonus3);
             GameFrameWork.Messenger.AddListener("MSG_BONUS_UNLOCK_TYPE_4", OnBonusUpForBonus4);
+            GameFrameWork.Messenger.AddListener("MSG_BONUS_UNLOCK_TYPE_8", OnBonusUpForBonus8);
             //完成箱子开包或取消开箱
             GameFrameWork.Messenger.AddListener<int>("MSG_HIDE_GAME_CHEST", OnFinishOpenChest);
             GameFrameWork.Messenger.AddListener<int>("MSG_CANCEL_GAME_CHEST", OnOpenChestFailed);
@@ -186,6 +187,12 @@ namespace CollectLogic
         {
             float val = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_4) / 100f;
             SceneConfig.SubBuff_Bonus_4_ForTransports = val;
+        }
+
+        void OnBonusUpForBonus8()
+        {
+            float val = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_8) / 100f;
+            SceneConfig.SubBuff_Bonus_8_ForTreasure = val;
         }
 
         void OnFinishOpenChest(int pos)
