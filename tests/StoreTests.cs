@@ -156,6 +156,16 @@ namespace Tests
             Assert.True(Play.Node("MinerListLayer", "item_3").FindTheChildNode("cur1").gameObject.activeSelf);
             Assert.Equal("???", Text(Play.Node("MinerListLayer", "item_4"), "name"));
             Assert.False(Play.Node("MinerListLayer", "item_4").FindTheChildNode("cur1").gameObject.activeSelf);
+            // three swipes up, each from a card near the list's bottom, reach the last card
+            foreach (string card in new[] { "item_5", "item_8", "item_12" })
+            {
+                GameObject from = Play.Node("MinerListLayer", card);
+                EngineHost.Drag(from, EngineHost.ScreenPoint(from) + new Vector2(0, 1300));
+            }
+            GameObject last = Play.Node("MinerListLayer", "item_16");
+            Assert.True(last.activeInHierarchy);
+            Assert.InRange(EngineHost.ScreenPoint(last).y, 40f, 1710f);
+            Assert.Equal("???", Text(last, "name"));
             Play.Click("MinerListLayer", "closebt");
             Assert.False(Play.Shown("MinerListLayer"));
             Done();

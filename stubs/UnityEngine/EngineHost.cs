@@ -45,10 +45,11 @@ namespace UnityEngine
             World.Step();
         }
 
+        // A finger put on the object's screen point (as for Click) and moved to the given point over the frames.
         public static void Drag(GameObject go, Vector2 toScreen, int frames = 10)
         {
             Vector2 from = ScreenPoint(go);
-            PointerInput.Down(go, from);
+            PointerInput.Down(go.transform is RectTransform ? PointerInput.HitTest(from) : go, from);
             World.Step();
             for (int i = 1; i <= frames; i++)
             {

@@ -62,14 +62,70 @@ namespace UnityEngine.UI
         public int fontSize = 14;
     }
 
-    public class ScrollRect : MonoBehaviour
+    // The view is this object's own rect. A drag moves the content with the finger along the enabled axes, clamped
+    // so that no edge of the view is left open (no elasticity or inertia), and raises onValueChanged with the
+    // normalized position (x from 0 at the left end to 1 at the right, y from 1 at the top to 0 at the bottom).
+    public class ScrollRect : MonoBehaviour, EventSystems.IBeginDragHandler, EventSystems.IDragHandler, EventSystems.IEndDragHandler
     {
         public class ScrollRectEvent : Events.UnityEvent<Vector2> { }
 
+        public RectTransform content;
         public bool horizontal = true, vertical = true;
         ScrollRectEvent _onValueChanged = new ScrollRectEvent();
         public ScrollRectEvent onValueChanged { get { return _onValueChanged; } }
+        Vector2 _pointerStart, _contentStart;
 
         internal override void OnAdded() { World.MakeRect(gameObject); }
+
+        public virtual void OnBeginDrag(EventSystems.PointerEventData eventData)
+        {
+            _pointerStart = Local(eventData.position);
+            _contentStart = content.anchoredPosition;
+        }
+
+        public virtual void OnDrag(EventSystems.PointerEventData eventData)
+        {
+            Vector2 d = _contentStart + Local(eventData.position) - _pointerStart - content.anchoredPosition;
+            Vector2 vMin, vMax, cMin, cMax;
+            Bounds(out vMin, out vMax, out cMin, out cMax);
+            d.x = horizontal ? Clamp(d.x, vMin.x, vMax.x, cMin.x, cMax.x) : 0;
+            d.y = vertical ? Clamp(d.y, vMin.y, vMax.y, cMin.y, cMax.y) : 0;
+            if (d == Vector2.zero) return;
+            content.anchoredPosition += d;
+            Bounds(out vMin, out vMax, out cMin, out cMax);
+            onValueChanged.Invoke(new Vector2(Normalized(vMin.x, vMax.x, cMin.x, cMax.x), Normalized(vMin.y, vMax.y, cMin.y, cMax.y)));
+        }
+
+        public virtual void OnEndDrag(EventSystems.PointerEventData eventData) { }
+
+        Vector2 Local(Vector2 screen)
+        {
+            return transform.InverseTransformPoint(new Vector3(screen.x, screen.y, transform.position.z));
+        }
+
+        // The view's and the content's rects, in the view's local space.
+        void Bounds(out Vector2 vMin, out Vector2 vMax, out Vector2 cMin, out Vector2 cMax)
+        {
+            RectTransform view = (RectTransform)transform;
+            vMin = Vector2.zero - Vector2.Scale(view.pivot, view.sizeDelta);
+            vMax = vMin + view.sizeDelta;
+            Vector2 min = Vector2.zero - Vector2.Scale(content.pivot, content.sizeDelta);
+            cMin = transform.InverseTransformPoint(content.TransformPoint(min));
+            cMax = transform.InverseTransformPoint(content.TransformPoint(min + content.sizeDelta));
+        }
+
+        // A content no larger than the view stays; a larger one moves by d only as far as it still covers the view.
+        static float Clamp(float d, float vMin, float vMax, float cMin, float cMax)
+        {
+            if (cMax - cMin <= vMax - vMin) return 0;
+            return System.Math.Min(System.Math.Max(d, vMax - cMax), vMin - cMin);
+        }
+
+        static float Normalized(float vMin, float vMax, float cMin, float cMax)
+        {
+            float over = (cMax - cMin) - (vMax - vMin);
+            if (over <= 0) return vMin > cMin ? 1 : 0;
+            return (vMin - cMin) / over;
+        }
     }
 }
