@@ -370,7 +370,7 @@ public class MySdkTool : MonoBehaviour
                 temp_price = MergeDef.GetInstance().IapPurchaseDefPrice[iapItemID];
             }
 
-    		int tempPrice_int = (int)(temp_price * 100);
+    		int tempPrice_int = (int)Math.Round(temp_price * 100);
 			temp_price = tempPrice_int / 100f;
 
             Json.JsonObject tAGJsonObj = new Json.JsonObject();

@@ -94,7 +94,7 @@ public class StarterPackLayer : BaseUIForm {
 			Messenger.Broadcast<Vector3,int> ("MSG_GETMUCH_DIAMOND_ANIM_MAIN", UnityHelper.FindTheChildNode (this.gameObject, "diamondAnim").position, getDiamond);
 
 			Messenger.Broadcast ("MSG_HIDE_STARTER_PACK");
-			// This path removes the form without resuming scene control.
+			Single<SceneProcessManager>.m_Instance.ResumeSceneCtrl ();
 			RemoveUIForm ();
 		}
 

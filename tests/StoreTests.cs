@@ -66,6 +66,18 @@ namespace Tests
             Assert.Equal(1900, Play.Int("id_10"));
             Assert.Equal(2, Play.Int("id_21"));
             Assert.False(Play.Node("Gamemainlayer", "pack1bt").activeSelf);
+            Assert.Contains("\"Purchase\":4.99,", Play.Log.ToString());
+            // scene control is back: a finger moved across the mine turns its camera
+            Transform cam = GameObject.Find("CollectRoot/3DCamera").transform;
+            Vector3 start = cam.position;
+            for (int i = 0; i <= 10; i++)
+            {
+                EngineHost.SetAxis("Mouse X", 2);
+                EngineHost.SetTouches(new Touch { position = new Vector2(540 + 20 * i, 1500), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
+                EngineHost.Step();
+            }
+            EngineHost.Run(1);
+            Assert.True((cam.position - start).magnitude > 1);
             Done();
         }
 
