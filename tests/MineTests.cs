@@ -118,6 +118,8 @@ namespace Tests
             Assert.False(wooden.activeInHierarchy || Play.Shown("GameboxLayer"));
             int gems = Play.Int("id_10") - 10;
             Tap(Chest(3));
+            Assert.Equal("10", Play.Text("AskChestOpenLayer", "num"));
+            Assert.True(Play.Node("AskChestOpenLayer", "droot").activeInHierarchy);
             Play.Click("AskChestOpenLayer", "okbt");
             Assert.Equal(gems, Play.Int("id_10"));
             gems += Claim();

@@ -6,6 +6,7 @@ using GameFrameWork;
 using GameProject;
 using MergeLogic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -97,8 +98,10 @@ namespace Tests
             // 20 -> 22: level 5, the hand on boost; 22: press it (23) and take the free boost (24)
             Grind(() => Play.Int("id_14") == 22 && !Play.Shown("LevelUpLayer"), 900f);
             At(22, true, "CircleMask", "guideclickbounstip");
+            Assert.Equal("Tap the Boost button", TipText("guideclickbounstip"));
             Click("Gamemainlayer", "videobonus");
             At(22, true, "BoostLayer", "CircleMaskForShop", "guidefreebonustip");
+            Assert.Equal("Take your first boost for free!", TipText("guidefreebonustip"));
             Assert.False(Play.Shown("CircleMask") || Tip("guideclickbounstip"));
             Click("BoostLayer", "getbt");
             At(24, false);
@@ -140,6 +143,11 @@ namespace Tests
         private static bool Tip(string name)
         {
             return GameObject.Find(name + "(Clone)") != null;
+        }
+
+        private static string TipText(string name)
+        {
+            return GameObject.Find(name + "(Clone)").FindTheChildNode("tip_str_1").GetComponent<Text>().text;
         }
 
         private static void Click(string form, string node)
