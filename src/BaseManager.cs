@@ -1,5 +1,6 @@
-// Stands in for the in-house framework's manager base class (missing from the project).
-
+/// <summary>
+/// The base of the game's managers: one shared instance each, through Single.
+/// </summary>
 public class BaseManager<T> : Single<T> where T : class, new()
 {
     protected bool m_IsInit;

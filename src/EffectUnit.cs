@@ -1,6 +1,8 @@
-// Stands in for the project's effect marker component (missing from the project).
 using UnityEngine;
 
+/// <summary>
+/// Marks the root of a particle effect object.
+/// </summary>
 public class EffectUnit : MonoBehaviour
 {
 }

@@ -1,4 +1,3 @@
-// Stands in for the project's helper and extension methods (missing from the project).
 using System;
 using UnityEngine;
 

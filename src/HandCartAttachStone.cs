@@ -1,4 +1,3 @@
-// Stands in for the project's carried-stone component (missing from the project).
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-// Stands in for the project's event base class (missing from the project).
 /// <summary>
 /// An event ticked by NormalEventContainer; Run returns true when the event is finished.
 /// </summary>

@@ -1,4 +1,3 @@
-// Stands in for the project's event list (missing from the project).
 using System.Collections.Generic;
 
 /// <summary>

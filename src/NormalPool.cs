@@ -1,6 +1,8 @@
-// Stands in for the project's object pool (missing from the project).
 using System.Collections.Generic;
 
+/// <summary>
+/// A plain stack of spare objects: Get returns one, or null when none is left.
+/// </summary>
 public class NormalPool<T> where T : class
 {
     Stack<T> mStack = new Stack<T>();

@@ -1,5 +1,3 @@
-// Stands in for the in-house framework's lazy singleton holder (missing from the project).
-
 /// <summary>
 /// One lazily created instance per T, shared by Single&lt;T&gt; and BaseManager&lt;T&gt;.
 /// </summary>

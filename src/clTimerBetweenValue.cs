@@ -1,4 +1,3 @@
-// Stands in for the project's timed lerp helper (missing from the project).
 using UnityEngine;
 
 /// <summary>

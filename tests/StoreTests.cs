@@ -213,8 +213,10 @@ namespace Tests
             Start();
             Key(KeyCode.S);
             Assert.Equal(1, GameObject.Find("chest3").transform.childCount);
+            WorkerManager workers = WorkerManager.m_Instance;
+            Assert.False(workers.mWorkMap[16].mIsWorking || workers.mWorkPool.ContainsKey(15));
             Key(KeyCode.N);
-            Assert.True(WorkerManager.m_Instance.mWorkMap.ContainsKey(16));
+            Assert.True(workers.mWorkMap[16].mIsWorking && workers.mWorkPool.ContainsKey(15));
             Assert.Equal(0f, ABAudioManagerDepend.m_Instance.mSoundValue);
             Key(KeyCode.M);
             Assert.Equal(1f, ABAudioManagerDepend.m_Instance.mSoundValue);

@@ -1,4 +1,3 @@
-// Stands in for the project's path leg kinds (missing from the project).
 namespace CollectLogic
 {
     /// <summary>

@@ -1,4 +1,3 @@
-// Stands in for the in-house UI framework's form base class (missing from the project).
 using UnityEngine;
 
 namespace GameFrameWork

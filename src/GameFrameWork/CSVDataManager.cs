@@ -1,4 +1,3 @@
-// Stands in for the in-house framework's config table loader (missing from the project).
 using UnityEngine;
 
 namespace GameFrameWork

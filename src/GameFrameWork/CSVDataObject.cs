@@ -1,4 +1,3 @@
-// Stands in for the in-house framework's config table row (missing from the project).
 using System.Collections.Generic;
 using System.Globalization;
 

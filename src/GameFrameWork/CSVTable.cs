@@ -1,4 +1,3 @@
-// Stands in for the in-house framework's config table (missing from the project).
 using System.Collections.Generic;
 
 namespace GameFrameWork

@@ -1,4 +1,3 @@
-// Stands in for the in-house framework's click listener (missing from the project).
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,4 +1,3 @@
-// Stands in for the in-house framework's text lookup (missing from the project).
 using System.Collections.Generic;
 using UnityEngine;
 

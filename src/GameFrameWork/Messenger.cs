@@ -1,4 +1,3 @@
-// Stands in for the in-house framework's global message bus (missing from the project).
 using System;
 using System.Collections.Generic;
 

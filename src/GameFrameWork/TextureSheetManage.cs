@@ -1,4 +1,3 @@
-// Stands in for the in-house framework's sprite sheet lookup (missing from the project).
 using System.Collections.Generic;
 using UnityEngine;
 

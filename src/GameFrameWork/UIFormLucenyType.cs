@@ -1,7 +1,8 @@
-// Stands in for the in-house UI framework's mask type (missing from the project).
-
 namespace GameFrameWork
 {
+    /// <summary>
+    /// The mask type a form names in its UIType.
+    /// </summary>
     public enum UIFormLucenyType
     {
         Pentrate

@@ -1,7 +1,8 @@
-// Stands in for the in-house UI framework's show mode (missing from the project).
-
 namespace GameFrameWork
 {
+    /// <summary>
+    /// The show mode a form names in its UIType.
+    /// </summary>
     public enum UIFormShowMode
     {
         Normal,

@@ -1,7 +1,8 @@
-// Stands in for the in-house UI framework's form kind (missing from the project).
-
 namespace GameFrameWork
 {
+    /// <summary>
+    /// The kind a form names in its UIType: a normal screen or a popup.
+    /// </summary>
     public enum UIFormType
     {
         Normal,

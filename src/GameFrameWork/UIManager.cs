@@ -1,4 +1,3 @@
-// Stands in for the in-house UI framework's form manager (missing from the project).
 using System.Collections.Generic;
 using UnityEngine;
 

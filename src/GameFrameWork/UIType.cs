@@ -1,7 +1,8 @@
-// Stands in for the in-house UI framework's form settings (missing from the project).
-
 namespace GameFrameWork
 {
+    /// <summary>
+    /// A form's settings, set in its Awake: kind, show mode, mask type, and whether UIManager sends it the back key.
+    /// </summary>
     public class UIType
     {
         public UIFormType UIForms_Type = UIFormType.Normal;

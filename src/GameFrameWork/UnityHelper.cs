@@ -1,4 +1,3 @@
-// Stands in for the in-house framework's child lookup helper (missing from the project).
 using UnityEngine;
 
 namespace GameFrameWork

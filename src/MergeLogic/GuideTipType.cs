@@ -1,4 +1,3 @@
-// Stands in for the project's guide tip kinds (missing from the project).
 namespace MergeLogic
 {
     /// <summary>

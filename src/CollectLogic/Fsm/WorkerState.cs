@@ -1,4 +1,3 @@
-// Stands in for the project's worker state ids (missing from the project).
 namespace CollectLogic.Fsm
 {
     /// <summary>
