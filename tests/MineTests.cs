@@ -181,17 +181,17 @@ namespace Tests
             Play.Start();
             Transform cam = GameObject.Find("CollectRoot/3DCamera").transform;
             Vector3 start = cam.position;
-            Touches(TouchPhase.Began, new Vector2(540, 1500));
+            Play.Touches(TouchPhase.Began, new Vector2(540, 1500));
             for (int i = 1; i <= 10; i++)
             {
                 EngineHost.SetAxis("Mouse X", 2);
-                Touches(TouchPhase.Moved, new Vector2(540 + 20 * i, 1500));
+                Play.Touches(TouchPhase.Moved, new Vector2(540 + 20 * i, 1500));
             }
             EngineHost.Run(1);
             Assert.True((cam.position - start).magnitude > 1 && Math.Abs(cam.position.magnitude - 30) < 0.01);
             for (int i = 0; i <= 10; i++)
             {
-                Touches(i == 0 ? TouchPhase.Began : TouchPhase.Moved, new Vector2(400 - 10 * i, 1500), new Vector2(680 + 10 * i, 1500));
+                Play.Touches(i == 0 ? TouchPhase.Began : TouchPhase.Moved, new Vector2(400 - 10 * i, 1500), new Vector2(680 + 10 * i, 1500));
             }
             EngineHost.Run(1);
             Assert.Equal(24, cam.position.magnitude, 2);
@@ -235,17 +235,10 @@ namespace Tests
         private static GameObject Tap(GameObject chest)
         {
             Vector2 point = EngineHost.ScreenPoint(chest);
-            Touches(TouchPhase.Began, point);
-            Touches(TouchPhase.Ended, point);
+            Play.Touches(TouchPhase.Began, point);
+            Play.Touches(TouchPhase.Ended, point);
             EngineHost.Run(0.5f);
             return chest;
-        }
-
-        // Holds the fingers at these points for one frame.
-        private static void Touches(TouchPhase phase, params Vector2[] points)
-        {
-            EngineHost.SetTouches(points.Select(p => new Touch { position = p, phase = phase }).ToArray());
-            EngineHost.Step();
         }
 
         // Lets the cards be dealt, claims them and returns the gems the cards showed.

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using GameFrameWork;
 using UnityEngine;
 using UnityEngine.UI;
@@ -51,6 +52,13 @@ namespace Tests
         {
             UserFileData.GetInstance().SetBoolForKey("id_1", true);
             UserFileData.GetInstance().SetIntForKey("id_14", 26);
+        }
+
+        // Holds the fingers at these points for one frame.
+        public static void Touches(TouchPhase phase, params Vector2[] points)
+        {
+            EngineHost.SetTouches(points.Select(p => new Touch { position = p, phase = phase }).ToArray());
+            EngineHost.Step();
         }
 
         public static int Int(string key)

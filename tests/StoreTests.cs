@@ -73,8 +73,7 @@ namespace Tests
             for (int i = 0; i <= 10; i++)
             {
                 EngineHost.SetAxis("Mouse X", 2);
-                EngineHost.SetTouches(new Touch { position = new Vector2(540 + 20 * i, 1500), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
-                EngineHost.Step();
+                Play.Touches(i == 0 ? TouchPhase.Began : TouchPhase.Moved, new Vector2(540 + 20 * i, 1500));
             }
             EngineHost.Run(1);
             Assert.True((cam.position - start).magnitude > 1);

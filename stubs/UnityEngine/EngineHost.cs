@@ -23,11 +23,11 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] t) { World.nextTouches = t; }
         public static void SetAxis(string name, float v) { World.nextAxes[name] = v; }
 
-        // A tap on the object's screen point: a UI object gets it only if it lies on top there, as under a finger.
+        // A tap on the object's screen point (see Under).
         public static void Click(GameObject go)
         {
             Vector2 p = ScreenPoint(go);
-            GameObject over = go.transform is RectTransform ? PointerInput.HitTest(p) : go;
+            GameObject over = Under(go, p);
             PointerInput.Down(over, p);
             PointerInput.Up(over, p);
             World.Step();
@@ -49,7 +49,7 @@ namespace UnityEngine
         public static void Drag(GameObject go, Vector2 toScreen, int frames = 10)
         {
             Vector2 from = ScreenPoint(go);
-            PointerInput.Down(go.transform is RectTransform ? PointerInput.HitTest(from) : go, from);
+            PointerInput.Down(Under(go, from), from);
             World.Step();
             for (int i = 1; i <= frames; i++)
             {
@@ -59,6 +59,12 @@ namespace UnityEngine
             }
             PointerInput.Up(PointerInput.HitTest(toScreen), toScreen);
             World.Step();
+        }
+
+        // What a finger on the object's screen point touches: for a UI object, whatever lies on top there.
+        static GameObject Under(GameObject go, Vector2 p)
+        {
+            return go.transform is RectTransform ? PointerInput.HitTest(p) : go;
         }
 
         public static Vector2 ScreenPoint(GameObject go)
