@@ -214,10 +214,11 @@ namespace Tests
             return "0*0-" + a + "-" + b + "-0*0,0*0-" + c + "-10*0-0*0,0*0-10*0-10*0-0*0";
         }
 
-        // Waits until a chest of the type stands in the mine, clickable (its timer bar shows).
+        // Waits until a chest of the type stands in the mine, clickable (its timer bar shows). Types are rolled at
+        // random, so some seeds take more than ten game minutes to bring a given type.
         private static GameObject Chest(int type)
         {
-            for (int i = 0; i < 600; i++)
+            for (int i = 0; i < 1800; i++)
             {
                 EngineHost.Run(1);
                 foreach (ChestBoxMono chest in GameObject.Find("CollectRoot/ground").GetComponentsInChildren<ChestBoxMono>())
