@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using GameFrameWork;
 using MergeLogic;
@@ -62,6 +63,23 @@ namespace Tests
                 Assert.Contains(paid, p => Math.Abs(p - trip) < 0.01);
             }
             Assert.True(MergeGlobalData.GetInstance().GetPlayerCoins() > 172500f);
+        }
+
+        [Fact]
+        public void WorkersDeliverTheSameWhereTheDecimalSeparatorIsAComma() => New(nameof(DeliverInGerman));
+
+        private static void DeliverInGerman()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Deliver();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

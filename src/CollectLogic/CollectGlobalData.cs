@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace CollectLogic
@@ -51,7 +52,7 @@ namespace CollectLogic
 		void LoadTextFromRes()
 		{
             // The row key is the worker id. int.Parse and float.Parse throw on empty or malformed
-            // cells, and float.Parse follows the current culture.
+            // cells; floats are read with the table's dot, whatever the device's culture.
             GameFrameWork.CSVTable table = GameFrameWork.CSVDataManager.GetInstance().LoadFromRes("Collect/", "worker");       
             Dictionary<string, GameFrameWork.CSVDataObject> itemMap = table.DataObjDic;
             foreach (KeyValuePair<string, GameFrameWork.CSVDataObject> pair in itemMap)
@@ -65,12 +66,12 @@ namespace CollectLogic
                 WorkerInfoPacket packet = new WorkerInfoPacket();
                 packet.mId = int.Parse(id);
                 packet.mLevel = int.Parse(csvObj["Level"]);
-                packet.mMoveTime = float.Parse(csvObj["Move"]);
-                packet.mProductTime = float.Parse(csvObj["Production"]);
-                packet.mTransport = float.Parse(csvObj["Transport"]);
-                packet.mValue = float.Parse(csvObj["Value"]);
-                packet.mEffectivness = float.Parse(csvObj["Effectiveness"]);
-                packet.mBasePro  = float.Parse(csvObj["BasePro"]);
+                packet.mMoveTime = float.Parse(csvObj["Move"], CultureInfo.InvariantCulture);
+                packet.mProductTime = float.Parse(csvObj["Production"], CultureInfo.InvariantCulture);
+                packet.mTransport = float.Parse(csvObj["Transport"], CultureInfo.InvariantCulture);
+                packet.mValue = float.Parse(csvObj["Value"], CultureInfo.InvariantCulture);
+                packet.mEffectivness = float.Parse(csvObj["Effectiveness"], CultureInfo.InvariantCulture);
+                packet.mBasePro  = float.Parse(csvObj["BasePro"], CultureInfo.InvariantCulture);
                 // Add throws if two keys parse to the same id, e.g. "1" and "01".
                 mWorkerInfoMap.Add(packet.mId, packet);
             }
