@@ -290,6 +290,7 @@ public class WorkerManager : BaseManager<WorkerManager>
 			this.mWorkPool[(int)collectWorkerBase.mType].Add(collectWorkerBase);
 		}
 		list.Clear();
+		this.mCurWorker--;
 	}
 
 	public void ChangeRunEffect(int level)

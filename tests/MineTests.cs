@@ -44,6 +44,7 @@ namespace Tests
             Assert.Equal("11*1", Tile(0, 1));
             Assert.Equal(0, Workers("worker1"));
             Assert.Equal("0 ", Output());
+            Assert.Equal(0, WorkerManager.m_Instance.GetTeamNum());
             EngineHost.Run(30);
             Assert.Equal(coins, Coins());
         }
