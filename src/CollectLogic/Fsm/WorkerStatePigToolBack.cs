@@ -141,7 +141,7 @@ namespace CollectLogic.Fsm
             if (mPigCart.mCurPigPathFragmentIndex == mPigCart.mOnPath.GetBackFragmentCount() - 1)
             {
                 mPigCart.ChangePigDirectionByFragment(mCurFragment);
-                pigDirChangeAngle = Mathf.Abs(mPigCart.GetDirAngleByFragment(mPigCart.mOnPath.GetFirstFragment()));
+                pigDirChangeAngle = Mathf.Abs(mPigCart.GetPigDirAngleByFragment(mPigCart.mOnPath.GetFirstFragment()));
                 isRelaxing = true;
                 ((WorkerStatePigCartBack)mPigCart.mAIMachine.m_CurState).isRelaxing = false;
                 mPigCart.mStone.Hide();
@@ -240,9 +240,9 @@ namespace CollectLogic.Fsm
                 float pLeftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
                 // If little time is left for the turn, speed the turn up, e.g. a 0.5 s turn with
                 // 0.25 s left gets a rate of 2.
-                if (pLeftTime < mPigCart.mLerpForRotate.mfAllTime)
+                if (pLeftTime < mPigCart.mLerpForPigRotate.mfAllTime)
                 {
-                    workerRotateFixedRate = mPigCart.mLerpForRotate.mfAllTime/pLeftTime;
+                    workerRotateFixedRate = mPigCart.mLerpForPigRotate.mfAllTime/pLeftTime;
                 }
                 else
                 {
