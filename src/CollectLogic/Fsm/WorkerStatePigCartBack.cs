@@ -58,7 +58,7 @@ namespace CollectLogic.Fsm
 
         public void ResetLerp()
         {
-            mPigCart.PlayCrossFade("move", 1.0f,0, 0.2f);
+            mPigCart.PlayCrossFade("move", mPigCart.GetMoveSpeed(),0, 0.2f);
             CollectPathFragment fragment = mPigCart.mOnPath.GetBackFragment(mPigCart.mCurPathFragmentIndex);
             mLerp.resetVector(fragment.mBeginNode, fragment.mEndNode);
             mLerp.resetTime((fragment.mDistance / mPigCart.mPathDistance) * mPigCart.mMoveTime);
