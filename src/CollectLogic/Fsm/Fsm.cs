@@ -415,10 +415,12 @@ namespace CollectLogic.Fsm
             if (item.mType == PathFragmentType.MoveUp)
             {
                 isUping = true;
+                resumeRate = item.mHandCartResumeRate;
             }
             else if (item.mType == PathFragmentType.MoveDown)
             {
                 isDowning = true;
+                resumeRate = item.mHandCartResumeRate;
             }
             // Looks ahead only while a fragment exists before the last two, so the index + 1 stays
             // in range.
@@ -429,13 +431,11 @@ namespace CollectLogic.Fsm
                 {
                     isPreUping = true;
                     preRate = preItem.mHandCartPreRate;
-                    resumeRate = preItem.mHandCartResumeRate;
                 }
                 else if (preItem.mType == PathFragmentType.MoveDown)
                 {
                     isPreDowning = true;
                     preRate = preItem.mHandCartPreRate;
-                    resumeRate = preItem.mHandCartResumeRate;
                 }
             }
             // Like the worker state, the second-to-last fragment schedules no turn.

@@ -109,10 +109,12 @@ namespace CollectLogic.Fsm
             if (fragment.mType == PathFragmentType.MoveUp)
             {
                 isUping = true;
+                resumeRate = fragment.mHandCartResumeRate;
             }
             else if (fragment.mType == PathFragmentType.MoveDown)
             {
                 isDowning = true;
+                resumeRate = fragment.mHandCartResumeRate;
             }
             // The lookahead stops three fragments before the end, so the last two fragments never
             // trigger a pre-tilt.
@@ -122,16 +124,13 @@ namespace CollectLogic.Fsm
                 if (NextFragment.mType == PathFragmentType.MoveUp)
                 {
                     isPreUping = true;
-                    // preRate and resumeRate are shared by both slope directions; a later fragment
-                    // overwrites them.
+                    // preRate is shared by both slope directions; a later fragment overwrites it.
                     preRate = NextFragment.mHandCartPreRate;
-                    resumeRate = NextFragment.mHandCartResumeRate;
                 }
                 else if (NextFragment.mType == PathFragmentType.MoveDown)
                 {
                     isPreDowning = true;
                     preRate = NextFragment.mHandCartPreRate;
-                    resumeRate = NextFragment.mHandCartResumeRate;
                 }
             }
             isPreChangeDir = false;

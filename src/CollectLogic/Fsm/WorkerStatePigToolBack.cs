@@ -110,10 +110,12 @@ namespace CollectLogic.Fsm
             if (mCurFragment.mType == PathFragmentType.MoveUp)
             {
                 isUping = true;
+                resumeRate = mCurFragment.mHandCartResumeRate;
             }
             else if (mCurFragment.mType == PathFragmentType.MoveDown)
             {
                 isDowning = true;
+                resumeRate = mCurFragment.mHandCartResumeRate;
             }
             // The next fragment's slope is only pre-armed when one exists before the last two.
             if (mPigCart.mCurPigPathFragmentIndex < mPigCart.mOnPath.GetBackFragmentCount() - 2)
@@ -124,13 +126,11 @@ namespace CollectLogic.Fsm
                 {
                     isPreUping = true;
                     preRate = nextFragment.mHandCartPreRate;
-                    resumeRate = nextFragment.mHandCartResumeRate;
                 }
                 else if (nextFragment.mType == PathFragmentType.MoveDown)
                 {
                     isPreDowning = true;
                     preRate = nextFragment.mHandCartPreRate;
-                    resumeRate = nextFragment.mHandCartResumeRate;
                 }
             }
 

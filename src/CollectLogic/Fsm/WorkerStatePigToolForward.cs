@@ -116,10 +116,12 @@ namespace CollectLogic.Fsm
             if (mCurFragment.mType == PathFragmentType.MoveUp)
             {
                 isUping = true;
+                resumeRate = mCurFragment.mHandCartResumeRate;
             }
             else if (mCurFragment.mType == PathFragmentType.MoveDown)
             {
                 isDowning = true;
+                resumeRate = mCurFragment.mHandCartResumeRate;
             }
             if (mPigCart.mCurPigPathFragmentIndex < mPigCart.mOnPath.GetFragmentCount() - 2)
             {
@@ -129,13 +131,11 @@ namespace CollectLogic.Fsm
                 {
                     isPreUping = true;
                     preRate = nextFragment.mHandCartPreRate;
-                    resumeRate = nextFragment.mHandCartResumeRate;
                 }
                 else if (nextFragment.mType == PathFragmentType.MoveDown)
                 {
                     isPreDowning = true;
                     preRate = nextFragment.mHandCartPreRate;
-                    resumeRate = nextFragment.mHandCartResumeRate;
                 }
             }
 
