@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using GameFrameWork;
 using MergeLogic;
@@ -43,6 +44,7 @@ namespace Tests
             Assert.Equal("11*1", Tile(0, 1));
             Assert.Equal(0, Workers("worker1"));
             Assert.Equal("0 ", Output());
+            Assert.Equal(0, WorkerManager.m_Instance.GetTeamNum());
             EngineHost.Run(30);
             Assert.Equal(coins, Coins());
         }
@@ -62,6 +64,23 @@ namespace Tests
                 Assert.Contains(paid, p => Math.Abs(p - trip) < 0.01);
             }
             Assert.True(MergeGlobalData.GetInstance().GetPlayerCoins() > 172500f);
+        }
+
+        [Fact]
+        public void WorkersDeliverTheSameWhereTheDecimalSeparatorIsAComma() => New(nameof(DeliverInGerman));
+
+        private static void DeliverInGerman()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Deliver();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
