@@ -63,6 +63,8 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
 
     private bool isSoundBegin = true;
 
+    private bool isSoundPause = false;
+
 
     #endregion
 
@@ -380,6 +382,8 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
             return;
         }
         isMusicBegin = false;
+        // A fade-in still running would raise the volume again, so it is cancelled.
+        musicBeginLerp.mbIsStarted = false;
         // The volume is saved before it is zeroed, so Open can restore it, for example 0.7 after a
         // close and reopen.
         mPreMusicValue = m_MusicValue;
@@ -803,6 +807,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
 
     public void StopSound()
     {
+        isSoundPause = false;
         for (int i = 0; i < mSounds.Count; i++)
         {
             mSounds[i].Stop();
@@ -819,6 +824,8 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
 
     public void PauseSound()
     {
+        // A paused source reports not playing, so Update keeps the one-shots until ResumeSound.
+        isSoundPause = true;
         for (int i = 0; i < mSounds.Count; i++)
         {
             mSounds[i].Pause();
@@ -835,6 +842,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
 
     public void ResumeSound()
     {
+        isSoundPause = false;
         for (int i = 0; i < mSounds.Count; i++)
         {
             // Play restarts even sources that already finished, so a paused or completed one-shot
@@ -991,7 +999,8 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
     {
         for (int i = 0; i < mSounds.Count; i++)
         {
-            GameObject.Destroy(mSounds[i].gameObject);
+            if (mSounds[i] != null)
+                GameObject.Destroy(mSounds[i].gameObject);
         }
         mSounds.Clear();
         // The keys are copied first because RemoveLoopSound changes mLoopSounds while the loop
@@ -1090,13 +1099,15 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
 
         for (int i = 0; i < mSounds.Count; i++)
         {
-            if (!mSounds[i].isPlaying)
+            // A source destroyed with a caller's parent is only dropped from the list.
+            if (mSounds[i] == null || (!isSoundPause && !mSounds[i].isPlaying))
             {
                 AudioSource audio = mSounds[i];
                 // Remove and i-- keep the index on the next element after deleting one from the
                 // list being walked.
                 mSounds.Remove(audio);
-                GameObject.Destroy(audio.gameObject);
+                if (audio != null)
+                    GameObject.Destroy(audio.gameObject);
                 i--;
             }
         }
@@ -1142,11 +1153,12 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
         {
             for (int i = 0; i < mSounds.Count; i++)
             {
-                if (!mSounds[i].isPlaying)
+                if (mSounds[i] == null || !mSounds[i].isPlaying)
                 {
                     AudioSource audio = mSounds[i];
                     mSounds.Remove(audio);
-                    GameObject.Destroy(audio.gameObject);
+                    if (audio != null)
+                        GameObject.Destroy(audio.gameObject);
                     i--;
                 }
             }

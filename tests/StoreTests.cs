@@ -121,7 +121,19 @@ namespace Tests
         private static void ToggleSound()
         {
             Start();
+            ABAudioManagerDepend audio = ABAudioManagerDepend.m_Instance;
+            // the boost's music fades in while the music is closed
+            Play.Click("Gamemainlayer", "videobonus");
+            EngineHost.Run(0.5f);
+            Play.Click("BoostLayer", "videobt");
+            EngineHost.Run(0.6f);
             Play.Click("Gamemainlayer", "setbt");
+            // a button effect paused for a frame plays on when resumed
+            AudioSource button = audio.mSounds[audio.mSounds.Count - 1];
+            audio.PauseAudio();
+            EngineHost.Step();
+            audio.ResumeAudio();
+            Assert.True(button != null && button.isPlaying);
             Play.Click("SetLayer", "soundbt");
             Play.Click("SetLayer", "musicbt");
             Assert.False(UserFileData.GetInstance().GetBoolForKey("id_11") || UserFileData.GetInstance().GetBoolForKey("id_33"));
@@ -129,6 +141,7 @@ namespace Tests
             Assert.Equal("set_soundno", Play.Node("SetLayer", "soundbt").GetComponent<Image>().sprite.name);
             Play.Click("SetLayer", "closebt");
             EngineHost.Run(1);
+            Assert.Equal(0f, audio.mMusic.volume);
             Assert.False(Play.Shown("SetLayer"));
             Assert.Equal(GameUIDef.UILAYERINDEX.MAIN, MergeGlobalData.GetInstance().CurLayerIndex);
             Done();
