@@ -79,7 +79,12 @@ public class ABAudioLoad : MonoBehaviour
             yield return www;
 
             AudioClip clip = www.GetAudioClip();
-            manager.FinishLocalLoad(packet.name, clip, packet.isMusic);
+            // A file that cannot be read or decoded ends the request with an error.
+            if (string.IsNullOrEmpty(www.error))
+                manager.FinishLocalLoad(packet.name, clip, packet.isMusic);
+            else
+                manager.FailedLocalLoad(packet.name, packet.isMusic);
+            www.Dispose();
             // Clearing the flag here lets Update start the next queued load.
             isLoading = false;
 

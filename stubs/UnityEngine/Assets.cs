@@ -131,10 +131,12 @@ namespace UnityEngine
         }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         string file;
         public WWW(string url) { file = url.StartsWith("file://") ? url.Substring(7) : url; }
+        public string error { get { return File.Exists(file) ? null : "Couldn't open file " + file; } }
+        public void Dispose() { }
 
         public AudioClip GetAudioClip()
         {
