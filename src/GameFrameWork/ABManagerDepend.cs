@@ -70,8 +70,12 @@ namespace GameFrameWork
             string strKeyPath = (isMulAssetbundle ? MulAssetBundleRootPath : SingleAssetBundleRootPath) + path;
             if (mABDictionary.ContainsKey(strKeyPath))
             {
-               // A hit only bumps this bundle's count; its dependencies are not counted again,
-               // which is why release must mirror this path.
+               // A hit counts the bundle and each dependency again, as a first load does, since
+               // every release drops one from each.
+               foreach (var strDepend in manifest.GetAllDependencies(strKeyPath))
+               {
+                   _LoadAssetBundleWithKeyPath(strDepend, isLock);
+               }
                mABDictionary[strKeyPath].AddRefCount();
                return strKeyPath;
             }
@@ -119,6 +123,10 @@ namespace GameFrameWork
         {
             if (mABDictionary.ContainsKey(keyPath))
             {
+                foreach (var strDepend in manifest.GetAllDependencies(keyPath))
+                {
+                    _LoadAssetBundleWithKeyPath(strDepend, isLock);
+                }
                 mABDictionary[keyPath].AddRefCount();
                 return;
             }
@@ -226,9 +234,12 @@ namespace GameFrameWork
                 string[] dependences = manifest.GetAllDependencies(keyPath);
                 for (int i = 0; i < dependences.Length; i++)
                 {
-                    // Recurses, so each dependency also releases its own dependencies, and shared
-                    // ones may be released more than once.
-                    RealeaseByKeyPath(dependences[i], isRealeaseInstance);
+                    // The list already holds nested dependencies, so each is released once here
+                    // and not through its own dependencies again.
+                    if (mABDictionary.ContainsKey(dependences[i]) && true == mABDictionary[dependences[i]].Realease(isRealeaseInstance))
+                    {
+                        mABDictionary.Remove(dependences[i]);
+                    }
                 }
 
                 if (true == mABDictionary[keyPath].Realease(isRealeaseInstance))

@@ -27,12 +27,12 @@ namespace GameFrameWork
             for (int i = 0; i < assets.Length; ++i)
             {
 
-                // Only a second duplicate name is kept as name+"sp", for example a texture and a
-                // sprite both called "icon"; a third would throw on Add.
+                // A duplicate name is kept as name+"sp", for example a texture and a sprite both
+                // called "icon"; a third of that name takes the "sp" key in place of the second.
                 if (mResourcesList.ContainsKey(assets[i].name))
                 {
                     Debug.Log(assets[i].name + "sp");
-                    mResourcesList.Add(assets[i].name+"sp", assets[i]);
+                    mResourcesList[assets[i].name+"sp"] = assets[i];
                 }
                 else
                 {
