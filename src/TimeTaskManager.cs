@@ -69,9 +69,10 @@ public class TimeTaskManager : BaseManager<TimeTaskManager>
 
 	public void Stop(Timer.TimeTask tk)
 	{
-		if (mNormalTimeTask.Contains(tk))
+		// The add methods keep their tasks in the track lists.
+		foreach (KeyValuePair<int, List<Timer.TimeTask>> item in mTrackList)
 		{
-			mNormalTimeTask.Remove(tk);
+			item.Value.Remove(tk);
 		}
 	}
 
