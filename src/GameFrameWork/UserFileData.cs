@@ -53,8 +53,10 @@ namespace GameFrameWork
             LoadFileData();
 
 
-            // A foreground thread that runs until DeleteFile sets the exit flag.
+            // A background thread that runs until DeleteFile sets the exit flag, and does not keep
+            // the process alive once the game ends.
             Thread threadObj = new Thread(new ThreadStart(ThreadSaveRun));
+            threadObj.IsBackground = true;
             threadObj.Start();
         }
 
@@ -118,9 +120,9 @@ namespace GameFrameWork
                 string[] strItms = finalData.Split(new string[] { endLine }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string item in strItms)
                 {
-                    // A line without "#" or with an empty side gives a single element, and kv[1]
-                    // then throws; a value containing "#" is cut at the first one.
-                    string[] kv = item.Split(new string[] { splitStr }, StringSplitOptions.RemoveEmptyEntries);
+                    // Only the first "#" ends the key, so a value may hold "#" itself; a line
+                    // without "#" gives a single element, and kv[1] then throws.
+                    string[] kv = item.Split(new string[] { splitStr }, 2, StringSplitOptions.None);
                     if (!string.IsNullOrEmpty(kv[0]) && !string.IsNullOrEmpty(kv[1]))
                     {
                         // Add throws on a repeated key.
