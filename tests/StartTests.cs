@@ -29,6 +29,16 @@ namespace Tests
             Assert.Equal(1, Play.Int("id_14"));
             Assert.Equal(12, Tiles());
             Assert.Contains("[IxlatorSDK] setTGAEventPublicProperties", Play.Log.ToString());
+            // framework calls with no button of their own: a saved text holding "#", a bundle loaded and released
+            // once more, a stopped timer
+            UserFileData.GetInstance().SetStringForKey("id_15", "#1#2");
+            ABManagerDepend.GetInstance().LoadAssetBundle("merge_ui_1", true);
+            ABManagerDepend.GetInstance().Realease("merge_ui_1", true);
+            Assert.NotNull(ABManagerDepend.GetInstance().GetResource<Sprite>("merge_ui_tex", "set_sound", true));
+            int ticks = 0;
+            TimeTaskManager.m_Instance.Stop(TimeTaskManager.m_Instance.AddCoolCircleTimeTask(0.1f, () => ticks++));
+            EngineHost.Run(1);
+            Assert.Equal(0, ticks);
         }
 
         private static void NextStart()
@@ -37,6 +47,7 @@ namespace Tests
             Assert.True(Play.Shown("Gamemainlayer") && Play.Shown("mergeroot") && Play.Shown("GameBottomLayer"));
             Assert.Equal("750 ", MergeGlobalData.GetInstance().GetPlayerCoins().GetShowPrice());
             Assert.Equal(12, Tiles());
+            Assert.Equal("#1#2", UserFileData.GetInstance().GetStringForKey("id_15"));
         }
 
         private static int Tiles()
