@@ -164,16 +164,16 @@ public class ScrollContent : MonoBehaviour
         {
             case ScrollDir.Vertical:    //竖滑
                 var valueY = vt2.y;
-                // Positions at or past either end (0 or 1, including elastic overscroll) are
-                // ignored, so nothing is rebuilt while the list bounces.
-                if (valueY >= 1 || valueY <= 0)
+                // Positions past either end (elastic overscroll) are ignored, so nothing is
+                // rebuilt while the list bounces. The ends themselves (0 and 1) still update.
+                if (valueY > 1 || valueY < 0)
                 {
                     return;
                 }
                 break;
             case ScrollDir.Horizontal:  //横滑
                 var valueX = vt2.x;
-                if (valueX <= 0 || valueX >= 1)
+                if (valueX < 0 || valueX > 1)
                 {
                     return;
                 }

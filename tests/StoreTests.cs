@@ -167,12 +167,15 @@ namespace Tests
             Assert.True(Play.Node("MinerListLayer", "item_3").FindTheChildNode("cur1").gameObject.activeSelf);
             Assert.Equal("???", Text(Play.Node("MinerListLayer", "item_4"), "name"));
             Assert.False(Play.Node("MinerListLayer", "item_4").FindTheChildNode("cur1").gameObject.activeSelf);
-            // three swipes up, each from a card near the list's bottom, reach the last card
-            foreach (string card in new[] { "item_5", "item_8", "item_12" })
+            // swipes up, each from a card near the list's bottom, reach the last card; the last is a quick flick
+            // that jumps two lines straight onto the end
+            foreach (string card in new[] { "item_5", "item_8", "item_11" })
             {
                 GameObject from = Play.Node("MinerListLayer", card);
-                EngineHost.Drag(from, EngineHost.ScreenPoint(from) + new Vector2(0, 1300));
+                EngineHost.Drag(from, EngineHost.ScreenPoint(from) + new Vector2(0, card == "item_11" ? 800 : 1300));
             }
+            GameObject flick = Play.Node("MinerListLayer", "item_14");
+            EngineHost.Drag(flick, EngineHost.ScreenPoint(flick) + new Vector2(0, 1300), 2);
             GameObject last = Play.Node("MinerListLayer", "item_16");
             Assert.True(last.activeInHierarchy);
             Assert.InRange(EngineHost.ScreenPoint(last).y, 40f, 1710f);
