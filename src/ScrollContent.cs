@@ -143,9 +143,14 @@ public class ScrollContent : MonoBehaviour
         _scrollRect.onValueChanged.RemoveAllListeners();
         _scrollRect.onValueChanged.AddListener(OnValueChanged);
 
-        //清空临时list
-        _unUseItem.Clear();
+        // Rows already shown go back to the pool, and the line is reset so the rows are rebuilt.
+        for (int i = _listItem.Count - 1; i >= 0; i--)
+        {
+            _listItem[i].Index = -1;
+            _unUseItem.Push(_listItem[i]);
+        }
         _listItem.Clear();
+        _curScrollPerLineIndex = -1;
 
         //  默认起始显示的index
         if (defShowIndex == 0)

@@ -180,6 +180,12 @@ namespace Tests
             Assert.True(last.activeInHierarchy);
             Assert.InRange(EngineHost.ScreenPoint(last).y, 40f, 1710f);
             Assert.Equal("???", Text(last, "name"));
+            // filled again twice from its fourth card (a direct call: no screen fills a list twice), it shows that
+            // window's six rows, no stale ones
+            ScrollContent list = Play.Node("MinerListLayer", "minerscroll").GetComponent<ScrollContent>();
+            list.InitContent(16, 3);
+            list.InitContent(16, 3);
+            Assert.Equal(6, Array.FindAll(list.gameObject.GetComponentsInChildren<ScrollItem>(), row => row.Index >= 0).Length);
             Play.Click("MinerListLayer", "closebt");
             Assert.False(Play.Shown("MinerListLayer"));
             Done();
