@@ -400,7 +400,8 @@ public class ScrollContent : MonoBehaviour
         {
             return;
         }
-        bool val = false;
+        // With no row shown yet (an empty list) the window is simply filled.
+        bool val = (_listItem.Count <= 0);
         //要满足：添加项时，不超出显示范围
         for (int i = _listItem.Count - 1; i >= 0; i--)
         {
@@ -500,11 +501,11 @@ public class ScrollContent : MonoBehaviour
     public void GotoItem(int ItemIndex)
     {
         // This keeps a full screen below the target. With 16 items, MaxPerLine 2 and ViewCount 5,
-        // the target is capped at 6, which is line 3. The refresh below passes 0.5 so the
-        // end-of-range check does not block it.
+        // the target is capped at 6, which is line 3; with fewer items than a screen holds, at 0.
+        // The refresh below passes 0.5 so the end-of-range check does not block it.
         if (ItemIndex >= _dataCount - MaxPerLine * ViewCount)
         {
-            ItemIndex = _dataCount - MaxPerLine * ViewCount;
+            ItemIndex = Math.Max(0, _dataCount - MaxPerLine * ViewCount);
         }
 
         //当前计算的位置
@@ -519,7 +520,8 @@ public class ScrollContent : MonoBehaviour
         }
 
         //移动到目标位置
-        MyScrollContent.anchoredPosition = new Vector2(MyScrollContent.anchoredPosition.x, Y);
+        MyScrollContent.anchoredPosition = (MyScrollDir == ScrollDir.Horizontal) ? new Vector2(-Y, MyScrollContent.anchoredPosition.y)
+            : new Vector2(MyScrollContent.anchoredPosition.x, Y);
 
         //直接刷新显示
         OnValueChanged(new Vector2(0.5f, 0.5f));
@@ -527,6 +529,13 @@ public class ScrollContent : MonoBehaviour
 
     public void CanScroll(bool b)
     {
-        _scrollRect.vertical = b ? true : false;
+        if (MyScrollDir == ScrollDir.Vertical)
+        {
+            _scrollRect.vertical = b ? true : false;
+        }
+        else
+        {
+            _scrollRect.horizontal = b ? true : false;
+        }
     }
 }
