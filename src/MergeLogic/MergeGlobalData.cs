@@ -5,6 +5,7 @@ using GameProject;
 using UnityEngine;
 using GameFrameWork;
 using System.Text;
+using System.Globalization;
 using IxlaTorGame.Tools;
 using static GameProject.GameDef;
 
@@ -685,7 +686,7 @@ namespace MergeLogic
             {
                 string[] temp1 = temp[i].Split(new char[] { '*' });
 
-                _curAllItemCount[curMergeScene].Add((MergeItemType)int.Parse(temp1[0]), new ShopItemDataKV(int.Parse(temp1[1]), float.Parse(temp1[2]), char.Parse(temp1[3])));
+                _curAllItemCount[curMergeScene].Add((MergeItemType)int.Parse(temp1[0]), new ShopItemDataKV(int.Parse(temp1[1]), float.Parse(temp1[2], CultureInfo.InvariantCulture), char.Parse(temp1[3])));
             }
         }
 
@@ -728,7 +729,7 @@ namespace MergeLogic
             {
                 string minerType = ((int)item.Key).ToString();
                 string minerCount = (item.Value.count).ToString();
-                string priceNum = item.Value.coin.GetPriceNum().ToString();
+                string priceNum = item.Value.coin.GetPriceNum().ToString(CultureInfo.InvariantCulture);
                 string priceUnit = item.Value.coin.GetPriceUnit().ToString();
 
                 string addData = minerType + "*" + minerCount + "*" + priceNum + "*" + priceUnit;
