@@ -45,6 +45,12 @@ namespace GameProject
             // below 1000.
             int tmpNum = (int)(num * 1000 + 0.5);
             CoinNum = (float)tmpNum / 1000;
+            // Rounding can carry 999.9997 up to 1000, which moves to the next unit.
+            if (CoinNum >= 1000)
+            {
+                CoinNum /= 1000;
+                CoinUnit++;
+            }
 
         }
         public float GetPriceNum()

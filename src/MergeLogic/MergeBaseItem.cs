@@ -570,6 +570,10 @@ namespace MergeLogic
         /// </summary>
         public void ResetBaseItem()
         {
+            if (ifPlayBoxParticle)
+                GameObjectPoolManager.GetInstance().GetPool(_boxType == 0 ? "BoxboomParticle" : "BoxboomParticleShop").Store(_boxBoomObj);
+            if (ifPlayRoleParticle)
+                GameObjectPoolManager.GetInstance().GetPool("RoleShowParticle").Store(_roleShowParticleObj);
             ifPlayBoxParticle = false;
             boxBoomParticle = null;
             ifPlayRoleParticle = false;

@@ -183,13 +183,9 @@ namespace MergeLogic
             Messenger.RemoveListener("MSG_REFRESH_BONUS_TO_OUTPUT",CheckGameCollectOutPut);
             Messenger.RemoveListener<int>("MSG_RESUME_SHOW_OFFLINE_REWARD",MsgResumeOffLineCalc);
             //新手引导
-            if (MergeGlobalData.GetInstance().IfNewPlayerGuide)
-            {
-                Messenger.RemoveListener<int>("MSG_GUIDE_2", MsgGuideToStep);
-                Messenger.RemoveListener("MSG_GUIDE_4", CreateGuideWork);
-                Messenger.RemoveListener<int>("MSG_GUIDE_6",MsgGuideToStep);
-
-            }
+            Messenger.RemoveListener<int>("MSG_GUIDE_2", MsgGuideToStep);
+            Messenger.RemoveListener("MSG_GUIDE_4", CreateGuideWork);
+            Messenger.RemoveListener<int>("MSG_GUIDE_6",MsgGuideToStep);
         }
 
         #region 构造方法
@@ -1618,7 +1614,9 @@ namespace MergeLogic
             //如果地图已满，屏蔽掉
             if (lastCount >= 20)
             {
-                yield return null;
+                _bonusTileUnlockAnim = false;
+                _mergePlayState = MergeDef.MergePlayState.RUN;
+                yield break;
             }
             for (int i = 0; i < addTile; i++)
             {
