@@ -27,7 +27,7 @@ public class AdvancePackLayer : BaseUIForm {
     }
     // Use this for initialization
     void Start () {
-        // Scene controls stay paused while the popup is open, and CloseFunc resumes them.
+        // Scene controls stay paused while the popup is open; CloseFunc and a granted purchase resume them.
         SceneProcessManager.m_Instance.PauseSceneCtrl(true);
         RigisterButtonObjectEvent("nobt", CloseFunc);
         RigisterButtonObjectEvent("yesbt", BuyFunc);
@@ -61,7 +61,7 @@ public class AdvancePackLayer : BaseUIForm {
         if (MySdkTool.GetInstance().IfGetAllPrice == 1)
         {
             UnityHelper.FindTheChildNode(gameObject, "price").gameObject.GetComponent<Text>().text= MergeDef.GetInstance().IapPurchasePrice[MergeDef.IAP_ITEM_ID.IAP_ADVANCED_700_1500];
-            UnityHelper.FindTheChildNode(gameObject, "yesStr").gameObject.GetComponent<Text>().text = MergeDef.GetInstance().IapPurchasePrice[MergeDef.IAP_ITEM_ID.IAP_STARTER_200_700];
+            UnityHelper.FindTheChildNode(gameObject, "yesStr").gameObject.GetComponent<Text>().text = MergeDef.GetInstance().IapPurchasePrice[MergeDef.IAP_ITEM_ID.IAP_ADVANCED_700_1500];
         }
         else
         {
@@ -89,6 +89,7 @@ public class AdvancePackLayer : BaseUIForm {
             Messenger.Broadcast("MSG_HIDE_ADVANCE_PACK");
             Messenger.Broadcast("MSG_REFRESH_BONUS_TO_OUTPUT");
             Messenger.Broadcast("MSG_MOBILIZE_FOREVER");
+            SceneProcessManager.m_Instance.ResumeSceneCtrl();
             RemoveUIForm();
         }
         //剩余时间

@@ -7,7 +7,7 @@ using GameProject;
 using IxlaTorGame.Tools;
 
 /// <summary>
-/// One-time starter pack offer. Scene control is paused in Start and resumed only by CloseFunc.
+/// One-time starter pack offer. Scene control is paused in Start and resumed by CloseFunc or a granted purchase.
 /// </summary>
 public class StarterPackLayer : BaseUIForm {
 

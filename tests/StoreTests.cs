@@ -9,12 +9,13 @@ using Xunit;
 
 namespace Tests
 {
-    // J2, J21, J22, J25, J30-J33, J39: reminders, store, starter pack, prices, settings, miner list, exit, debug keys.
+    // J2, J21, J22, J23, J25, J30-J33, J39: reminders, store, starter and advanced packs, prices, settings, miner list, exit, debug keys.
     public class StoreTests
     {
         [Fact] public void BuyingAGemPackGrantsGemsOnlyOncePaid() { Run(nameof(BuyGems)); }
         [Fact] public void StarterPackIsBoughtWithinItsDayOrExpires() { Run(nameof(BuyStarterPack)); Run(nameof(StarterPackExpires)); }
         [Fact] public void StorePricesFromTheSdkReplaceTheBuyLabels() { Run(nameof(StorePrices)); }
+        [Fact] public void AdvancedPackShowsItsPriceAndIsGrantedOncePaid() { Run(nameof(BuyAdvancedPack)); }
         [Fact] public void SoundAndMusicTogglesAreSavedAndAppliedAtTheNextStart() { Run(nameof(ToggleSound), nameof(SoundStaysOff)); }
         [Fact] public void SettingsRateFacebookAndEmailCallTheSdk() { Run(nameof(RateFacebookEmail)); }
         [Fact] public void MinerListShowsDiscoveredMinersAndLocksTheRest() { Run(nameof(MinerList)); }
@@ -67,7 +68,35 @@ namespace Tests
             Assert.Equal(2, Play.Int("id_21"));
             Assert.False(Play.Node("Gamemainlayer", "pack1bt").activeSelf);
             Assert.Contains("\"Purchase\":4.99,", Play.Log.ToString());
-            // scene control is back: a finger moved across the mine turns its camera
+            Assert.True(CameraTurns());
+            Done();
+        }
+
+        // J23: the pack's buy button shows its own price, and its grant gives the scene back.
+        private static void BuyAdvancedPack()
+        {
+            UserFileData.GetInstance().SetIntForKey("id_2_0", 20);
+            UserFileData.GetInstance().SetIntForKey("id_22", 1);
+            UserFileData.GetInstance().SetIntForKey("id_24", MergeGlobalData.GetInstance().GetCurSec());
+            Start();
+            FetchPrices();
+            // Nothing shows the level-20 offer's button (J23); it is pressed here as if shown.
+            Play.Node("Gamemainlayer", "pack2bt").SetActive(true);
+            Play.Click("Gamemainlayer", "pack2bt");
+            Assert.Equal("$2.99", Text(Play.Form("AdvancePackLayer"), "yesStr"));
+            IxlatorIAPSDK.SetNextPurchaseResult(true);
+            Play.Click("AdvancePackLayer", "yesbt");
+            EngineHost.Run(3);
+            Assert.False(Play.Shown("AdvancePackLayer"));
+            Assert.Equal(1500, Play.Int("id_10"));
+            Assert.Equal(2, Play.Int("id_22"));
+            Assert.True(CameraTurns());
+            Done();
+        }
+
+        // Whether scene control is on: a finger moved across the mine turns its camera.
+        private static bool CameraTurns()
+        {
             Transform cam = GameObject.Find("CollectRoot/3DCamera").transform;
             Vector3 start = cam.position;
             for (int i = 0; i <= 10; i++)
@@ -76,8 +105,7 @@ namespace Tests
                 Play.Touches(i == 0 ? TouchPhase.Began : TouchPhase.Moved, new Vector2(540 + 20 * i, 1500));
             }
             EngineHost.Run(1);
-            Assert.True((cam.position - start).magnitude > 1);
-            Done();
+            return (cam.position - start).magnitude > 1;
         }
 
         private static void StarterPackExpires()
@@ -94,13 +122,7 @@ namespace Tests
         private static void StorePrices()
         {
             Start(0);
-            // As the native SDK answers the price request ("id:currency:price:ok") on the object that registered for it.
-            MySdkTool sdk = GameObject.Find("MySdkTool").GetComponent<MySdkTool>();
-            sdk.GetPriceCallBack("bad:reply");
-            foreach (var product in MergeDef.GetInstance().IapPurchaseId)
-            {
-                sdk.GetPriceCallBack(product.Value + ":USD:$" + (int)product.Key + ".99:1");
-            }
+            FetchPrices();
             Play.Click("GameBottomLayer", "storebt");
             Assert.Equal("$1.99", Text(Play.Node("StoreLayer", "item_0"), "price"));
             Assert.Equal("$9.99", Text(Play.Node("StoreLayer", "item_5"), "price"));
@@ -116,6 +138,18 @@ namespace Tests
             Play.Click("StoreLayer", "AddItem");
             Assert.False(Play.Shown("StarterPackLayer"));
             Done();
+        }
+
+        // As the native SDK answers the price request ("id:currency:price:ok") on the object that registered for it:
+        // each product costs its enum number plus .99 dollars.
+        private static void FetchPrices()
+        {
+            MySdkTool sdk = GameObject.Find("MySdkTool").GetComponent<MySdkTool>();
+            sdk.GetPriceCallBack("bad:reply");
+            foreach (var product in MergeDef.GetInstance().IapPurchaseId)
+            {
+                sdk.GetPriceCallBack(product.Value + ":USD:$" + (int)product.Key + ".99:1");
+            }
         }
 
         private static void ToggleSound()
