@@ -21,6 +21,8 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
     /// </summary>
     private List<GameObject> daimondList=new List<GameObject>();
     private List<GameObject> coinList=new List<GameObject>();
+    private Coroutine coinsNumAnim;
+    private Coroutine daimNumAnim;
     void Awake()
     {
 
@@ -179,9 +181,9 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
     //改变金币数量
     public void GetCoinsNumAnim(GameObject numRoot,MergeCoin startNum, MergeCoin addNum, int animCount)
     {
-            // The flag stays true until the coroutine finishes its last step.
+            // The flag stays true until the coroutine finishes its last step or is stopped.
             IfShowNumAnim = true;
-            StartCoroutine(StartCoinsNumAnim( numRoot,startNum, addNum, animCount));
+            coinsNumAnim = StartCoroutine(StartCoinsNumAnim( numRoot,startNum, addNum, animCount));
     }
 
     IEnumerator StartCoinsNumAnim(GameObject numRoot,MergeCoin startNum,MergeCoin addNum,int animCount)
@@ -212,7 +214,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
     //改变钻石数量
     public void GetDaimNumAnim(GameObject numRoot, int startNum, int addNum, int animCount)
     {
-        StartCoroutine(StartDaimNumAnim(numRoot,startNum, addNum, animCount));
+        daimNumAnim = StartCoroutine(StartDaimNumAnim(numRoot,startNum, addNum, animCount));
     }
 
     IEnumerator StartDaimNumAnim(GameObject numRoot, int startNum, int addNum, int animCount)
@@ -246,18 +248,28 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
     //停止动画
     public void StopCoinsNumAnim()
     {
-        StopCoroutine("StartCoinsNumAnim");
+        if (coinsNumAnim != null)
+        {
+            StopCoroutine(coinsNumAnim);
+        }
+        IfShowNumAnim = false;
     }
     public void StopDaimNumAnim()
     {
-        StopCoroutine("StartDaimNumAnim");
+        if (daimNumAnim != null)
+        {
+            StopCoroutine(daimNumAnim);
+        }
     }
 
     public void StopDaimond()
     {
         foreach (var daimond in daimondList)
         {
-            DOTween.Kill(daimond);
+            if (daimond != null)
+            {
+                DOTween.Kill(daimond.transform);
+            }
         }
         daimondList.Clear();
     }
@@ -265,7 +277,10 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
     {
         foreach (var daimond in coinList)
         {
-            DOTween.Kill(daimond);
+            if (daimond != null)
+            {
+                DOTween.Kill(daimond.transform);
+            }
         }
         coinList.Clear();
     }

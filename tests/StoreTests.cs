@@ -35,6 +35,18 @@ namespace Tests
             EngineHost.Run(3);
             Assert.Equal(250, Play.Int("id_10"));
             Assert.Equal("250", Text(Play.Form("StoreLayer"), "diamondNum"));
+            // the gem flights and the count stopped on their way stay where they are
+            IxlatorIAPSDK.SetNextPurchaseResult(true);
+            Play.Click("StoreLayer", "AddItem");
+            EngineHost.Run(0.2f);
+            GetCoinAnddDaimondAnim anim = Play.Form("StoreLayer").GetComponent<GetCoinAnddDaimondAnim>();
+            anim.StopDaimond();
+            anim.StopDaimNumAnim();
+            string shown = Text(Play.Form("StoreLayer"), "diamondNum");
+            EngineHost.Run(3);
+            Assert.Equal(shown, Text(Play.Form("StoreLayer"), "diamondNum"));
+            Assert.NotEqual("500", shown);
+            Assert.Equal(20, Play.Node("StoreLayer", "mid").transform.childCount);
             Play.Click("StoreLayer", "closebt");
             Assert.False(Play.Shown("StoreLayer"));
             Assert.Equal(GameUIDef.UILAYERINDEX.MAIN, MergeGlobalData.GetInstance().CurLayerIndex);

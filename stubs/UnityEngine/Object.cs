@@ -104,6 +104,8 @@ namespace UnityEngine
 
         // Unity's string overload only stops coroutines started by name; the stand-in starts none that way.
         public void StopCoroutine(string methodName) { }
+
+        public void StopCoroutine(Coroutine routine) { routine.done = true; }
     }
 
     public class YieldInstruction { }
