@@ -65,6 +65,6 @@ public class CircleMask : BaseUIForm {
     {
         RectTransform temp = (RectTransform)this.gameObject.transform;
         // Shrinks the mask from the top-right corner, by size.x horizontally and size.y downward.
-        temp.offsetMax = new Vector2(size.x, -size.y);
+        temp.offsetMax = new Vector2(-size.x, -size.y);
     }
 }

@@ -31,7 +31,7 @@ public class GrowUpContainer
     bool mIsDelay;
     System.Action mCallBack;
     bool mIsForward;
-    public GrowUpContainer()
+    public GrowUpContainer() : this(null, null, null)
     {
     }
 
@@ -161,12 +161,13 @@ public class GrowUpContainer
         mCurProcessTime += SecTime;
         CheckPass();
 
+        // An axis that waits or has finished holds its start or end scale.
         //x轴计算缩放
-        float valueX = 0;
+        float valueX = mIsForward == mLerpX.isFinished() ? mEndScale : mBeginScale;
         //y轴计算缩放
-        float valueY = 0;
+        float valueY = mIsForward == mLerpY.isFinished() ? mEndScale : mBeginScale;
         //z轴计算缩放
-        float valueZ = 0;
+        float valueZ = mIsForward == mLerpZ.isFinished() ? mEndScale : mBeginScale;
         if (mLerpX.mbIsStarted)
         {
             mLerpX.fRun(SecTime);
