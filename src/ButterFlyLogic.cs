@@ -71,10 +71,9 @@ public class ButterFlyLogic : MonoBehaviour {
     /// </summary>
     void FindNextPoint()
     {
-        // count is drawn here but the step count below uses floatRange, so each hop is always
-        // exactly floatRange points.
+        // Each hop is a random 1 to floatRange points, forward or back.
         int count = Random.Range(1, floatRange + 1);
-        float dir = Random.Range(0, 2) == 0 ? floatRange : -floatRange;
+        float dir = Random.Range(0, 2) == 0 ? count : -count;
         int aimIndex = curIndex;
         // Index wraps around both ends; for example 5 points, index 4 and one step forward give 0.
         if (dir > 0)

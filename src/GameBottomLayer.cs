@@ -60,6 +60,7 @@ public class GameBottomLayer : BaseUIForm
 
         Messenger.RemoveListener<int>("MSG_GUIDE_SHOWUI", MsgGuideShowUI);
         Messenger.RemoveListener("MSG_NO_VIDEO_TIP", MsgNoVideoTip);
+        _guideToShopHandTween.Kill();
     }
 
     void Start()
@@ -425,7 +426,7 @@ public class GameBottomLayer : BaseUIForm
         _guideToShopHand.transform.localScale = Vector3.one;
         _guideToShopHand.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 212));
         _guideToShopHand.GetComponent<Canvas>().sortingOrder = 3;
-        // The hand swaps between two sprites every 0.5 seconds and loops until ShopFunc kills it.
+        // The hand swaps between two sprites every 0.5 seconds and loops until ShopFunc or OnDestroy kills it.
         _guideToShopHandTween = DOTween.Sequence().AppendInterval(0.5f).AppendCallback(() =>
         { 
             _guideToShopHand.GetComponent<Image>().sprite = ResourcesMgr.GetInstance().LoadSpResource("merge_ui_tex", "game_mergetex_1", "click_1");

@@ -712,7 +712,7 @@ public class GameMainLayer : BaseUIForm
             _videobonusObjType_1.transform.parent = this.gameObject.transform;
             _videobonusObjType_1.transform.localPosition = new Vector3(0, 1632, 200);
             _videobonusObjType_1.transform.localScale = Vector3.one * 50;
-            _videobonusObjType_1.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            _videobonusObjType_1.transform.localRotation = Quaternion.identity;
 
             // On screens wider than 1400 pixels the effect is scaled up with the width and placed
             // near the top of a 1920-high reference, at 0.9 of it. For example a width of 2048

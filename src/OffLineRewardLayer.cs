@@ -111,6 +111,7 @@ public class OffLineRewardLayer : BaseUIForm
         if (_ifDouble)
         {
             _ifDouble = false;
+            MergeLogic.MergeGlobalData.GetInstance().CanClick = false;
             Single<ABAudioManagerDepend>.m_Instance.AddSound(GameDef.Audio_UI_Button_01);
             GetCoins();
             return;

@@ -56,6 +56,7 @@ public class ShopLayer : BaseUIForm
         Messenger.RemoveListener(MergeMsg.MSG_REFRESH_COINS, MsgRefreshCoinsAndDiamond);
         Messenger.RemoveListener<double>(MergeMsg.MSG_WORK_EARN_COINS, MsgRefreshWorkCoins);
         Messenger.RemoveListener(MergeMsg.MSG_OFFLINE_REWARD_BACK, MsgOfflineRefresh);
+        _guideHandTween.Kill();
     }
 
     // Use this for initialization
@@ -286,7 +287,7 @@ public class ShopLayer : BaseUIForm
         _guideHand.transform.localPosition = new Vector3(400, -70, -1000);
         _guideHand.transform.localScale = Vector3.one;
         // The hand swaps between click_1 and click_2 every 0.5 s (a 1 s cycle) and loops until
-        // BounsBtFunc kills it.
+        // BounsBtFunc or OnDestroy kills it.
         _guideHandTween = DOTween.Sequence();
         _guideHandTween.AppendInterval(0.5f).AppendCallback(()=> {
             _guideHand.GetComponent<Image>().sprite = ResourcesMgr.GetInstance().LoadSpResource("merge_ui_tex", "game_mergetex_1", "click_1");
