@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using GameFrameWork;
 using MergeLogic;
@@ -71,16 +70,7 @@ namespace Tests
 
         private static void DeliverInGerman()
         {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
-            {
-                Deliver();
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            Play.InCulture("de-DE", Deliver);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GameFrameWork;
@@ -59,6 +60,21 @@ namespace Tests
         {
             EngineHost.SetTouches(points.Select(p => new Touch { position = p, phase = phase }).ToArray());
             EngineHost.Step();
+        }
+
+        // Runs the body on a device whose culture is the given one (e.g. "de-DE", which writes a decimal comma).
+        public static void InCulture(string name, Action body)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            try
+            {
+                body();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         public static int Int(string key)
