@@ -124,12 +124,9 @@ public class MySdkTool : MonoBehaviour
                 rewardAdPlacements[index] = Marshal.StringToCoTaskMemAnsi(bAdUnitIDs[index]);
             }
             // These three lists are not passed on, so their strings are freed here.
-            foreach (IntPtr ptr in placements)
-                Marshal.FreeCoTaskMem(ptr);
-            foreach (IntPtr ptr in interstitialPlacement1)
-                Marshal.FreeCoTaskMem(ptr);
-            foreach (IntPtr ptr in rewardAdPlacements)
-                Marshal.FreeCoTaskMem(ptr);
+            foreach (IntPtr[] unused in new IntPtr[][] { placements, interstitialPlacement1, rewardAdPlacements })
+                foreach (IntPtr ptr in unused)
+                    Marshal.FreeCoTaskMem(ptr);
         }
         IntPtr[] placements2 = new IntPtr[_rewardPlacements.Length];
         for (int index = 0; index < _rewardPlacements.Length; ++index)
