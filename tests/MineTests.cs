@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J12-J17, J29, J35: the mine above the board (workers, chests and its camera).
+    // The mine above the board (workers, chests and its camera).
     public class MineTests
     {
         [Fact]

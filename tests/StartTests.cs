@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J1: the first start installs the save and shows the main screen; the next start loads that save.
+    // The first start installs the save and shows the main screen; the next start loads that save.
     public class StartTests
     {
         [Fact]

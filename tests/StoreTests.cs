@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J2, J21, J22, J23, J25, J30-J33, J39: reminders, store, starter and advanced packs, prices, settings, miner list, exit, debug keys.
+    // Reminders, store, starter and advanced packs, prices, settings, miner list, exit, debug keys.
     public class StoreTests
     {
         [Fact] public void BuyingAGemPackGrantsGemsOnlyOncePaid() { Run(nameof(BuyGems)); }
@@ -84,7 +84,7 @@ namespace Tests
             Done();
         }
 
-        // J23: the pack's buy button shows its own price, and its grant gives the scene back.
+        // The advanced pack's buy button shows its own price, and its grant gives the scene back.
         private static void BuyAdvancedPack()
         {
             UserFileData.GetInstance().SetIntForKey("id_2_0", 20);
@@ -92,7 +92,7 @@ namespace Tests
             UserFileData.GetInstance().SetIntForKey("id_24", MergeGlobalData.GetInstance().GetCurSec());
             Start();
             FetchPrices();
-            // Nothing shows the level-20 offer's button (J23); it is pressed here as if shown.
+            // Nothing shows the level-20 offer's button; it is pressed here as if shown.
             Play.Node("Gamemainlayer", "pack2bt").SetActive(true);
             Play.Click("Gamemainlayer", "pack2bt");
             Assert.Equal("$2.99", Text(Play.Form("AdvancePackLayer"), "yesStr"));

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J34: the new-player tutorial from a fresh install, step by step (id_14 from 1 to 26).
+    // The new-player tutorial from a fresh install, step by step (id_14 from 1 to 26).
     public class TutorialTests
     {
         [Fact]
