@@ -22,21 +22,21 @@ public class ABAudioDistanceMono : MonoBehaviour
         // Does nothing until both the camera and the source are set.
         if (cameraObj != null && audioSource != null)
         {
-            float game = 0;
+            float gain = 0;
             float length = (this.gameObject.transform.position - cameraObj.transform.position).magnitude;
 
             // The volume falls linearly from full at minDis to silent at maxDis; with 5 and 15, a
             // distance of 10 gives 0.5. Equal bounds never reach the division, since one of the
             // first two checks always matches.
             if (length <= minDis)
-                game = 1;
+                gain = 1;
             else if (length >= maxDis)
-                game = 0;
+                gain = 0;
             else
-                game = 1 - (length - minDis) / (maxDis - minDis);
+                gain = 1 - (length - minDis) / (maxDis - minDis);
 
             // Scaled by the global sound volume.
-            audioSource.volume = Single<ABAudioManagerDepend>.m_Instance.m_SoundValue * game;
+            audioSource.volume = Single<ABAudioManagerDepend>.m_Instance.m_SoundValue * gain;
         }
     }
 
