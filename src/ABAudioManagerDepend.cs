@@ -976,13 +976,13 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
             mLocalLoad.AddLoadEvent(pName + this.BetaExtName, false);
             return;
         }
-        string keypath = abSoundePath + pName;
-        string path = string.Empty;
-        path = ABManagerDepend.GetInstance().LoadAssetBundle(keypath, false);
-        AudioClip clip = ABManagerDepend.GetInstance().GetResource<AudioClip>(path, pName);
-        if (!mSoundClips.ContainsKey(path))
+        string path = abSoundePath + pName;
+        string keyPath = string.Empty;
+        keyPath = ABManagerDepend.GetInstance().LoadAssetBundle(path, false);
+        AudioClip clip = ABManagerDepend.GetInstance().GetResource<AudioClip>(keyPath, pName);
+        if (!mSoundClips.ContainsKey(keyPath))
         {
-            mSoundClips.Add(path, clip);
+            mSoundClips.Add(keyPath, clip);
         }
         EndLocalLoad();
     }
@@ -1111,9 +1111,9 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
                 i--;
             }
         }
-        foreach (var containerMap in mLimitContainerMap)
+        foreach (var container in mLimitContainerMap)
         {
-            containerMap.Value.Update(SecTime);
+            container.Value.Update(SecTime);
         }
     }
 
