@@ -23,7 +23,7 @@ public class ABAudioDistanceMono : MonoBehaviour
         if (cameraObj != null && audioSource != null)
         {
             float gain = 0;
-            float length = (this.gameObject.transform.position - cameraObj.transform.position).magnitude;
+            float length = (gameObject.transform.position - cameraObj.transform.position).magnitude;
 
             // The volume falls linearly from full at minDis to silent at maxDis; with 5 and 15, a
             // distance of 10 gives 0.5. Equal bounds never reach the division, since one of the

@@ -233,7 +233,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
         // here, against whatever LoadAssetBundle returned at load time.
         if (isBetaVersion)
         {
-            keyPath = pMusicName + this.BetaExtName;
+            keyPath = pMusicName + BetaExtName;
         }
         else
         {
@@ -279,7 +279,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
         string keyPath = String.Empty;
         if (isBetaVersion)
         {
-            keyPath = pMusicName + this.BetaExtName;
+            keyPath = pMusicName + BetaExtName;
         }
         else
         {
@@ -412,7 +412,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
         string keyPath = String.Empty;
         if (isBetaVersion)
         {
-            keyPath = pSoundName + this.BetaExtName;
+            keyPath = pSoundName + BetaExtName;
         }
         else
         {
@@ -450,7 +450,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
         string keyPath = String.Empty;
         if (isBetaVersion)
         {
-            keyPath = pSoundName + this.BetaExtName;
+            keyPath = pSoundName + BetaExtName;
         }
         else
         {
@@ -481,7 +481,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
         string keyPath = String.Empty;
         if (isBetaVersion)
         {
-            keyPath = pSoundName + this.BetaExtName;
+            keyPath = pSoundName + BetaExtName;
         }
         else
         {
@@ -513,7 +513,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
         string keyPath = String.Empty;
         if (isBetaVersion)
         {
-            keyPath = pSoundName + this.BetaExtName;
+            keyPath = pSoundName + BetaExtName;
         }
         else
         {
@@ -550,7 +550,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
             string keyPath = String.Empty;
             if (isBetaVersion)
             {
-                keyPath = pSoundName + this.BetaExtName;
+                keyPath = pSoundName + BetaExtName;
             }
             else
             {
@@ -584,7 +584,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
             string keyPath = String.Empty;
             if (isBetaVersion)
             {
-                keyPath = pSoundName + this.BetaExtName;
+                keyPath = pSoundName + BetaExtName;
             }
             else
             {
@@ -620,7 +620,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
             string keyPath = String.Empty;
             if (isBetaVersion)
             {
-                keyPath = pSoundName + this.BetaExtName;
+                keyPath = pSoundName + BetaExtName;
             }
             else
             {
@@ -681,7 +681,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
             string keyPath = String.Empty;
             if (isBetaVersion)
             {
-                keyPath = pSoundName + this.BetaExtName;
+                keyPath = pSoundName + BetaExtName;
             }
             else
             {
@@ -711,7 +711,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
             string keyPath = String.Empty;
             if (isBetaVersion)
             {
-                keyPath = pSoundName + this.BetaExtName;
+                keyPath = pSoundName + BetaExtName;
             }
             else
             {
@@ -744,7 +744,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
             string keyPath = String.Empty;
             if (isBetaVersion)
             {
-                keyPath = pSoundName + this.BetaExtName;
+                keyPath = pSoundName + BetaExtName;
             }
             else
             {
@@ -942,7 +942,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
         if (isBetaVersion)
         {
             // In beta mode the load is queued and the clip arrives later through FinishLocalLoad.
-            mLocalLoad.AddLoadEvent(pName + this.BetaExtName, true);
+            mLocalLoad.AddLoadEvent(pName + BetaExtName, true);
             return;
         }
 
@@ -973,7 +973,7 @@ public class ABAudioManagerDepend : BaseManager<ABAudioManagerDepend>
     {
         if (isBetaVersion)
         {
-            mLocalLoad.AddLoadEvent(pName + this.BetaExtName, false);
+            mLocalLoad.AddLoadEvent(pName + BetaExtName, false);
             return;
         }
         string path = abSoundePath + pName;
