@@ -83,17 +83,17 @@ namespace GameFrameWork
             parseKeyAndValue(data);
         }
 
-        private string loadFileToString(string tmpPath)
+        private string loadFileToString(string path)
         {
-            if (!File.Exists(tmpPath))
+            if (!File.Exists(path))
             {
-                Debug.Log("loadFileToStrinig : NO FIEL:" + tmpPath);
+                Debug.Log("loadFileToStrinig : NO FIEL:" + path);
                 return null;
             }
 
             // A single Read is assumed to fill the buffer; XOR decoding then restores UTF-8 text
             // in place.
-            FileStream fs = new FileStream(tmpPath, FileMode.Open);
+            FileStream fs = new FileStream(path, FileMode.Open);
 
             byte[] data = new byte[fs.Length];
             fs.Read(data, 0, data.Length);
@@ -113,10 +113,10 @@ namespace GameFrameWork
 
             if (dataStr.Contains(keyStart) && dataStr.Contains(keyEnd))
             {
-                string endLine1 = endLine + keyEnd;
+                string keyEndLine = endLine + keyEnd;
                 // Only the trailer is stripped; the header stays in the dictionary as an ordinary
                 // entry.
-                string finalData = dataStr.Replace(endLine1, String.Empty);
+                string finalData = dataStr.Replace(keyEndLine, String.Empty);
                 string[] strItms = finalData.Split(new string[] { endLine }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string item in strItms)
                 {
@@ -179,11 +179,11 @@ namespace GameFrameWork
         {
             if (_AllFileData.ContainsKey(key))
                 return bool.Parse(_AllFileData[key]);
-            int tmpDefv = 0;
-            if (defVaule) tmpDefv = 1;
+            int defIntValue = 0;
+            if (defVaule) defIntValue = 1;
 
             // PlayerPrefs stores booleans as 1 or 0.
-            return PlayerPrefs.GetInt(key, tmpDefv) == 0 ? false : true;
+            return PlayerPrefs.GetInt(key, defIntValue) == 0 ? false : true;
 
         }
 
@@ -284,14 +284,14 @@ namespace GameFrameWork
 
         private bool compareDataMD5(string orData)
         {
-            string str2 = loadFileToString(filePathTmp);
+            string tmpFileData = loadFileToString(filePathTmp);
 
-            if (null == str2 || null == orData)
+            if (null == tmpFileData || null == orData)
             {
                 return false;
             }
 
-            string md5_1 = createMD5Hash(str2);
+            string md5_1 = createMD5Hash(tmpFileData);
             string md5_2 = createMD5Hash(orData);
 
             if (md5_1 == md5_2)
