@@ -14,10 +14,10 @@ namespace GameFrameWork
         /// <summary>
         /// Nothing shown adds to this table; clearAllCatch only empties it.
         /// </summary>
-        private Hashtable ht;
+        private Hashtable cacheTable;
 
         private ResourcesMgr() {
-            ht = new Hashtable();
+            cacheTable = new Hashtable();
 
         }
 
@@ -66,7 +66,7 @@ namespace GameFrameWork
 
         public void clearAllCatch()
         {
-            ht.Clear();
+            cacheTable.Clear();
         }
 
     }
