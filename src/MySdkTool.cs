@@ -111,10 +111,10 @@ public class MySdkTool : MonoBehaviour
             {
                 placements[index] = Marshal.StringToCoTaskMemAnsi(bAdUnitIDs[index]);
             }
-            IntPtr[] interstitialPlacement1 = new IntPtr[_interstitialPlacements.Length];
+            IntPtr[] interstitialPlacements = new IntPtr[_interstitialPlacements.Length];
             for (int index = 0; index < _interstitialPlacements.Length; ++index)
             {
-                interstitialPlacement1[index] = Marshal.StringToCoTaskMemAnsi(_interstitialPlacements[index]);
+                interstitialPlacements[index] = Marshal.StringToCoTaskMemAnsi(_interstitialPlacements[index]);
             }
 
             bAdUnitIDs = ios_rAdUnitIDs;
@@ -124,23 +124,23 @@ public class MySdkTool : MonoBehaviour
                 rewardAdPlacements[index] = Marshal.StringToCoTaskMemAnsi(bAdUnitIDs[index]);
             }
             // These three lists are not passed on, so their strings are freed here.
-            foreach (IntPtr[] unused in new IntPtr[][] { placements, interstitialPlacement1, rewardAdPlacements })
+            foreach (IntPtr[] unused in new IntPtr[][] { placements, interstitialPlacements, rewardAdPlacements })
                 foreach (IntPtr ptr in unused)
                     Marshal.FreeCoTaskMem(ptr);
         }
-        IntPtr[] placements2 = new IntPtr[_rewardPlacements.Length];
+        IntPtr[] rewardPlacements = new IntPtr[_rewardPlacements.Length];
         for (int index = 0; index < _rewardPlacements.Length; ++index)
         {
-            placements2[index] = Marshal.StringToCoTaskMemAnsi(_rewardPlacements[index]);
+            rewardPlacements[index] = Marshal.StringToCoTaskMemAnsi(_rewardPlacements[index]);
         }
 
         string[] mAdUnitIDs = ios_mAdUnitIDs;
-        IntPtr[] placements3 = new IntPtr[mAdUnitIDs.Length];
+        IntPtr[] adUnitPlacements = new IntPtr[mAdUnitIDs.Length];
         for (int index = 0; index < mAdUnitIDs.Length; ++index)
         {
-            placements3[index] = Marshal.StringToCoTaskMemAnsi(mAdUnitIDs[index]);
+            adUnitPlacements[index] = Marshal.StringToCoTaskMemAnsi(mAdUnitIDs[index]);
         }
-        IxlatorIAPSDK.initRewardVideoWithPlacement(placements2, placements3, placements3.Length);
+        IxlatorIAPSDK.initRewardVideoWithPlacement(rewardPlacements, adUnitPlacements, adUnitPlacements.Length);
 
         //IAP信息
         IntPtr[] pids = new IntPtr[MergeDef.GetInstance().IapPurchaseId.Count];
