@@ -155,28 +155,28 @@ public class MySdkTool : MonoBehaviour
         if (false == UserFileData.GetInstance().GetBoolForKey("id_32", false))
         {
             UserFileData.GetInstance().SetBoolForKey("id_32", true);
-            string tgaUserID = UserFileData.GetInstance().GetStringForKey("id_28", string.Empty);
+            string firstLoginDate = UserFileData.GetInstance().GetStringForKey("id_28", string.Empty);
 
             //需要设置的字段
             Json.JsonObject fistLoginObj4User = new Json.JsonObject();
-            fistLoginObj4User["FirstLogin"] = new Json.JsonProperty("D" + tgaUserID);
+            fistLoginObj4User["FirstLogin"] = new Json.JsonProperty("D" + firstLoginDate);
             IxlatorIAPSDK.setTGAUserPropertiesOnce(fistLoginObj4User.ToString());
 
 
-            Json.JsonObject fistLoginObj2 = new Json.JsonObject();
-            fistLoginObj2["Gem"] = new Json.JsonProperty(0);
-            fistLoginObj2["Purchase"] = new Json.JsonProperty(0);
-            fistLoginObj2["PurchaseTimes"] = new Json.JsonProperty(0);
-            fistLoginObj2["Boost_Video"] = new Json.JsonProperty(0);
-            fistLoginObj2["Boost_Diamond"] = new Json.JsonProperty(0);
-            IxlatorIAPSDK.setTGAUserProperties(fistLoginObj2.ToString());
+            Json.JsonObject initUserPropsObj = new Json.JsonObject();
+            initUserPropsObj["Gem"] = new Json.JsonProperty(0);
+            initUserPropsObj["Purchase"] = new Json.JsonProperty(0);
+            initUserPropsObj["PurchaseTimes"] = new Json.JsonProperty(0);
+            initUserPropsObj["Boost_Video"] = new Json.JsonProperty(0);
+            initUserPropsObj["Boost_Diamond"] = new Json.JsonProperty(0);
+            IxlatorIAPSDK.setTGAUserProperties(initUserPropsObj.ToString());
         }
         else
         {
-            string firstLoginStr2 = UserFileData.GetInstance().GetStringForKey("id_28", string.Empty);
-            Json.JsonObject fistLoginObj3 = new Json.JsonObject();
-            fistLoginObj3["FirstLogin"] = new Json.JsonProperty("D" + firstLoginStr2);
-            IxlaTorGame.Tools.IxlatorIAPSDK.setTGAUserPropertiesOnce(fistLoginObj3.ToString());
+            string firstLoginDate = UserFileData.GetInstance().GetStringForKey("id_28", string.Empty);
+            Json.JsonObject firstLoginObj = new Json.JsonObject();
+            firstLoginObj["FirstLogin"] = new Json.JsonProperty("D" + firstLoginDate);
+            IxlaTorGame.Tools.IxlatorIAPSDK.setTGAUserPropertiesOnce(firstLoginObj.ToString());
         }
 
         Json.JsonObject tAGJsonObj = new Json.JsonObject();
@@ -185,9 +185,9 @@ public class MySdkTool : MonoBehaviour
         tAGJsonObj["Platform"] = new Json.JsonProperty(_gamePlatform);
         IxlatorIAPSDK.setTGAEventPublicProperties(tAGJsonObj.ToString());
 
-        Json.JsonObject tAGJsonObj2 = new Json.JsonObject();
+        Json.JsonObject userPropsObj = new Json.JsonObject();
         string maxMiner = (1000 + UserFileData.GetInstance().GetIntForKey("id_8_" + MergeGlobalData.GetInstance().CurSceneIndex.ToString(), 1)).ToString();
-        tAGJsonObj2["MaxMiner"] = new Json.JsonProperty(maxMiner);
+        userPropsObj["MaxMiner"] = new Json.JsonProperty(maxMiner);
 
         foreach (GameDef.BonusType it in System.Enum.GetValues(typeof(GameDef.BonusType)))
         {
@@ -199,14 +199,14 @@ public class MySdkTool : MonoBehaviour
 
                 string keyStr = LauguageMgr.GetInstance().ShowText(bonusName);
                 keyStr = keyStr.Replace(" ", "_");
-                tAGJsonObj2[keyStr] = new Json.JsonProperty(curLevelNum);
+                userPropsObj[keyStr] = new Json.JsonProperty(curLevelNum);
             }
         }
 
         string maxPlayer = (1000 + MergeGlobalData.GetInstance().GetMergeScenePlayerLevel(MergeGlobalData.GetInstance().CurSceneIndex)).ToString();
-        tAGJsonObj2["PlayerLV"] = new Json.JsonProperty(maxPlayer);
+        userPropsObj["PlayerLV"] = new Json.JsonProperty(maxPlayer);
 
-        IxlatorIAPSDK.setTGAUserProperties(tAGJsonObj2.ToString());
+        IxlatorIAPSDK.setTGAUserProperties(userPropsObj.ToString());
     }
 
 
