@@ -111,10 +111,10 @@ public class MySdkTool : MonoBehaviour
             {
                 placements[index] = Marshal.StringToCoTaskMemAnsi(bAdUnitIDs[index]);
             }
-            IntPtr[] interstitialPlacement1 = new IntPtr[_interstitialPlacements.Length];
+            IntPtr[] interstitialPlacements = new IntPtr[_interstitialPlacements.Length];
             for (int index = 0; index < _interstitialPlacements.Length; ++index)
             {
-                interstitialPlacement1[index] = Marshal.StringToCoTaskMemAnsi(_interstitialPlacements[index]);
+                interstitialPlacements[index] = Marshal.StringToCoTaskMemAnsi(_interstitialPlacements[index]);
             }
 
             bAdUnitIDs = ios_rAdUnitIDs;
@@ -124,23 +124,23 @@ public class MySdkTool : MonoBehaviour
                 rewardAdPlacements[index] = Marshal.StringToCoTaskMemAnsi(bAdUnitIDs[index]);
             }
             // These three lists are not passed on, so their strings are freed here.
-            foreach (IntPtr[] unused in new IntPtr[][] { placements, interstitialPlacement1, rewardAdPlacements })
+            foreach (IntPtr[] unused in new IntPtr[][] { placements, interstitialPlacements, rewardAdPlacements })
                 foreach (IntPtr ptr in unused)
                     Marshal.FreeCoTaskMem(ptr);
         }
-        IntPtr[] placements2 = new IntPtr[_rewardPlacements.Length];
+        IntPtr[] rewardPlacements = new IntPtr[_rewardPlacements.Length];
         for (int index = 0; index < _rewardPlacements.Length; ++index)
         {
-            placements2[index] = Marshal.StringToCoTaskMemAnsi(_rewardPlacements[index]);
+            rewardPlacements[index] = Marshal.StringToCoTaskMemAnsi(_rewardPlacements[index]);
         }
 
         string[] mAdUnitIDs = ios_mAdUnitIDs;
-        IntPtr[] placements3 = new IntPtr[mAdUnitIDs.Length];
+        IntPtr[] adUnitPlacements = new IntPtr[mAdUnitIDs.Length];
         for (int index = 0; index < mAdUnitIDs.Length; ++index)
         {
-            placements3[index] = Marshal.StringToCoTaskMemAnsi(mAdUnitIDs[index]);
+            adUnitPlacements[index] = Marshal.StringToCoTaskMemAnsi(mAdUnitIDs[index]);
         }
-        IxlatorIAPSDK.initRewardVideoWithPlacement(placements2, placements3, placements3.Length);
+        IxlatorIAPSDK.initRewardVideoWithPlacement(rewardPlacements, adUnitPlacements, adUnitPlacements.Length);
 
         //IAP信息
         IntPtr[] pids = new IntPtr[MergeDef.GetInstance().IapPurchaseId.Count];
@@ -155,28 +155,28 @@ public class MySdkTool : MonoBehaviour
         if (false == UserFileData.GetInstance().GetBoolForKey("id_32", false))
         {
             UserFileData.GetInstance().SetBoolForKey("id_32", true);
-            string tgaUserID = UserFileData.GetInstance().GetStringForKey("id_28", string.Empty);
+            string firstLoginDate = UserFileData.GetInstance().GetStringForKey("id_28", string.Empty);
 
             //需要设置的字段
             Json.JsonObject fistLoginObj4User = new Json.JsonObject();
-            fistLoginObj4User["FirstLogin"] = new Json.JsonProperty("D" + tgaUserID);
+            fistLoginObj4User["FirstLogin"] = new Json.JsonProperty("D" + firstLoginDate);
             IxlatorIAPSDK.setTGAUserPropertiesOnce(fistLoginObj4User.ToString());
 
 
-            Json.JsonObject fistLoginObj2 = new Json.JsonObject();
-            fistLoginObj2["Gem"] = new Json.JsonProperty(0);
-            fistLoginObj2["Purchase"] = new Json.JsonProperty(0);
-            fistLoginObj2["PurchaseTimes"] = new Json.JsonProperty(0);
-            fistLoginObj2["Boost_Video"] = new Json.JsonProperty(0);
-            fistLoginObj2["Boost_Diamond"] = new Json.JsonProperty(0);
-            IxlatorIAPSDK.setTGAUserProperties(fistLoginObj2.ToString());
+            Json.JsonObject initUserPropsObj = new Json.JsonObject();
+            initUserPropsObj["Gem"] = new Json.JsonProperty(0);
+            initUserPropsObj["Purchase"] = new Json.JsonProperty(0);
+            initUserPropsObj["PurchaseTimes"] = new Json.JsonProperty(0);
+            initUserPropsObj["Boost_Video"] = new Json.JsonProperty(0);
+            initUserPropsObj["Boost_Diamond"] = new Json.JsonProperty(0);
+            IxlatorIAPSDK.setTGAUserProperties(initUserPropsObj.ToString());
         }
         else
         {
-            string firstLoginStr2 = UserFileData.GetInstance().GetStringForKey("id_28", string.Empty);
-            Json.JsonObject fistLoginObj3 = new Json.JsonObject();
-            fistLoginObj3["FirstLogin"] = new Json.JsonProperty("D" + firstLoginStr2);
-            IxlaTorGame.Tools.IxlatorIAPSDK.setTGAUserPropertiesOnce(fistLoginObj3.ToString());
+            string firstLoginDate = UserFileData.GetInstance().GetStringForKey("id_28", string.Empty);
+            Json.JsonObject firstLoginObj = new Json.JsonObject();
+            firstLoginObj["FirstLogin"] = new Json.JsonProperty("D" + firstLoginDate);
+            IxlaTorGame.Tools.IxlatorIAPSDK.setTGAUserPropertiesOnce(firstLoginObj.ToString());
         }
 
         Json.JsonObject tAGJsonObj = new Json.JsonObject();
@@ -185,9 +185,9 @@ public class MySdkTool : MonoBehaviour
         tAGJsonObj["Platform"] = new Json.JsonProperty(_gamePlatform);
         IxlatorIAPSDK.setTGAEventPublicProperties(tAGJsonObj.ToString());
 
-        Json.JsonObject tAGJsonObj2 = new Json.JsonObject();
+        Json.JsonObject userPropsObj = new Json.JsonObject();
         string maxMiner = (1000 + UserFileData.GetInstance().GetIntForKey("id_8_" + MergeGlobalData.GetInstance().CurSceneIndex.ToString(), 1)).ToString();
-        tAGJsonObj2["MaxMiner"] = new Json.JsonProperty(maxMiner);
+        userPropsObj["MaxMiner"] = new Json.JsonProperty(maxMiner);
 
         foreach (GameDef.BonusType it in System.Enum.GetValues(typeof(GameDef.BonusType)))
         {
@@ -199,14 +199,14 @@ public class MySdkTool : MonoBehaviour
 
                 string keyStr = LauguageMgr.GetInstance().ShowText(bonusName);
                 keyStr = keyStr.Replace(" ", "_");
-                tAGJsonObj2[keyStr] = new Json.JsonProperty(curLevelNum);
+                userPropsObj[keyStr] = new Json.JsonProperty(curLevelNum);
             }
         }
 
         string maxPlayer = (1000 + MergeGlobalData.GetInstance().GetMergeScenePlayerLevel(MergeGlobalData.GetInstance().CurSceneIndex)).ToString();
-        tAGJsonObj2["PlayerLV"] = new Json.JsonProperty(maxPlayer);
+        userPropsObj["PlayerLV"] = new Json.JsonProperty(maxPlayer);
 
-        IxlatorIAPSDK.setTGAUserProperties(tAGJsonObj2.ToString());
+        IxlatorIAPSDK.setTGAUserProperties(userPropsObj.ToString());
     }
 
 
