@@ -207,20 +207,20 @@ public class SceneConfig {
 			SceneConfig.SubBuff_Bonus_1_ForWorkTime = video;
 			SceneConfig.SubBuff_Bonus_1_ForTransports = video;
 			
-			float bos2 = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_2) / 100.0f;
-			SceneConfig.SubBuff_Bonus_2_ForMoveSpeed = bos2;
+			float moveSpeed = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_2) / 100.0f;
+			SceneConfig.SubBuff_Bonus_2_ForMoveSpeed = moveSpeed;
 			
-			float bos3 = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_3) / 100.0f;
-			SceneConfig.SubBuff_Bonus_3_ForWorkTime = bos3;
+			float workTime = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_3) / 100.0f;
+			SceneConfig.SubBuff_Bonus_3_ForWorkTime = workTime;
 			
-			float bos4 = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_4) / 100.0f;
-			SceneConfig.SubBuff_Bonus_4_ForTransports = bos4;
+			float transports = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_4) / 100.0f;
+			SceneConfig.SubBuff_Bonus_4_ForTransports = transports;
 			
-			float bos6 = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_6) / 100.0f;
-			SceneConfig.SubBuff_Bonus_6_ForOutPutValue = bos6;
+			float outPutValue = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_6) / 100.0f;
+			SceneConfig.SubBuff_Bonus_6_ForOutPutValue = outPutValue;
 			
-			float bos8 = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_8) / 100.0f;
-			SceneConfig.SubBuff_Bonus_8_ForTreasure = bos8;
+			float treasure = MergeLogic.MergeGlobalData.GetInstance().GetBonusCur(BonusType.Bonus_8) / 100.0f;
+			SceneConfig.SubBuff_Bonus_8_ForTreasure = treasure;
 			
 		}
 
