@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class ChestBoxBase
 {
-    private static Color progreesBarColor1 = ((Color)Extension.CreateColorByInt(37, 233, 115));
-    private static Color progreesBarColor2 = ((Color)Extension.CreateColorByInt(249, 67, 69));
+    private static Color progreesBarColor1 = Extension.CreateColorByInt(37, 233, 115);
+    private static Color progreesBarColor2 = Extension.CreateColorByInt(249, 67, 69);
 
     public GameObject mGameObject;
     public int mPos;
