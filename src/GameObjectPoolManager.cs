@@ -26,8 +26,7 @@ public class ObjectPool<T> where T: class
         {
             if (mNew!=null)
             {
-                T temp = mNew.Invoke();
-                return temp;
+                return mNew();
             }
             else
             {
@@ -36,7 +35,7 @@ public class ObjectPool<T> where T: class
         }
         T t = stack.Pop();
         if (mReset != null)
-            mReset.Invoke(t);
+            mReset(t);
         return t;
     }
     /// <summary>
