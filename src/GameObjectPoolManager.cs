@@ -101,21 +101,21 @@ public class GameObjectPoolManager
         throw new Exception("GetPool  null");
     }
 
-    public void DestroyPool( string str)
+    public void DestroyPool( string poolKey)
     {
         
         // Only objects currently stored are destroyed. Objects handed out by New are left alone,
         // and an unknown key does nothing.
-        if (poolDic.ContainsKey(str))
+        if (poolDic.ContainsKey(poolKey))
         {
-            Stack<GameObject> stack = poolDic[str].GetAllObject();
+            Stack<GameObject> stack = poolDic[poolKey].GetAllObject();
             foreach (GameObject gobj in stack)
             {
                 UnityEngine.Object.Destroy(gobj);
                 
             }
             stack.Clear();
-            poolDic.Remove(str);
+            poolDic.Remove(poolKey);
         }
     }
 }
