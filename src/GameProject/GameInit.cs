@@ -14,24 +14,24 @@ namespace GameProject
 		/// </summary>
 		private void Awake()
 		{
-			this.GamePreInit();
+			GamePreInit();
 			ABManagerDepend.GetInstance().LoadAssetBundle("merge_loading", true, false);
-			this._logoLayer = UnityEngine.Object.Instantiate<GameObject>(ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_loading", "LogoLayer", false, true, false));
-			base.Invoke("GameLoadingShow", 2f);
+			_logoLayer = Instantiate(ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_loading", "LogoLayer", false, true, false));
+			Invoke("GameLoadingShow", 2f);
 		}
 
 		private void GameLoadingShow()
 		{
-			UnityEngine.Object.Destroy(this._logoLayer);
-			UnityEngine.Object.Instantiate<GameObject>(ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_loading", "GameLoading", false, true, false));
+			Destroy(_logoLayer);
+			Instantiate(ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_loading", "GameLoading", false, true, false));
 		}
 
 		private void GamePreInit()
 		{
-			Single<ABAudioManagerDepend>.m_Instance.Init(new object[0]);
+			Single<ABAudioManagerDepend>.m_Instance.Init();
 			MergeLogic.MergeDef.GetInstance().Init();
 			UserFileData.GetInstance();
-			this.FirstInitGame();
+			FirstInitGame();
 			MergeLogic.MergeGlobalData.GetInstance().Init();
 		}
 

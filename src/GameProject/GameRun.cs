@@ -25,10 +25,10 @@ namespace GameProject
         public static void Init()
         {
 
-            Single<TimeTaskManager>.m_Instance.Init(new object[0]);
-            Single<CollectGlobalData>.m_Instance.Init(new object[0]);
-            Single<CollectModelManager>.m_Instance.Init(new object[0]);
-            Single<MergeLogicManager>.m_Instance.Init(new object[0]);
+            Single<TimeTaskManager>.m_Instance.Init();
+            Single<CollectGlobalData>.m_Instance.Init();
+            Single<CollectModelManager>.m_Instance.Init();
+            Single<MergeLogicManager>.m_Instance.Init();
             Single<MergeLogicManager>.m_Instance.PlayGame();
 
             _isSceneInitDone = true;
@@ -51,7 +51,7 @@ namespace GameProject
 
                 UIManager.GetInstance().ShowUIForms("GameBottomLayer", "merge_ui_1");
 
-                UnityEngine.Object.Destroy(MergeGlobalData.GetInstance().LoadingLayerObj);
+                Destroy(MergeGlobalData.GetInstance().LoadingLayerObj);
                 ABManagerDepend.GetInstance().Realease("merge_loading", true, true);
                 MergeGlobalData.GetInstance().IfInGame = true;
             }
