@@ -92,7 +92,7 @@ namespace GameProject
         /// Ignored until the main UI is up, and only acts when the pause was started by the phone
         /// home button.
         /// </summary>
-        private void OnApplicationPause(bool focus)
+        private void OnApplicationPause(bool pauseStatus)
         {
             if (!_doOnce)
             {
@@ -100,7 +100,7 @@ namespace GameProject
             }
             // Unity passes true when the app is paused. The pause time is stored and end-time
             // saving is stopped.
-            if (focus)
+            if (pauseStatus)
             {
                 if (!MergeGlobalData.GetInstance().IfClickPhoneHomeBt)
                 {
@@ -121,15 +121,15 @@ namespace GameProject
                 // The flag is cleared so a later pause has to be flagged again.
                 MergeGlobalData.GetInstance().IfClickPhoneHomeBt = false;
                 Debug.Log("进入前台");
-                int num = MergeGlobalData.GetInstance().GetCurSec() - MergeGlobalData.GetInstance().PauseTime;
+                int offlineSec = MergeGlobalData.GetInstance().GetCurSec() - MergeGlobalData.GetInstance().PauseTime;
                 MergeGlobalData.GetInstance().PauseTime = 0;
-                MergeGlobalData.GetInstance().ResumeCheck(num);
-                Debug.Log(num);
+                MergeGlobalData.GetInstance().ResumeCheck(offlineSec);
+                Debug.Log(offlineSec);
                 // An absence of 120 seconds or more shows the offline reward, unless the offline
                 // layer is already open. Otherwise end-time saving resumes here.
-                if (num >= 120 && MergeGlobalData.GetInstance().CurLayerIndex != GameUIDef.UILAYERINDEX.OFFLINE)
+                if (offlineSec >= 120 && MergeGlobalData.GetInstance().CurLayerIndex != GameUIDef.UILAYERINDEX.OFFLINE)
                 {
-                    Messenger.Broadcast<int>("MSG_RESUME_SHOW_OFFLINE_REWARD", num);
+                    Messenger.Broadcast<int>("MSG_RESUME_SHOW_OFFLINE_REWARD", offlineSec);
                 }
                 else
                 {
