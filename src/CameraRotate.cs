@@ -10,8 +10,8 @@ public class CameraRotate : MonoBehaviour
     public float speed = 10;
 	
 	private bool onDrag;
-    private float tempSpeed;
-    private float tempSpeedY;
+    private float curSpeedX;
+    private float curSpeedY;
     private float axisX;
     private float axisY;
     private float cXY;
@@ -438,23 +438,23 @@ public class CameraRotate : MonoBehaviour
 		if (onDrag)
 		{
 			
-			if (tempSpeed <= 0)
-				tempSpeed = speed;
+			if (curSpeedX <= 0)
+				curSpeedX = speed;
 		}
 		else
 		{
 			
-			if (tempSpeed > 0)
+			if (curSpeedX > 0)
 			{
-				tempSpeed -= speed * 2 * Time.deltaTime / cXY;
+				curSpeedX -= speed * 2 * Time.deltaTime / cXY;
 				
 			}
 			
 			else
-				tempSpeed = 0;
+				curSpeedX = 0;
 		}
 
-		return tempSpeed;
+		return curSpeedX;
 	}
 
 
@@ -464,20 +464,20 @@ public class CameraRotate : MonoBehaviour
 		if (onDrag)
 		{
 			
-			if (tempSpeedY <= 0)
-				tempSpeedY = speed;
+			if (curSpeedY <= 0)
+				curSpeedY = speed;
 		}
 		else
 		{
-			if (tempSpeedY > 0)
+			if (curSpeedY > 0)
 			{
-				tempSpeedY -= speed * 2 * Time.deltaTime / cXY;
+				curSpeedY -= speed * 2 * Time.deltaTime / cXY;
 				
 			}
 			else
-				tempSpeedY = 0;
+				curSpeedY = 0;
 		}
 
-		return tempSpeedY;
+		return curSpeedY;
 	}
 }
