@@ -47,12 +47,12 @@ public class CameraSceneInput : MonoBehaviour
 
 	void RayForChestBox(Vector3 clickPosition)
 	{
-		Ray ray11 = sceneCamera.ScreenPointToRay(clickPosition);
-		RaycastHit hit11 = new RaycastHit ();
+		Ray ray = sceneCamera.ScreenPointToRay(clickPosition);
+		RaycastHit hit = new RaycastHit ();
 		// Hits only colliders on the ChestBox layer within 200 units.
-		if (Physics.Raycast (ray11, out hit11, 200.0f, 1 << LayerMask.NameToLayer("ChestBox")))
+		if (Physics.Raycast (ray, out hit, 200.0f, 1 << LayerMask.NameToLayer("ChestBox")))
 		{
-			GameObject obj = hit11.collider.gameObject;
+			GameObject obj = hit.collider.gameObject;
           
 			// Every collider on that layer must carry ChestBoxMono with bindChestBox set, or this
 			// throws.
