@@ -18,7 +18,7 @@ public class GuidecoinTip : BaseUIForm {
         {
             this.transform.localScale = MergeLogic.MergeDef.GetInstance().FullScreenScale;
         }
-		GameObject tmp1 = UnityHelper.FindTheChildNode (gameObject, "tip_str_1").gameObject;
-		tmp1.GetComponent<Text> ().text = LauguageMgr.GetInstance ().ShowText ("guide_tip_4");
+		GameObject tipObj = UnityHelper.FindTheChildNode (gameObject, "tip_str_1").gameObject;
+		tipObj.GetComponent<Text> ().text = LauguageMgr.GetInstance ().ShowText ("guide_tip_4");
 	}
 }
