@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class GuideRotateScene : BaseUIForm {
 
     private Sequence handDotween;
-    private Sequence scDotween;
+    private Sequence iconDotween;
     void Awake()
     {
         this.CurrentUIType.UIForms_Type = UIFormType.PopUp;
@@ -33,7 +33,7 @@ public class GuideRotateScene : BaseUIForm {
         }).AppendInterval(0.5f).SetLoops(-1);
 
         Transform iconObj = UnityHelper.FindTheChildNode(gameObject, "icon");
-        scDotween = DOTween.Sequence().AppendCallback(() =>
+        iconDotween = DOTween.Sequence().AppendCallback(() =>
         {
             iconObj.GetComponent<Image>().sprite = ResourcesMgr.GetInstance().LoadSpResource("merge_ui_tex", "game_mergetex_1", "zoom_4");
         }).AppendInterval(1).AppendCallback(() =>
@@ -44,6 +44,6 @@ public class GuideRotateScene : BaseUIForm {
     void OnDestroy()
     {
         handDotween.Kill();
-        scDotween.Kill();
+        iconDotween.Kill();
     }
 }
