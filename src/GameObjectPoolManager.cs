@@ -26,8 +26,7 @@ public class ObjectPool<T> where T: class
         {
             if (mNew!=null)
             {
-                T temp = mNew.Invoke();
-                return temp;
+                return mNew();
             }
             else
             {
@@ -36,7 +35,7 @@ public class ObjectPool<T> where T: class
         }
         T t = stack.Pop();
         if (mReset != null)
-            mReset.Invoke(t);
+            mReset(t);
         return t;
     }
     /// <summary>
@@ -102,21 +101,21 @@ public class GameObjectPoolManager
         throw new Exception("GetPool  null");
     }
 
-    public void DestroyPool( string str)
+    public void DestroyPool( string poolKey)
     {
         
         // Only objects currently stored are destroyed. Objects handed out by New are left alone,
         // and an unknown key does nothing.
-        if (poolDic.ContainsKey(str))
+        if (poolDic.ContainsKey(poolKey))
         {
-            Stack<GameObject> stack = poolDic[str].GetAllObject();
+            Stack<GameObject> stack = poolDic[poolKey].GetAllObject();
             foreach (GameObject gobj in stack)
             {
                 UnityEngine.Object.Destroy(gobj);
                 
             }
             stack.Clear();
-            poolDic.Remove(str);
+            poolDic.Remove(poolKey);
         }
     }
 }
