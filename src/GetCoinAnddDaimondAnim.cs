@@ -275,11 +275,11 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
     }
     public void StopCoin()
     {
-        foreach (var daimond in coinList)
+        foreach (var coin in coinList)
         {
-            if (daimond != null)
+            if (coin != null)
             {
-                DOTween.Kill(daimond.transform);
+                DOTween.Kill(coin.transform);
             }
         }
         coinList.Clear();
