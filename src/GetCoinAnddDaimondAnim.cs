@@ -201,7 +201,6 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
             }
             else
             {
-                MergeCoin endCount = startNum + addNum;
                 // The last step shows the stored player balance, so the text ends on the real
                 // total.
                 numRoot.GetComponent<UnityEngine.UI.Text>().text = MergeLogic.MergeGlobalData.GetInstance().GetPlayerCoins().GetShowPrice();
