@@ -42,7 +42,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
         // startpos is a world point. It is converted into coinRoot space because coins are placed
         // with localPosition under coinRoot.
         startpos = coinRoot.transform.InverseTransformPoint(startpos);
-        GameObject obj = ResourcesMgr.GetInstance().LoadResource<GameObject>(GameUIDef.UILAYER_PATH_HOME, "coin_preb", false, true, false);
+        GameObject coinPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>(GameUIDef.UILAYER_PATH_HOME, "coin_preb", false, true, false);
 
         float TweenMINTime = 0.5f;
         float depthStart = -1000;
@@ -50,7 +50,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
         // Every coin starts in the same frame. A showNum of zero or less spawns none.
         for (int i = 0; i < showNum; i++)
         {
-            GameObject tmpCoin = GameObject.Instantiate(obj);
+            GameObject tmpCoin = GameObject.Instantiate(coinPrefab);
             coinList.Add(tmpCoin);
             tmpCoin.transform.SetParent(coinRoot.transform);
             tmpCoin.transform.localScale=new Vector3(1.0f,1.0f,1.0f);
@@ -117,7 +117,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
     public void GetDaimondAnim(Vector3 startpos, float showNum, GameObject daimondRoot, GameObject targetRoot, GameObject numRoot)
     {
         startpos = daimondRoot.transform.InverseTransformPoint(startpos);
-        GameObject obj = ResourcesMgr.GetInstance().LoadResource<GameObject>(GameUIDef.UILAYER_PATH_HOME, "daimond_store_preb", false, true, false);
+        GameObject daimondPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>(GameUIDef.UILAYER_PATH_HOME, "daimond_store_preb", false, true, false);
 
         float TweenMINTime = 0.5f;
         float depthStart = -500;
@@ -126,7 +126,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
         // gems.
         for (int i = 0; i < showNum; i++)
         {
-            GameObject tmpDaimond = GameObject.Instantiate(obj);
+            GameObject tmpDaimond = GameObject.Instantiate(daimondPrefab);
             daimondList.Add(tmpDaimond);
             tmpDaimond.transform.SetParent(daimondRoot.transform);
             tmpDaimond.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
