@@ -76,12 +76,11 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
             p1x=UnityEngine.Random.Range(100f,300f);
             p1y=UnityEngine.Random.Range(50f,200f);
             
-            float depth=depthStart;
             Vector3[] path = new Vector3[3] { new Vector3(),new Vector3(),new Vector3()};
             path[0] = tmpCoin.transform.localPosition;
             // The control point sits 100–300 units to the side and 50–200 up, at the starting
             // depth.
-            path[1] = new Vector3(tmpCoin.transform.localPosition.x + plusorMinus * p1x, tmpCoin.transform.localPosition.y + p1y, depth);
+            path[1] = new Vector3(tmpCoin.transform.localPosition.x + plusorMinus * p1x, tmpCoin.transform.localPosition.y + p1y, depthStart);
             // The target is converted into coinRoot space to match DOLocalPath, which works in
             // local coordinates.
             path[2] = coinRoot.transform.InverseTransformPoint(targetRoot.transform.position);
@@ -95,8 +94,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
             {
                 ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Collecting_gold_coins_01, 1.0f);
                 GameObject.Destroy(tmpCoin);
-                Sequence tmpSqe = DOTween.Sequence();
-                tmpSqe.AppendCallback(() =>
+                DOTween.Sequence().AppendCallback(() =>
                 {
                     numRoot.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.1f);
                     targetRoot.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.1f);
@@ -150,10 +148,9 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
             p1x = UnityEngine.Random.Range(100f, 300f);
             p1y = UnityEngine.Random.Range(50f, 200f);
 
-            float depth = depthStart;
             Vector3[] path = new Vector3[3] { new Vector3(), new Vector3(), new Vector3() };
             path[0] = tmpDaimond.transform.localPosition;
-            path[1] = new Vector3(tmpDaimond.transform.localPosition.x + plusorMinus * p1x, tmpDaimond.transform.localPosition.y + p1y, depth);
+            path[1] = new Vector3(tmpDaimond.transform.localPosition.x + plusorMinus * p1x, tmpDaimond.transform.localPosition.y + p1y, depthStart);
             path[2] = daimondRoot.transform.InverseTransformPoint(targetRoot.transform.position);
             //二阶贝塞尔曲线
             MyBezier m_bezier = new MyBezier(path[0], path[1], path[2], 10f);
@@ -164,8 +161,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
             {
                 ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Collecting_diamonds_01, 1.0f);
                 GameObject.Destroy(tmpDaimond);
-                Sequence tmpSqe = DOTween.Sequence();
-                tmpSqe.AppendCallback(() =>
+                DOTween.Sequence().AppendCallback(() =>
                 {
                     numRoot.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.1f);
                     targetRoot.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.1f);
