@@ -184,16 +184,16 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
 
     IEnumerator StartCoinsNumAnim(GameObject numRoot,MergeCoin startNum,MergeCoin addNum,int animCount)
     {
-        MergeCoin tmpNum=startNum;
+        MergeCoin shownNum=startNum;
         for (int i = 1; i <= animCount; i++)
         {
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.1f,0.18f));
             // Each step adds addNum / animCount. An animCount of 0 runs no steps and clears the
             // flag immediately.
-            tmpNum += addNum * (1.0f / animCount);
+            shownNum += addNum * (1.0f / animCount);
             if (animCount != i)
             {
-                numRoot.GetComponent<UnityEngine.UI.Text>().text = tmpNum.GetShowPrice();
+                numRoot.GetComponent<UnityEngine.UI.Text>().text = shownNum.GetShowPrice();
             }
             else
             {
@@ -214,17 +214,17 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
 
     IEnumerator StartDaimNumAnim(GameObject numRoot, int startNum, int addNum, int animCount)
     {
-        int tmpNum = startNum;
+        int shownNum = startNum;
         for (int i = 1; i <= animCount; i++)
         {
             
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.12f, 0.18f));
             // This is integer division. Going from 0 with addNum 10 and animCount 3 shows 3, then
             // 6, then exactly 10 on the last step.
-            tmpNum += addNum / animCount;
+            shownNum += addNum / animCount;
             if (animCount != i)
             {
-                numRoot.GetComponent<UnityEngine.UI.Text>().text = tmpNum.ToString();
+                numRoot.GetComponent<UnityEngine.UI.Text>().text = shownNum.ToString();
             }
             else
             {
