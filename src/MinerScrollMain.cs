@@ -36,9 +36,9 @@ public class MinerScrollMain:MonoBehaviour
         // the default 5.
         ItemSort();
 
-        _scrollContent = this.gameObject.GetComponent<ScrollContent>();
+        _scrollContent = gameObject.GetComponent<ScrollContent>();
         _scrollContent.OnInitializeItem = onInitializeItem;
-        _scrollContent.ItemPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "mineritemroot", false, true); ;           //itemPrefab 你的每一条内容的UI prefab
+        _scrollContent.ItemPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "mineritemroot", false, true);           //itemPrefab 你的每一条内容的UI prefab
         _scrollContent.InitContent(_itemCount, 0);
     }
     private void Update()
@@ -101,7 +101,7 @@ public class MinerScrollMain:MonoBehaviour
             // which is then shown again below.
             if ((byte)itemType.type == 1)
             {
-                item.CurItem = Instantiate(_itemObjTmp) as GameObject;
+                item.CurItem = Instantiate(_itemObjTmp);
                 _itemCatch.Add(dataIndex, new ShopItem(itemType.logicIndex, item.CurItem));
                 item.CurItem.name = "item_" + itemType.logicIndex;
                 Text lvText = UnityHelper.FindTheChildNode(item.CurItem,"lvstr").GetComponent<Text>();
