@@ -141,8 +141,8 @@ public class MinerScrollMain:MonoBehaviour
         // art, empty bars and a "???" name.
         if (MergeGlobalData.GetInstance().GetNewItenIndex(0) < type) 
         {
-            Sprite tmp = ResourcesMgr.GetInstance().LoadSpResource("merge_worker_tex", "shop_role_item", "shop_lock_role_" + type.ToString(), false, true);
-            rolePic.sprite = tmp;
+            Sprite lockSprite = ResourcesMgr.GetInstance().LoadSpResource("merge_worker_tex", "shop_role_item", "shop_lock_role_" + type.ToString(), false, true);
+            rolePic.sprite = lockSprite;
             rolePic.SetNativeSize();
                 // Types 15 and 10 are scaled to 1.35 while other locked types get 1.5; unlocked
                 // type 10 gets 0.95.
@@ -163,9 +163,9 @@ public class MinerScrollMain:MonoBehaviour
         } 
         else 
         {
-            Sprite tmp = MergeGlobalData.GetInstance().GetShopRoleItem(type);
+            Sprite roleSprite = MergeGlobalData.GetInstance().GetShopRoleItem(type);
 
-            rolePic.sprite = tmp;
+            rolePic.sprite = roleSprite;
             rolePic.SetNativeSize();
 
             if (type == 10)
