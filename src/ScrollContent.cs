@@ -401,16 +401,16 @@ public class ScrollContent : MonoBehaviour
             return;
         }
         // With no row shown yet (an empty list) the window is simply filled.
-        bool val = (_listItem.Count <= 0);
+        bool reachesEnd = (_listItem.Count <= 0);
         //要满足：添加项时，不超出显示范围
         for (int i = _listItem.Count - 1; i >= 0; i--)
         {
             ScrollItem item = _listItem[i];
-            // val is true when some shown row already holds the last index, meaning the window
+            // reachesEnd is true when some shown row already holds the last index, meaning the window
             // reaches the data end.
             if (item.Index >= _dataCount - 1)
             {
-                val = true;
+                reachesEnd = true;
                 break;
             }
         }
@@ -420,7 +420,7 @@ public class ScrollContent : MonoBehaviour
         // In that case, rows at or after dataIndex shift up one and the window is refilled.
         // Otherwise each affected row keeps its index, but reassigning it reruns the setter and
         // reloads its content.
-        if (val)
+        if (reachesEnd)
         {
             //逻辑index重拍
             for (int i = 0; i < _listItem.Count; i++)
@@ -464,17 +464,17 @@ public class ScrollContent : MonoBehaviour
         }
         // True when every data entry already has a row. The removed row is then destroyed instead
         // of pooled.
-        bool val = (_listItem.Count >= _dataCount);
+        bool allShown = (_listItem.Count >= _dataCount);
 
         SetDataCount(_dataCount - 1);
         for (int i = _listItem.Count - 1; i >= 0; i--)
         {
             ScrollItem item = _listItem[i];
-            int dataIndex2 = item.Index;
-            if (dataIndex2 == dataIndex)
+            int itemIndex = item.Index;
+            if (itemIndex == dataIndex)
             {
                 _listItem.Remove(item);
-                if (val)
+                if (allShown)
                 {
                     Destroy(item.gameObject);
                 }
@@ -486,9 +486,9 @@ public class ScrollContent : MonoBehaviour
             }
             // Rows after the removed one shift down one index. The refill below fills the gap at
             // the window end.
-            if (dataIndex2 > dataIndex)
+            if (itemIndex > dataIndex)
             {
-                item.Index = dataIndex2 - 1;
+                item.Index = itemIndex - 1;
             }
         }
         SetUpdateRectItem(GetCurScrollPerLineIndex());
