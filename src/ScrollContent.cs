@@ -163,12 +163,12 @@ public class ScrollContent : MonoBehaviour
         }
     }
 
-    private void OnValueChanged(Vector2 vt2)
+    private void OnValueChanged(Vector2 normalizedPos)
     {
         switch (MyScrollDir)
         {
             case ScrollDir.Vertical:    //竖滑
-                var valueY = vt2.y;
+                var valueY = normalizedPos.y;
                 // Positions past either end (elastic overscroll) are ignored, so nothing is
                 // rebuilt while the list bounces. The ends themselves (0 and 1) still update.
                 if (valueY > 1 || valueY < 0)
@@ -177,7 +177,7 @@ public class ScrollContent : MonoBehaviour
                 }
                 break;
             case ScrollDir.Horizontal:  //横滑
-                var valueX = vt2.x;
+                var valueX = normalizedPos.x;
                 if (valueX < 0 || valueX > 1)
                 {
                     return;
@@ -509,19 +509,19 @@ public class ScrollContent : MonoBehaviour
         }
 
         //当前计算的位置
-        float Y = 0;
+        float offset = 0;
         if (MyScrollDir == ScrollDir.Horizontal)
         {
-            Y = (ItemIndex / MaxPerLine) * (CellWidth + CellWidthSpace);
+            offset = (ItemIndex / MaxPerLine) * (CellWidth + CellWidthSpace);
         }
         else
         {
-            Y = (ItemIndex / MaxPerLine) * (CellHeight + CellHeightSpace);
+            offset = (ItemIndex / MaxPerLine) * (CellHeight + CellHeightSpace);
         }
 
         //移动到目标位置
-        MyScrollContent.anchoredPosition = (MyScrollDir == ScrollDir.Horizontal) ? new Vector2(-Y, MyScrollContent.anchoredPosition.y)
-            : new Vector2(MyScrollContent.anchoredPosition.x, Y);
+        MyScrollContent.anchoredPosition = (MyScrollDir == ScrollDir.Horizontal) ? new Vector2(-offset, MyScrollContent.anchoredPosition.y)
+            : new Vector2(MyScrollContent.anchoredPosition.x, offset);
 
         //直接刷新显示
         OnValueChanged(new Vector2(0.5f, 0.5f));
