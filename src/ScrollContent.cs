@@ -527,15 +527,15 @@ public class ScrollContent : MonoBehaviour
         OnValueChanged(new Vector2(0.5f, 0.5f));
     }
 
-    public void CanScroll(bool b)
+    public void CanScroll(bool enable)
     {
         if (MyScrollDir == ScrollDir.Vertical)
         {
-            _scrollRect.vertical = b ? true : false;
+            _scrollRect.vertical = enable;
         }
         else
         {
-            _scrollRect.horizontal = b ? true : false;
+            _scrollRect.horizontal = enable;
         }
     }
 }
