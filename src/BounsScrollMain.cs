@@ -270,18 +270,18 @@ public class BounsScrollMain : MonoBehaviour
             GameObject nextStr = UnityHelper.FindTheChildNode(itemRoot, "next").gameObject;
             GameObject priceObj = UnityHelper.FindTheChildNode(itemRoot, "price").gameObject;
             type1Tip.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("bonus_item_upgrade");
-            string str = string.Empty;
+            string sign = string.Empty;
             // Bonus_7 effect values are shown as reductions. All other bonuses are shown as
             // increases.
             if (bonType == GameDef.BonusType.Bonus_7)
             {
-                str = "-";
+                sign = "-";
             }
             else
             {
-                str = "+";
+                sign = "+";
             }
-            UnityHelper.FindTheChildNode(itemRoot, "des").gameObject.GetComponent<Text>().text = string.Format(description, str + MergeGlobalData.GetInstance()._bonusInfoConfig[levelName].GetValue("Cur"));
+            UnityHelper.FindTheChildNode(itemRoot, "des").gameObject.GetComponent<Text>().text = string.Format(description, sign + MergeGlobalData.GetInstance()._bonusInfoConfig[levelName].GetValue("Cur"));
 
             string next = MergeGlobalData.GetInstance()._bonusInfoConfig[levelName].GetValue("Next");
 
@@ -296,14 +296,14 @@ public class BounsScrollMain : MonoBehaviour
             }
             else
             {
-                string nextStr1 = LauguageMgr.GetInstance().ShowText("bonus_item_nextlevel");
+                string nextFormat = LauguageMgr.GetInstance().ShowText("bonus_item_nextlevel");
                 // Bonus_5 values are plain counts. The others are percentages.
                 if (bonType != GameDef.BonusType.Bonus_5)
                 {
                     next += "%";
                 }
 
-                nextStr.GetComponent<Text>().text = string.Format(nextStr1, str + next);
+                nextStr.GetComponent<Text>().text = string.Format(nextFormat, sign + next);
                 int pric = MergeGlobalData.GetInstance().GetBonusPrice(bonType);
 
                 // A zero price shows a centred "free" label instead of a number.
