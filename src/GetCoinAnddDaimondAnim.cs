@@ -42,7 +42,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
         // startpos is a world point. It is converted into coinRoot space because coins are placed
         // with localPosition under coinRoot.
         startpos = coinRoot.transform.InverseTransformPoint(startpos);
-        GameObject obj = ResourcesMgr.GetInstance().LoadResource<GameObject>(GameUIDef.UILAYER_PATH_HOME, "coin_preb", false, true, false);
+        GameObject coinPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>(GameUIDef.UILAYER_PATH_HOME, "coin_preb", false, true, false);
 
         float TweenMINTime = 0.5f;
         float depthStart = -1000;
@@ -50,7 +50,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
         // Every coin starts in the same frame. A showNum of zero or less spawns none.
         for (int i = 0; i < showNum; i++)
         {
-            GameObject tmpCoin = GameObject.Instantiate(obj);
+            GameObject tmpCoin = GameObject.Instantiate(coinPrefab);
             coinList.Add(tmpCoin);
             tmpCoin.transform.SetParent(coinRoot.transform);
             tmpCoin.transform.localScale=new Vector3(1.0f,1.0f,1.0f);
@@ -76,12 +76,11 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
             p1x=UnityEngine.Random.Range(100f,300f);
             p1y=UnityEngine.Random.Range(50f,200f);
             
-            float depth=depthStart;
             Vector3[] path = new Vector3[3] { new Vector3(),new Vector3(),new Vector3()};
             path[0] = tmpCoin.transform.localPosition;
             // The control point sits 100–300 units to the side and 50–200 up, at the starting
             // depth.
-            path[1] = new Vector3(tmpCoin.transform.localPosition.x + plusorMinus * p1x, tmpCoin.transform.localPosition.y + p1y, depth);
+            path[1] = new Vector3(tmpCoin.transform.localPosition.x + plusorMinus * p1x, tmpCoin.transform.localPosition.y + p1y, depthStart);
             // The target is converted into coinRoot space to match DOLocalPath, which works in
             // local coordinates.
             path[2] = coinRoot.transform.InverseTransformPoint(targetRoot.transform.position);
@@ -95,8 +94,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
             {
                 ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Collecting_gold_coins_01, 1.0f);
                 GameObject.Destroy(tmpCoin);
-                Sequence tmpSqe = DOTween.Sequence();
-                tmpSqe.AppendCallback(() =>
+                DOTween.Sequence().AppendCallback(() =>
                 {
                     numRoot.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.1f);
                     targetRoot.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.1f);
@@ -117,7 +115,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
     public void GetDaimondAnim(Vector3 startpos, float showNum, GameObject daimondRoot, GameObject targetRoot, GameObject numRoot)
     {
         startpos = daimondRoot.transform.InverseTransformPoint(startpos);
-        GameObject obj = ResourcesMgr.GetInstance().LoadResource<GameObject>(GameUIDef.UILAYER_PATH_HOME, "daimond_store_preb", false, true, false);
+        GameObject daimondPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>(GameUIDef.UILAYER_PATH_HOME, "daimond_store_preb", false, true, false);
 
         float TweenMINTime = 0.5f;
         float depthStart = -500;
@@ -126,7 +124,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
         // gems.
         for (int i = 0; i < showNum; i++)
         {
-            GameObject tmpDaimond = GameObject.Instantiate(obj);
+            GameObject tmpDaimond = GameObject.Instantiate(daimondPrefab);
             daimondList.Add(tmpDaimond);
             tmpDaimond.transform.SetParent(daimondRoot.transform);
             tmpDaimond.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -150,10 +148,9 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
             p1x = UnityEngine.Random.Range(100f, 300f);
             p1y = UnityEngine.Random.Range(50f, 200f);
 
-            float depth = depthStart;
             Vector3[] path = new Vector3[3] { new Vector3(), new Vector3(), new Vector3() };
             path[0] = tmpDaimond.transform.localPosition;
-            path[1] = new Vector3(tmpDaimond.transform.localPosition.x + plusorMinus * p1x, tmpDaimond.transform.localPosition.y + p1y, depth);
+            path[1] = new Vector3(tmpDaimond.transform.localPosition.x + plusorMinus * p1x, tmpDaimond.transform.localPosition.y + p1y, depthStart);
             path[2] = daimondRoot.transform.InverseTransformPoint(targetRoot.transform.position);
             //二阶贝塞尔曲线
             MyBezier m_bezier = new MyBezier(path[0], path[1], path[2], 10f);
@@ -164,8 +161,7 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
             {
                 ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Collecting_diamonds_01, 1.0f);
                 GameObject.Destroy(tmpDaimond);
-                Sequence tmpSqe = DOTween.Sequence();
-                tmpSqe.AppendCallback(() =>
+                DOTween.Sequence().AppendCallback(() =>
                 {
                     numRoot.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.1f);
                     targetRoot.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 0.1f);
@@ -188,20 +184,19 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
 
     IEnumerator StartCoinsNumAnim(GameObject numRoot,MergeCoin startNum,MergeCoin addNum,int animCount)
     {
-        MergeCoin tmpNum=startNum;
+        MergeCoin shownNum=startNum;
         for (int i = 1; i <= animCount; i++)
         {
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.1f,0.18f));
             // Each step adds addNum / animCount. An animCount of 0 runs no steps and clears the
             // flag immediately.
-            tmpNum += addNum * (1.0f / animCount);
+            shownNum += addNum * (1.0f / animCount);
             if (animCount != i)
             {
-                numRoot.GetComponent<UnityEngine.UI.Text>().text = tmpNum.GetShowPrice();
+                numRoot.GetComponent<UnityEngine.UI.Text>().text = shownNum.GetShowPrice();
             }
             else
             {
-                MergeCoin endCount = startNum + addNum;
                 // The last step shows the stored player balance, so the text ends on the real
                 // total.
                 numRoot.GetComponent<UnityEngine.UI.Text>().text = MergeLogic.MergeGlobalData.GetInstance().GetPlayerCoins().GetShowPrice();
@@ -219,17 +214,17 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
 
     IEnumerator StartDaimNumAnim(GameObject numRoot, int startNum, int addNum, int animCount)
     {
-        int tmpNum = startNum;
+        int shownNum = startNum;
         for (int i = 1; i <= animCount; i++)
         {
             
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.12f, 0.18f));
             // This is integer division. Going from 0 with addNum 10 and animCount 3 shows 3, then
             // 6, then exactly 10 on the last step.
-            tmpNum += addNum / animCount;
+            shownNum += addNum / animCount;
             if (animCount != i)
             {
-                numRoot.GetComponent<UnityEngine.UI.Text>().text = tmpNum.ToString();
+                numRoot.GetComponent<UnityEngine.UI.Text>().text = shownNum.ToString();
             }
             else
             {
@@ -275,11 +270,11 @@ public class GetCoinAnddDaimondAnim : MonoBehaviour
     }
     public void StopCoin()
     {
-        foreach (var daimond in coinList)
+        foreach (var coin in coinList)
         {
-            if (daimond != null)
+            if (coin != null)
             {
-                DOTween.Kill(daimond.transform);
+                DOTween.Kill(coin.transform);
             }
         }
         coinList.Clear();

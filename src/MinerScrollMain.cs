@@ -36,9 +36,9 @@ public class MinerScrollMain:MonoBehaviour
         // the default 5.
         ItemSort();
 
-        _scrollContent = this.gameObject.GetComponent<ScrollContent>();
+        _scrollContent = gameObject.GetComponent<ScrollContent>();
         _scrollContent.OnInitializeItem = onInitializeItem;
-        _scrollContent.ItemPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "mineritemroot", false, true); ;           //itemPrefab 你的每一条内容的UI prefab
+        _scrollContent.ItemPrefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "mineritemroot", false, true);           //itemPrefab 你的每一条内容的UI prefab
         _scrollContent.InitContent(_itemCount, 0);
     }
     private void Update()
@@ -101,7 +101,7 @@ public class MinerScrollMain:MonoBehaviour
             // which is then shown again below.
             if ((byte)itemType.type == 1)
             {
-                item.CurItem = Instantiate(_itemObjTmp) as GameObject;
+                item.CurItem = Instantiate(_itemObjTmp);
                 _itemCatch.Add(dataIndex, new ShopItem(itemType.logicIndex, item.CurItem));
                 item.CurItem.name = "item_" + itemType.logicIndex;
                 Text lvText = UnityHelper.FindTheChildNode(item.CurItem,"lvstr").GetComponent<Text>();
@@ -141,8 +141,8 @@ public class MinerScrollMain:MonoBehaviour
         // art, empty bars and a "???" name.
         if (MergeGlobalData.GetInstance().GetNewItenIndex(0) < type) 
         {
-            Sprite tmp = ResourcesMgr.GetInstance().LoadSpResource("merge_worker_tex", "shop_role_item", "shop_lock_role_" + type.ToString(), false, true);
-            rolePic.sprite = tmp;
+            Sprite lockSprite = ResourcesMgr.GetInstance().LoadSpResource("merge_worker_tex", "shop_role_item", "shop_lock_role_" + type.ToString(), false, true);
+            rolePic.sprite = lockSprite;
             rolePic.SetNativeSize();
                 // Types 15 and 10 are scaled to 1.35 while other locked types get 1.5; unlocked
                 // type 10 gets 0.95.
@@ -163,9 +163,9 @@ public class MinerScrollMain:MonoBehaviour
         } 
         else 
         {
-            Sprite tmp = MergeGlobalData.GetInstance().GetShopRoleItem(type);
+            Sprite roleSprite = MergeGlobalData.GetInstance().GetShopRoleItem(type);
 
-            rolePic.sprite = tmp;
+            rolePic.sprite = roleSprite;
             rolePic.SetNativeSize();
 
             if (type == 10)
