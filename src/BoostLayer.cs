@@ -202,7 +202,7 @@ public class BoostLayer : BaseUIForm  {
 
     void CloseLayer()
     {
-        float animTime = gameObject.GetComponent<InOutShowAnim>().OutScene();
+        gameObject.GetComponent<InOutShowAnim>().OutScene();
         // A fixed 0.4 s delay is used here, ignoring the OutScene duration it returns.
         Invoke("DelayClose", 0.4f);
     }

@@ -99,7 +99,7 @@ public class GameBottomLayer : BaseUIForm
         Single<SceneProcessManager>.m_Instance.PauseSceneCtrl(true);
 
         MergeGlobalData.GetInstance().CurLayerIndex = GameUIDef.UILAYERINDEX.SHOP;
-        var _o=UIManager.GetInstance().ShowUIForms("ShopLayer", "merge_ui_1");
+        UIManager.GetInstance().ShowUIForms("ShopLayer", "merge_ui_1");
         
         Single<ABAudioManagerDepend>.m_Instance.AddSound(GameDef.Audio_UI_Button_01, 1);
 
