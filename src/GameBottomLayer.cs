@@ -249,7 +249,7 @@ public class GameBottomLayer : BaseUIForm
         tipIndex = type;
 
         GameObject _tipObj = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "no_more_tip", false, true);
-        GameObject _nomoreTipObj = GameObject.Instantiate(_tipObj) as GameObject;
+        GameObject _nomoreTipObj = GameObject.Instantiate(_tipObj);
         switch (type)
         {
             case 1:
@@ -420,7 +420,7 @@ public class GameBottomLayer : BaseUIForm
     void CreateGuideToShopBuyItem()
     {
         GameObject _objRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
-        _guideToShopHand = GameObject.Instantiate(_objRes) as GameObject;
+        _guideToShopHand = GameObject.Instantiate(_objRes);
         _guideToShopHand.transform.SetParent(shopBt);
         _guideToShopHand.transform.localPosition = new Vector3(-130f, 82f, -1000f);
         _guideToShopHand.transform.localScale = Vector3.one;

@@ -63,7 +63,7 @@ public class NextUnlockTile : MonoBehaviour
         temp.transform.parent = gameObject.transform;
         // The effect is placed at x = 0 and the lock icon's local height, and is scaled by
         // ItemScale like "liuguang".
-        temp.transform.localPosition = new Vector3(0, (float)lockobj.transform.localPosition.y);
+        temp.transform.localPosition = new Vector3(0, lockobj.transform.localPosition.y);
         temp.transform.localScale *= ItemScale;
     }
 
