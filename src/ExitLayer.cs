@@ -60,8 +60,8 @@ public class ExitLayer : BaseUIForm {
     {
         // OutScene returns the length of the exit animation, and the form is only removed once
         // that much time has passed.
-        float timeTouse = this.gameObject.GetComponent<InOutShowAnim>().OutScene();
-        this.Invoke("DelayClose", timeTouse);
+        float timeTouse = gameObject.GetComponent<InOutShowAnim>().OutScene();
+        Invoke("DelayClose", timeTouse);
     }
 
     private void DelayClose()

@@ -44,17 +44,17 @@ public class GameboxLayer : BaseUIForm {
 	//1金币 2角色 3钻石
 	private int logicIndex;
 	void Awake(){
-		this.CurrentUIType.UIForms_Type = UIFormType.PopUp;
+		CurrentUIType.UIForms_Type = UIFormType.PopUp;
 
-		this.CurrentUIType.UIForms_ShowMode = UIFormShowMode.ReverseChange;
-		this.CurrentUIType.UI_IsCanBack = true;
+		CurrentUIType.UIForms_ShowMode = UIFormShowMode.ReverseChange;
+		CurrentUIType.UI_IsCanBack = true;
 	}
 	void Start(){
 		MergeLogic.MergeGlobalData.GetInstance ().CurLayerIndex = GameUIDef.UILAYERINDEX.BOXLAYER;
 		// This blocks claiming until ShowBt sets it back to true, so BackMsg or a tap cannot
 		// credit rewards before every card is shown.
 		MergeGlobalData.GetInstance ().CanClick = false;
-		RigisterButtonObjectEvent ("getbt", this.GetBtFunc, true);
+		RigisterButtonObjectEvent ("getbt", GetBtFunc, true);
 		EventTriggerListener.Get (gameObject).onClick = ClickChestFunc;
 		_cardRootAnimator = UnityHelper.FindTheChildNode (gameObject, "cardshowroot").gameObject.GetComponent<Animator> ();
 		boxroot = UnityHelper.FindTheChildNode (gameObject, "boxroot").gameObject;
@@ -120,7 +120,7 @@ public class GameboxLayer : BaseUIForm {
 		RemoveUIForm ();
 		MergeGlobalData.GetInstance ().CurLayerIndex = GameUIDef.UILAYERINDEX.MAIN;
 		// logicIndex tells listeners which chest on the map was opened.
-		Messenger.Broadcast<int> ("MSG_HIDE_GAME_CHEST", this.logicIndex);
+		Messenger.Broadcast<int> ("MSG_HIDE_GAME_CHEST", logicIndex);
 	}
 
 
@@ -151,8 +151,8 @@ public class GameboxLayer : BaseUIForm {
 			case 1:
 				// Uses the card's laid-out position as the start of the coin animation, so it
 				// relies on CardAllShow having placed the cards.
-				Messenger.Broadcast<Vector3>  ("MSG_GAMEBOX_GETCOIN_AINM", this._cardObjList [i].transform.position);
-				coins += this._cardList [i].coins; 
+				Messenger.Broadcast<Vector3>  ("MSG_GAMEBOX_GETCOIN_AINM", _cardObjList [i].transform.position);
+				coins += _cardList [i].coins; 
 				break;
 			//立即生成
 			case 2:
@@ -160,8 +160,8 @@ public class GameboxLayer : BaseUIForm {
 				break;
 			//钻石
 			case 3:
-				Messenger.Broadcast<Vector3,float>  ("MSG_GAMEBOX_DAIMOND", this._cardObjList [i].transform.position,this._cardList [i].num);
-				daimond += (int)this._cardList [i].num;
+				Messenger.Broadcast<Vector3,float>  ("MSG_GAMEBOX_DAIMOND", _cardObjList [i].transform.position,_cardList [i].num);
+				daimond += (int)_cardList [i].num;
 
 				break;
 			}

@@ -9,9 +9,9 @@ public class HighlightMaskLayer : BaseUIForm
 {
     private void Awake()
     {
-        base.CurrentUIType.UIForms_Type = UIFormType.PopUp;
-        base.CurrentUIType.UIForms_ShowMode = UIFormShowMode.ReverseChange;
-        base.CurrentUIType.UIForm_LucencyType = UIFormLucenyType.Pentrate;
+        CurrentUIType.UIForms_Type = UIFormType.PopUp;
+        CurrentUIType.UIForms_ShowMode = UIFormShowMode.ReverseChange;
+        CurrentUIType.UIForm_LucencyType = UIFormLucenyType.Pentrate;
     }
     public void SetPosAndSize(Vector2 pos, Vector2 size)
     {

@@ -13,10 +13,10 @@ public class NomoreGemsLayer : BaseUIForm
 	// Use this for initialization
 	private void Awake () 
     {
-        base.CurrentUIType.UIForms_Type = UIFormType.PopUp;
-        base.CurrentUIType.UIForms_ShowMode = UIFormShowMode.Normal;
+        CurrentUIType.UIForms_Type = UIFormType.PopUp;
+        CurrentUIType.UIForms_ShowMode = UIFormShowMode.Normal;
         // Lets the back action close the popup, and that goes through BackMsg.
-        base.CurrentUIType.UI_IsCanBack = true;
+        CurrentUIType.UI_IsCanBack = true;
 	}
 
     private void Start() 
