@@ -316,14 +316,14 @@ public class GameMainLayer : BaseUIForm
         float baseTime = 1;
         if (info.ifLevelUp)
         {
-            float start = info.curUpNeedExp - info.curExp;
-            // outSeconds is the experience left over past the level-up threshold, for example cur
+            float missingExp = info.curUpNeedExp - info.curExp;
+            // extraExp is the experience left over past the level-up threshold, for example cur
             // 80, add 50, need 100 gives 30, which then fills 30 / nextUpNeedExp of the new bar.
-            float outSeconds = info.curExp + info.addExp - info.curUpNeedExp;
+            float extraExp = info.curExp + info.addExp - info.curUpNeedExp;
             // The first leg runs for the share of the bar still empty, so a bar three quarters
             // full fills in 0.25 s with baseTime 1. Both legs run at one full bar per second.
-            float firsttime = (start / info.curUpNeedExp) * baseTime;
-            float target1 = outSeconds / info.nextUpNeedExp;
+            float firsttime = (missingExp / info.curUpNeedExp) * baseTime;
+            float target1 = extraExp / info.nextUpNeedExp;
             float time1 = target1 * baseTime;
 
 
@@ -631,8 +631,8 @@ public class GameMainLayer : BaseUIForm
         //全面屏下移
         if (MergeDef.GetInstance().IsFuLLScreen)
         {
-            Transform pack1Tr = UnityHelper.FindTheChildNode(this.gameObject, "pack2bt");
-            pack1Tr.localPosition = new Vector3(pack1Tr.localPosition.x, pack1Tr.localPosition.y - 50, pack1Tr.localPosition.z);
+            Transform pack2Tr = UnityHelper.FindTheChildNode(this.gameObject, "pack2bt");
+            pack2Tr.localPosition = new Vector3(pack2Tr.localPosition.x, pack2Tr.localPosition.y - 50, pack2Tr.localPosition.z);
         }
         _advancePackTimeStr = UnityHelper.FindTheChildNode(tmpObj, "timeStr").gameObject.GetComponent<Text>();
     }
@@ -729,10 +729,10 @@ public class GameMainLayer : BaseUIForm
             _videobonusObjType_1.SetActive(true);
         }
 
-        ParticleSystem[] paths = _videobonusObjType_1.GetComponentsInChildren<ParticleSystem>();
-        for (int i = 0; i < paths.Length; i++)
+        ParticleSystem[] particles = _videobonusObjType_1.GetComponentsInChildren<ParticleSystem>();
+        for (int i = 0; i < particles.Length; i++)
         {
-            paths[i].Play();
+            particles[i].Play();
         }
     }
 
