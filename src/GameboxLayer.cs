@@ -18,7 +18,7 @@ public class GameboxLayer : BaseUIForm {
 	/// State runs 1 (chest opening) to 2 (dealing cards) to 3 (grid layout) to 4 (claim button
 	/// shown); 0 keeps Update idle until InitChest sets 1.
 	/// </summary>
-	private int _boxType;			//1获取中   2宝箱打开中
+	private int _boxState;			//1获取中   2宝箱打开中
 	private Animator _chestAnimator;
 	private Animator _cardRootAnimator;
 	private GameObject _chestObj;
@@ -71,7 +71,7 @@ public class GameboxLayer : BaseUIForm {
 
 	}
 	void Update(){
-		if (_boxType <= 0) {
+		if (_boxState <= 0) {
 			return;
 		}
         if (!_chestAnimator.isActiveAndEnabled)
@@ -81,9 +81,9 @@ public class GameboxLayer : BaseUIForm {
 		AnimatorStateInfo info = _chestAnimator.GetCurrentAnimatorStateInfo (0);
 		float targetTime = 0.8f;
 		//打开宝箱动画开始
-		if (_boxType == 1 &&info.IsName("show")&& info.normalizedTime >0.4f) {
+		if (_boxState == 1 &&info.IsName("show")&& info.normalizedTime >0.4f) {
 			_chestLightObj.SetActive (true);
-			_boxType = 2;
+			_boxState = 2;
 			// In the frame of the switch to state 2 the cards wait only until 0.4 of the clip;
 			// later frames use 0.8.
 			targetTime = 0.4f;
@@ -91,7 +91,7 @@ public class GameboxLayer : BaseUIForm {
 			ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Open_Treasure_chest_01, 1);
 		}
 		//开始弹跳出卡片
-		if (_boxType == 2 && info.normalizedTime  > targetTime ) {
+		if (_boxState == 2 && info.normalizedTime  > targetTime ) {
 			_showCarTime += Time.deltaTime;
 			// A card is dealt every 0.7 s. A tap sets _targetTime to 0, which deals the next card
 			// on the next frame.
@@ -128,11 +128,11 @@ public class GameboxLayer : BaseUIForm {
 	void ClickChestFunc(GameObject obj){
 		// A tap speeds up the card animation and the next deal. canClick stops repeat taps until
 		// that card has been dealt.
-		if (canClick && _boxType == 2) {
+		if (canClick && _boxState == 2) {
 			_cardRootAnimator.speed = 5;
 			_targetTime = 0;
 			canClick = false;
-		} else if (_boxType == 4) {
+		} else if (_boxState == 4) {
 			GetBtFunc (null);
 		}
 	}
@@ -336,7 +336,7 @@ public class GameboxLayer : BaseUIForm {
 			carItem.SetActive (false);
 			_cardObjList.Add (carItem);
 		}
-		_boxType = 1;
+		_boxState = 1;
 	}
 
 	void ShowCard(){
@@ -373,7 +373,7 @@ public class GameboxLayer : BaseUIForm {
 	}
 
 	void CardAllShow(){
-		_boxType = 3;
+		_boxState = 3;
 		//卡片目标位置
 		Vector3[] cardPos = new Vector3[8];
 		float jianju = 30; 
@@ -391,11 +391,11 @@ public class GameboxLayer : BaseUIForm {
 			cardPos [i].z = 0;
 		}
 		float jiange = 0.2f;
-		float fd = 1.3f;
+		float startScale = 1.3f;
 		// Each card pops in 0.2 s after the one before it; the claim button appears after all of
 		// them.
 		for (int i = 0; i < _cardObjList.Count; i++) {
-			_cardObjList [i].transform.localScale = new Vector3 (fd, fd, fd);
+			_cardObjList [i].transform.localScale = new Vector3 (startScale, startScale, startScale);
 			_cardObjList [i].transform.localPosition = cardPos [i];
 			int index = i;
 			DOTween.Sequence ()
@@ -425,7 +425,7 @@ public class GameboxLayer : BaseUIForm {
 		getbt.transform.DOScale (new Vector3(1,1,1), 0.2f)
 			.SetEase (Ease.InOutCubic)
 			.OnComplete (() => { 
-				_boxType = 4;
+				_boxState = 4;
 			});
 		MergeGlobalData.GetInstance ().CanClick = true;
 	}
