@@ -17,7 +17,7 @@ public class LoadingLayer : MonoBehaviour
     /// <summary>
     /// Minimum time in seconds the loading screen stays up, even when loading finishes sooner.
     /// </summary>
-    private float _loadingMaxTime = 2.5f;
+    private float _loadingMinTime = 2.5f;
     private float _LoadingTime;
     private Image gamebar;
     private AsyncOperation loadState;
@@ -56,7 +56,7 @@ public class LoadingLayer : MonoBehaviour
     }
     void Update()
     {
-        // Counts from the first frame and is compared against _loadingMaxTime at the end.
+        // Counts from the first frame and is compared against _loadingMinTime at the end.
         _LoadingTime += Time.deltaTime;
         // Reads the bar every frame so tweened fills show as well; truncates, so 0.456 shows
         // "45%".
@@ -263,9 +263,9 @@ public class LoadingLayer : MonoBehaviour
         buttterFly.DOLocalMoveX(stPos.x + dis * currModelRate, 0.02f);
         yield return new WaitForSeconds(0.02f);
         // Pads out the minimum display time; finishing at 1.8 s waits 0.7 s more.
-        if (_LoadingTime < _loadingMaxTime)
+        if (_LoadingTime < _loadingMinTime)
         {
-            yield return new WaitForSeconds(_loadingMaxTime - _LoadingTime);
+            yield return new WaitForSeconds(_loadingMinTime - _LoadingTime);
         }
         gamebar.fillAmount = 1f;
         // Set last, only after the bar is full and the minimum time has passed.
