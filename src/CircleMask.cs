@@ -63,8 +63,8 @@ public class CircleMask : BaseUIForm {
     //设置背景大小
     public void SetBgSize(Vector2 size)
     {
-        RectTransform temp = (RectTransform)this.gameObject.transform;
+        RectTransform tr = (RectTransform)gameObject.transform;
         // Shrinks the mask from the top-right corner, by size.x horizontally and size.y downward.
-        temp.offsetMax = new Vector2(-size.x, -size.y);
+        tr.offsetMax = new Vector2(-size.x, -size.y);
     }
 }

@@ -407,9 +407,9 @@ public class GameBottomLayer : BaseUIForm
             {
                 CreateGuideToShopBuyItem();
 
-                int _typeLimit = UserFileData.GetInstance().GetIntForKey("id_31", 0);
+                int _guideCount = UserFileData.GetInstance().GetIntForKey("id_31", 0);
                 // Each hint shown adds to the saved count, so at most two hints ever appear.
-                UserFileData.GetInstance().SetIntForKey("id_31", ++_typeLimit);
+                UserFileData.GetInstance().SetIntForKey("id_31", ++_guideCount);
             }
         }
     }

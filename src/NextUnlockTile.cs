@@ -58,13 +58,13 @@ public class NextUnlockTile : MonoBehaviour
     {
         lockobj.SetActive(false);
 
-        GameObject init = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_jiesuo", false, true, false);
-        var temp = UnityEngine.Object.Instantiate(init);
-        temp.transform.parent = gameObject.transform;
+        GameObject unlockEffectRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_jiesuo", false, true, false);
+        var unlockEffect = UnityEngine.Object.Instantiate(unlockEffectRes);
+        unlockEffect.transform.parent = gameObject.transform;
         // The effect is placed at x = 0 and the lock icon's local height, and is scaled by
         // ItemScale like "liuguang".
-        temp.transform.localPosition = new Vector3(0, lockobj.transform.localPosition.y);
-        temp.transform.localScale *= ItemScale;
+        unlockEffect.transform.localPosition = new Vector3(0, lockobj.transform.localPosition.y);
+        unlockEffect.transform.localScale *= ItemScale;
     }
 
 

@@ -63,13 +63,13 @@ public class OffLineRewardLayer : BaseUIForm
             // With "get" hidden, the video button is centred and relabelled so it now acts as the
             // confirm button.
             UnityHelper.FindTheChildNode(gameObject, "getbt").gameObject.SetActive(false);
-            Transform tmpTran = UnityHelper.FindTheChildNode(gameObject, "videobt");
-            tmpTran.localPosition = new Vector3(0, tmpTran.localPosition.y, tmpTran.localPosition.z);
-            UnityHelper.FindTheChildNode(tmpTran.gameObject, "icon").gameObject.SetActive(false);
-            Transform parTran = UnityHelper.FindTheChildNode(tmpTran.gameObject, "videoStr");
-            parTran.gameObject.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("bt_ok");
-            parTran.localPosition = new Vector3(parTran.localPosition.x + 10, parTran.localPosition.y,
-                parTran.localPosition.z);
+            Transform videoBtTran = UnityHelper.FindTheChildNode(gameObject, "videobt");
+            videoBtTran.localPosition = new Vector3(0, videoBtTran.localPosition.y, videoBtTran.localPosition.z);
+            UnityHelper.FindTheChildNode(videoBtTran.gameObject, "icon").gameObject.SetActive(false);
+            Transform videoStrTran = UnityHelper.FindTheChildNode(videoBtTran.gameObject, "videoStr");
+            videoStrTran.gameObject.GetComponent<Text>().text = LauguageMgr.GetInstance().ShowText("bt_ok");
+            videoStrTran.localPosition = new Vector3(videoStrTran.localPosition.x + 10, videoStrTran.localPosition.y,
+                videoStrTran.localPosition.z);
         }
     }
 

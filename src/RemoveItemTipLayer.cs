@@ -49,49 +49,49 @@ public class RemoveItemTipLayer : BaseUIForm
         Image ImIcon = UnityHelper.FindTheChildNode(gameObject, "roleIcon").gameObject.GetComponent<Image>();
         ImIcon.sprite = spIcon;
         ImIcon.SetNativeSize();
-        Transform tmpTran = UnityHelper.FindTheChildNode(gameObject, "lvbg");
+        Transform lvBgTran = UnityHelper.FindTheChildNode(gameObject, "lvbg");
         // These are per-level offsets that line the level badge up with each icon's artwork;
         // levels with no case here keep the prefab position.
         switch(removeItem.BaseItemType)
         {
             case GameDef.MergeItemType.LV_4:
-                tmpTran.localPosition = new Vector3(92, 33, 0);
+                lvBgTran.localPosition = new Vector3(92, 33, 0);
                 break;
             case GameDef.MergeItemType.LV_5:
-                tmpTran.localPosition = new Vector3(75, 10, 0);
+                lvBgTran.localPosition = new Vector3(75, 10, 0);
                 break;
             case GameDef.MergeItemType.LV_6:
-                tmpTran.localPosition = new Vector3(92, 7, 0);
+                lvBgTran.localPosition = new Vector3(92, 7, 0);
                 break;
             case GameDef.MergeItemType.LV_7:
-                tmpTran.localPosition = new Vector3(83, 7, 0);
+                lvBgTran.localPosition = new Vector3(83, 7, 0);
                 break;
             case GameDef.MergeItemType.LV_8:
-                tmpTran.localPosition = new Vector3(92, 7, 0);
+                lvBgTran.localPosition = new Vector3(92, 7, 0);
                 break;
             case GameDef.MergeItemType.LV_9:
-                tmpTran.localPosition = new Vector3(81, 7, 0);
+                lvBgTran.localPosition = new Vector3(81, 7, 0);
                 break;
             case GameDef.MergeItemType.LV_10:
-                tmpTran.localPosition = new Vector3(92, 7, 0);
+                lvBgTran.localPosition = new Vector3(92, 7, 0);
                 break;
             case GameDef.MergeItemType.LV_11:
-                tmpTran.localPosition = new Vector3(99, 7, 0);
+                lvBgTran.localPosition = new Vector3(99, 7, 0);
                 break;
             case GameDef.MergeItemType.LV_12:
-                tmpTran.localPosition = new Vector3(95, 77, 0);
+                lvBgTran.localPosition = new Vector3(95, 77, 0);
                 break;
             case GameDef.MergeItemType.LV_13:
-                tmpTran.localPosition = new Vector3(92, 7, 0);
+                lvBgTran.localPosition = new Vector3(92, 7, 0);
                 break;
             case GameDef.MergeItemType.LV_14:
-                tmpTran.localPosition = new Vector3(83, 7, 0);
+                lvBgTran.localPosition = new Vector3(83, 7, 0);
                 break;
             case GameDef.MergeItemType.LV_15:
-                tmpTran.localPosition = new Vector3(83, 7, 0);
+                lvBgTran.localPosition = new Vector3(83, 7, 0);
                 break;
             case GameDef.MergeItemType.LV_16:
-                tmpTran.localPosition = new Vector3(83, 95, 0);
+                lvBgTran.localPosition = new Vector3(83, 95, 0);
                 break;
         }
         
