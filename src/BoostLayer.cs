@@ -40,7 +40,7 @@ public class BoostLayer : BaseUIForm  {
         RigisterButtonObjectEvent("getbt", GetFunc, true);
         RigisterButtonObjectEvent("videobt", VideoFunc, true);
         //只点空白、或者红色按钮会触发关闭         
-        RigisterButtonObjectEvent("closebt", CloseStr, false);
+        RigisterButtonObjectEvent("closebt", CloseFunc, false);
 
         CreateGuideToVideoBouns();
 
@@ -81,7 +81,7 @@ public class BoostLayer : BaseUIForm  {
 	public override void BackMsg()
 	{
         Debug.Log("BackMsg_BoostLayer");
-        CloseStr(null);
+        CloseFunc(null);
     }
 
 #region 钻石方式
@@ -187,7 +187,7 @@ public class BoostLayer : BaseUIForm  {
     }
     #endregion
 
-    void CloseStr(GameObject obj)
+    void CloseFunc(GameObject obj)
     {
         if (MergeGlobalData.GetInstance().IfNewPlayerGuide && MergeGlobalData.GetInstance().GetNewPlayerGuide() == GameDef.GUIDE_NEWPLAYER_22)
         {
