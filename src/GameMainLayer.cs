@@ -721,7 +721,7 @@ public class GameMainLayer : BaseUIForm
             {
                 _videobonusObjType_1.transform.localScale = Vector3.one * (50 + 10 * (((float)Screen.width) / 2048));
                 _videobonusObjType_1.transform.localPosition = new Vector3(0,
-                 Screen.height * ((1920/(float)Screen.height))*0.9f, - 50);
+                 Screen.height * ((MergeDef.ResolutionHeight/Screen.height))*0.9f, - 50);
             }
         }
         else

@@ -46,9 +46,9 @@ public class LoadingLayer : MonoBehaviour
     {
         // Shrinks the "name" node on screens taller than 1920 px; a 2400 px screen gives scale
         // 0.8.
-        if (Screen.height > 1920)
+        if (Screen.height > MergeDef.ResolutionHeight)
         {
-            float fScale = 1920 / (float)Screen.height;
+            float fScale = MergeDef.ResolutionHeight / Screen.height;
             Vector3 scale = new Vector3(fScale, fScale, fScale);
             UnityHelper.FindTheChildNode(gameObject, "name").localScale = scale;
         }
