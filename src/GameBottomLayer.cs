@@ -99,7 +99,7 @@ public class GameBottomLayer : BaseUIForm
         Single<SceneProcessManager>.m_Instance.PauseSceneCtrl(true);
 
         MergeGlobalData.GetInstance().CurLayerIndex = GameUIDef.UILAYERINDEX.SHOP;
-        var _o=UIManager.GetInstance().ShowUIForms("ShopLayer", "merge_ui_1");
+        UIManager.GetInstance().ShowUIForms("ShopLayer", "merge_ui_1");
         
         Single<ABAudioManagerDepend>.m_Instance.AddSound(GameDef.Audio_UI_Button_01, 1);
 
@@ -249,7 +249,7 @@ public class GameBottomLayer : BaseUIForm
         tipIndex = type;
 
         GameObject _tipObj = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "no_more_tip", false, true);
-        GameObject _nomoreTipObj = GameObject.Instantiate(_tipObj) as GameObject;
+        GameObject _nomoreTipObj = GameObject.Instantiate(_tipObj);
         switch (type)
         {
             case 1:
@@ -407,9 +407,9 @@ public class GameBottomLayer : BaseUIForm
             {
                 CreateGuideToShopBuyItem();
 
-                int _typeLimit = UserFileData.GetInstance().GetIntForKey("id_31", 0);
+                int _guideCount = UserFileData.GetInstance().GetIntForKey("id_31", 0);
                 // Each hint shown adds to the saved count, so at most two hints ever appear.
-                UserFileData.GetInstance().SetIntForKey("id_31", ++_typeLimit);
+                UserFileData.GetInstance().SetIntForKey("id_31", ++_guideCount);
             }
         }
     }
@@ -420,7 +420,7 @@ public class GameBottomLayer : BaseUIForm
     void CreateGuideToShopBuyItem()
     {
         GameObject _objRes = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_ui_1", "helphand", false, true);
-        _guideToShopHand = GameObject.Instantiate(_objRes) as GameObject;
+        _guideToShopHand = GameObject.Instantiate(_objRes);
         _guideToShopHand.transform.SetParent(shopBt);
         _guideToShopHand.transform.localPosition = new Vector3(-130f, 82f, -1000f);
         _guideToShopHand.transform.localScale = Vector3.one;

@@ -18,7 +18,7 @@ public class GameboxLayer : BaseUIForm {
 	/// State runs 1 (chest opening) to 2 (dealing cards) to 3 (grid layout) to 4 (claim button
 	/// shown); 0 keeps Update idle until InitChest sets 1.
 	/// </summary>
-	private int _boxType;			//1获取中   2宝箱打开中
+	private int _boxState;			//1获取中   2宝箱打开中
 	private Animator _chestAnimator;
 	private Animator _cardRootAnimator;
 	private GameObject _chestObj;
@@ -44,17 +44,17 @@ public class GameboxLayer : BaseUIForm {
 	//1金币 2角色 3钻石
 	private int logicIndex;
 	void Awake(){
-		this.CurrentUIType.UIForms_Type = UIFormType.PopUp;
+		CurrentUIType.UIForms_Type = UIFormType.PopUp;
 
-		this.CurrentUIType.UIForms_ShowMode = UIFormShowMode.ReverseChange;
-		this.CurrentUIType.UI_IsCanBack = true;
+		CurrentUIType.UIForms_ShowMode = UIFormShowMode.ReverseChange;
+		CurrentUIType.UI_IsCanBack = true;
 	}
 	void Start(){
 		MergeLogic.MergeGlobalData.GetInstance ().CurLayerIndex = GameUIDef.UILAYERINDEX.BOXLAYER;
 		// This blocks claiming until ShowBt sets it back to true, so BackMsg or a tap cannot
 		// credit rewards before every card is shown.
 		MergeGlobalData.GetInstance ().CanClick = false;
-		RigisterButtonObjectEvent ("getbt", this.GetBtFunc, true);
+		RigisterButtonObjectEvent ("getbt", GetBtFunc, true);
 		EventTriggerListener.Get (gameObject).onClick = ClickChestFunc;
 		_cardRootAnimator = UnityHelper.FindTheChildNode (gameObject, "cardshowroot").gameObject.GetComponent<Animator> ();
 		boxroot = UnityHelper.FindTheChildNode (gameObject, "boxroot").gameObject;
@@ -71,7 +71,7 @@ public class GameboxLayer : BaseUIForm {
 
 	}
 	void Update(){
-		if (_boxType <= 0) {
+		if (_boxState <= 0) {
 			return;
 		}
         if (!_chestAnimator.isActiveAndEnabled)
@@ -81,9 +81,9 @@ public class GameboxLayer : BaseUIForm {
 		AnimatorStateInfo info = _chestAnimator.GetCurrentAnimatorStateInfo (0);
 		float targetTime = 0.8f;
 		//打开宝箱动画开始
-		if (_boxType == 1 &&info.IsName("show")&& info.normalizedTime >0.4f) {
+		if (_boxState == 1 &&info.IsName("show")&& info.normalizedTime >0.4f) {
 			_chestLightObj.SetActive (true);
-			_boxType = 2;
+			_boxState = 2;
 			// In the frame of the switch to state 2 the cards wait only until 0.4 of the clip;
 			// later frames use 0.8.
 			targetTime = 0.4f;
@@ -91,7 +91,7 @@ public class GameboxLayer : BaseUIForm {
 			ABAudioManagerDepend.m_Instance.AddSound(GameDef.Audio_UI_Open_Treasure_chest_01, 1);
 		}
 		//开始弹跳出卡片
-		if (_boxType == 2 && info.normalizedTime  > targetTime ) {
+		if (_boxState == 2 && info.normalizedTime  > targetTime ) {
 			_showCarTime += Time.deltaTime;
 			// A card is dealt every 0.7 s. A tap sets _targetTime to 0, which deals the next card
 			// on the next frame.
@@ -120,7 +120,7 @@ public class GameboxLayer : BaseUIForm {
 		RemoveUIForm ();
 		MergeGlobalData.GetInstance ().CurLayerIndex = GameUIDef.UILAYERINDEX.MAIN;
 		// logicIndex tells listeners which chest on the map was opened.
-		Messenger.Broadcast<int> ("MSG_HIDE_GAME_CHEST", this.logicIndex);
+		Messenger.Broadcast<int> ("MSG_HIDE_GAME_CHEST", logicIndex);
 	}
 
 
@@ -128,11 +128,11 @@ public class GameboxLayer : BaseUIForm {
 	void ClickChestFunc(GameObject obj){
 		// A tap speeds up the card animation and the next deal. canClick stops repeat taps until
 		// that card has been dealt.
-		if (canClick && _boxType == 2) {
+		if (canClick && _boxState == 2) {
 			_cardRootAnimator.speed = 5;
 			_targetTime = 0;
 			canClick = false;
-		} else if (_boxType == 4) {
+		} else if (_boxState == 4) {
 			GetBtFunc (null);
 		}
 	}
@@ -151,8 +151,8 @@ public class GameboxLayer : BaseUIForm {
 			case 1:
 				// Uses the card's laid-out position as the start of the coin animation, so it
 				// relies on CardAllShow having placed the cards.
-				Messenger.Broadcast<Vector3>  ("MSG_GAMEBOX_GETCOIN_AINM", this._cardObjList [i].transform.position);
-				coins += this._cardList [i].coins; 
+				Messenger.Broadcast<Vector3>  ("MSG_GAMEBOX_GETCOIN_AINM", _cardObjList [i].transform.position);
+				coins += _cardList [i].coins; 
 				break;
 			//立即生成
 			case 2:
@@ -160,8 +160,8 @@ public class GameboxLayer : BaseUIForm {
 				break;
 			//钻石
 			case 3:
-				Messenger.Broadcast<Vector3,float>  ("MSG_GAMEBOX_DAIMOND", this._cardObjList [i].transform.position,this._cardList [i].num);
-				daimond += (int)this._cardList [i].num;
+				Messenger.Broadcast<Vector3,float>  ("MSG_GAMEBOX_DAIMOND", _cardObjList [i].transform.position,_cardList [i].num);
+				daimond += (int)_cardList [i].num;
 
 				break;
 			}
@@ -336,7 +336,7 @@ public class GameboxLayer : BaseUIForm {
 			carItem.SetActive (false);
 			_cardObjList.Add (carItem);
 		}
-		_boxType = 1;
+		_boxState = 1;
 	}
 
 	void ShowCard(){
@@ -373,7 +373,7 @@ public class GameboxLayer : BaseUIForm {
 	}
 
 	void CardAllShow(){
-		_boxType = 3;
+		_boxState = 3;
 		//卡片目标位置
 		Vector3[] cardPos = new Vector3[8];
 		float jianju = 30; 
@@ -391,11 +391,11 @@ public class GameboxLayer : BaseUIForm {
 			cardPos [i].z = 0;
 		}
 		float jiange = 0.2f;
-		float fd = 1.3f;
+		float startScale = 1.3f;
 		// Each card pops in 0.2 s after the one before it; the claim button appears after all of
 		// them.
 		for (int i = 0; i < _cardObjList.Count; i++) {
-			_cardObjList [i].transform.localScale = new Vector3 (fd, fd, fd);
+			_cardObjList [i].transform.localScale = new Vector3 (startScale, startScale, startScale);
 			_cardObjList [i].transform.localPosition = cardPos [i];
 			int index = i;
 			DOTween.Sequence ()
@@ -425,7 +425,7 @@ public class GameboxLayer : BaseUIForm {
 		getbt.transform.DOScale (new Vector3(1,1,1), 0.2f)
 			.SetEase (Ease.InOutCubic)
 			.OnComplete (() => { 
-				_boxType = 4;
+				_boxState = 4;
 			});
 		MergeGlobalData.GetInstance ().CanClick = true;
 	}
