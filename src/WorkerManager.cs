@@ -27,7 +27,7 @@ public class WorkerManager : BaseManager<WorkerManager>
 
 		public WorkerTeam()
 		{
-			this.mWorkerList = new List<CollectWorkerBase>();
+			mWorkerList = new List<CollectWorkerBase>();
 		}
 
 		/// <summary>
@@ -36,33 +36,33 @@ public class WorkerManager : BaseManager<WorkerManager>
 		/// </summary>
 		public void Update(float SecTime)
 		{
-			if (this.mIsWorking)
+			if (mIsWorking)
 			{
-				for (int i = 0; i < this.mWorkerList.Count; i++)
+				for (int i = 0; i < mWorkerList.Count; i++)
 				{
-					this.mWorkerList[i].Update(SecTime);
+					mWorkerList[i].Update(SecTime);
 				}
-				if (this.mIsCreating)
+				if (mIsCreating)
 				{
-					this.CreateUpdate(SecTime);
+					CreateUpdate(SecTime);
 				}
 			}
 		}
 
 		private void CreateUpdate(float SecTime)
 		{
-			this.mCreateCoolTime -= SecTime;
-			if (this.mCreateCoolTime <= 0f)
+			mCreateCoolTime -= SecTime;
+			if (mCreateCoolTime <= 0f)
 			{
-				this.AddWorker();
+				AddWorker();
 			}
 		}
 
 		public void BeginTeam(int workerId)
 		{
-			this.mIsWorking = true;
-			this.mWorkerId = workerId;
-			this.AddWorker();
+			mIsWorking = true;
+			mWorkerId = workerId;
+			AddWorker();
 		}
 
 		/// <summary>
@@ -71,21 +71,21 @@ public class WorkerManager : BaseManager<WorkerManager>
 		/// </summary>
 		private void AddWorker()
 		{
-			CollectWorkerBase worker = Single<WorkerManager>.m_Instance.GetWorker(this.mWorkerId);
+			CollectWorkerBase worker = Single<WorkerManager>.m_Instance.GetWorker(mWorkerId);
 			worker.SetPath(Single<WorkerManager>.m_Instance.RandomPath());
 			worker.Born();
 			worker.SetScene(Single<WorkerManager>.m_Instance.GetScene());
-			this.mWorkerList.Add(worker);
+			mWorkerList.Add(worker);
 			// The equality check relies on the list being cleared on cancel. If WorkerTeamNum were
 			// 1 or lower, creation would stop after the first worker.
-			if (this.mWorkerList.Count == SceneConfig.WorkerTeamNum)
+			if (mWorkerList.Count == SceneConfig.WorkerTeamNum)
 			{
-				this.mIsCreating = false;
+				mIsCreating = false;
 			}
 			else
 			{
-				this.mIsCreating = true;
-				this.mCreateCoolTime = SceneConfig.WorkerTeamCoolTime;
+				mIsCreating = true;
+				mCreateCoolTime = SceneConfig.WorkerTeamCoolTime;
 			}
 		}
 
@@ -95,16 +95,16 @@ public class WorkerManager : BaseManager<WorkerManager>
 		/// </summary>
 		public List<CollectWorkerBase> CancelWorker()
 		{
-			this.mIsWorking = false;
-			this.mIsCreating = false;
-			return this.mWorkerList;
+			mIsWorking = false;
+			mIsCreating = false;
+			return mWorkerList;
 		}
 
 		public void ChangeRunEffect(int level)
 		{
-			for (int i = 0; i < this.mWorkerList.Count; i++)
+			for (int i = 0; i < mWorkerList.Count; i++)
 			{
-				this.mWorkerList[i].ChangeRunEffect(level);
+				mWorkerList[i].ChangeRunEffect(level);
 			}
 		}
 	}
@@ -114,7 +114,7 @@ public class WorkerManager : BaseManager<WorkerManager>
 	/// </summary>
 	public static readonly int maxMinerNumber = 20;
 
-	public Dictionary<int, WorkerManager.WorkerTeam> mWorkMap;
+	public Dictionary<int, WorkerTeam> mWorkMap;
 
 	public Dictionary<int, NormalPool<CollectWorkerBase>> mWorkPool;
 
@@ -134,34 +134,34 @@ public class WorkerManager : BaseManager<WorkerManager>
 	/// </summary>
 	public override bool Init(params object[] pParas)
 	{
-		this.mWorkMap = new Dictionary<int, WorkerManager.WorkerTeam>();
-		for (int i = 0; i < WorkerManager.maxMinerNumber; i++)
+		mWorkMap = new Dictionary<int, WorkerTeam>();
+		for (int i = 0; i < maxMinerNumber; i++)
 		{
-			this.mWorkMap.Add(i, new WorkerManager.WorkerTeam());
+			mWorkMap.Add(i, new WorkerTeam());
 		}
-		this.mWorkPool = new Dictionary<int, NormalPool<CollectWorkerBase>>();
-		this.normalEventContainer = new NormalEventContainer();
+		mWorkPool = new Dictionary<int, NormalPool<CollectWorkerBase>>();
+		normalEventContainer = new NormalEventContainer();
 		return base.Init(pParas);
 	}
 
 	public int GetTeamNum()
 	{
-		return this.mCurWorker;
+		return mCurWorker;
 	}
 
 	public void SetScene(CollectScene scene)
 	{
-		this.mScene = scene;
+		mScene = scene;
 	}
 
 	public CollectScene GetScene()
 	{
-		return this.mScene;
+		return mScene;
 	}
 
 	public CollectPath RandomPath()
 	{
-		return this.mScene.RandomPath();
+		return mScene.RandomPath();
 	}
 
 	/// <summary>
@@ -170,12 +170,12 @@ public class WorkerManager : BaseManager<WorkerManager>
 	/// </summary>
 	public void AddWorker(int workerId, int pos)
 	{
-		if (this.mWorkMap[pos].mIsWorking)
+		if (mWorkMap[pos].mIsWorking)
 		{
 			return;
 		}
-		this.mWorkMap[pos].BeginTeam(workerId);
-		this.mCurWorker++;
+		mWorkMap[pos].BeginTeam(workerId);
+		mCurWorker++;
 	}
 
 	/// <summary>
@@ -185,14 +185,14 @@ public class WorkerManager : BaseManager<WorkerManager>
 	private CollectWorkerBase GetWorker(int workerId)
 	{
 		CollectWorkerBase result;
-		if (this.mWorkPool.ContainsKey(workerId))
+		if (mWorkPool.ContainsKey(workerId))
 		{
-			result = this.mWorkPool[workerId].Get();
+			result = mWorkPool[workerId].Get();
 			// An empty pool returns null here, and a new worker is built. A reused worker is reset
 			// before use.
 			if (result == null)
 			{
-				result = this.CreateWoreker(workerId);
+				result = CreateWoreker(workerId);
 			}
 			else
 			{
@@ -201,8 +201,8 @@ public class WorkerManager : BaseManager<WorkerManager>
 		}
 		else
 		{
-			this.mWorkPool.Add(workerId, new NormalPool<CollectWorkerBase>());
-			result = this.CreateWoreker(workerId);
+			mWorkPool.Add(workerId, new NormalPool<CollectWorkerBase>());
+			result = CreateWoreker(workerId);
 		}
 		return result;
 	}
@@ -273,29 +273,29 @@ public class WorkerManager : BaseManager<WorkerManager>
 	/// </summary>
 	public void CancelWorker(int pos)
 	{
-		if (this.firstLoadMap.ContainsKey(pos))
+		if (firstLoadMap.ContainsKey(pos))
 		{
-			this.firstLoadMap.Remove(pos);
+			firstLoadMap.Remove(pos);
 		}
-		if (!this.mWorkMap[pos].mIsWorking)
+		if (!mWorkMap[pos].mIsWorking)
 		{
 			return;
 		}
-		List<CollectWorkerBase> list = this.mWorkMap[pos].CancelWorker();
+		List<CollectWorkerBase> list = mWorkMap[pos].CancelWorker();
 		for (int i = 0; i < list.Count; i++)
 		{
 			CollectWorkerBase collectWorkerBase = list[i];
 			collectWorkerBase.Cancel();
 			// Casting mType back to int finds the pool that GetWorker created for this id.
-			this.mWorkPool[(int)collectWorkerBase.mType].Add(collectWorkerBase);
+			mWorkPool[(int)collectWorkerBase.mType].Add(collectWorkerBase);
 		}
 		list.Clear();
-		this.mCurWorker--;
+		mCurWorker--;
 	}
 
 	public void ChangeRunEffect(int level)
 	{
-		foreach (KeyValuePair<int, WorkerManager.WorkerTeam> current in this.mWorkMap)
+		foreach (KeyValuePair<int, WorkerTeam> current in mWorkMap)
 		{
 			if (current.Value != null)
 			{
@@ -312,18 +312,18 @@ public class WorkerManager : BaseManager<WorkerManager>
 	{
 		for (int i = 0; i < indexList.Count; i++)
 		{
-			this.firstLoadList.Add(indexList[i]);
-			this.firstLoadMap.Add(indexList[i], typeList[i]);
+			firstLoadList.Add(indexList[i]);
+			firstLoadMap.Add(indexList[i], typeList[i]);
 		}
-		this.normalEventContainer.Add(new NormalEventFirstLoadWorker(this.firstLoadMap, this.firstLoadList));
+		normalEventContainer.Add(new NormalEventFirstLoadWorker(firstLoadMap, firstLoadList));
 	}
 
 	public override void Update(float SecTime)
 	{
 		// Queued events run before the teams update, so a first-load worker added this frame moves
 		// in the same frame.
-		this.normalEventContainer.Run(SecTime);
-		foreach (KeyValuePair<int, WorkerManager.WorkerTeam> current in this.mWorkMap)
+		normalEventContainer.Run(SecTime);
+		foreach (KeyValuePair<int, WorkerTeam> current in mWorkMap)
 		{
 			current.Value.Update(SecTime);
 		}

@@ -380,7 +380,7 @@ namespace CollectLogic
 				GameObject chestObject = Single<CollectModelManager>.m_Instance.CreateChestBox(type);
 				newChestBox = new ChestBoxBase(type,pos,chestObject,isNeedShowFinger);
 				chestObject.GetComponent<ChestBoxMono>().bindChestBox= newChestBox;
-				newChestBox.mFingerSr.GetComponent<BillBoard>().lookAtCamera = this.mCamera.GetComponent<Camera>();
+				newChestBox.mFingerSr.GetComponent<BillBoard>().lookAtCamera = mCamera.GetComponent<Camera>();
 			}
 			else
 			{
@@ -609,7 +609,7 @@ namespace CollectLogic
 		//更改runEffect
 		public void ChangeRunEffect(int level)
 		{
-			foreach(var kv in this.mWorkMap)
+			foreach(var kv in mWorkMap)
 			{
 				if (kv.Value!=null) kv.Value.ChangeRunEffect(level);
 			}
@@ -1026,17 +1026,17 @@ namespace CollectLogic
 			// at the unshifted point.
 			if (curLevel==2) effectObj.transform.position +=  new Vector3(-0.29204607f,0f,1.351593f);
 			else if (curLevel==3) effectObj.transform.position += new Vector3(-0.492046f,0f,1.101593f);
-			effectObj.transform.eulerAngles = this.houseLevel1.transform.eulerAngles;
-			this.houseLevel1.gameObject.SetActive(true);
+			effectObj.transform.eulerAngles = houseLevel1.transform.eulerAngles;
+			houseLevel1.gameObject.SetActive(true);
 			doorLightEffect.SetLocalScale(1f);
-			this.houseLevel2.gameObject.SetActive(false);
+			houseLevel2.gameObject.SetActive(false);
 			//延时显示新的房子并形成生长动画	
 			Single<TimeTaskManager>.m_Instance.AddAimTimeTask(0.65f,()=>{
-				this.houseLevel1.gameObject.SetActive(false);
+				houseLevel1.gameObject.SetActive(false);
 				doorLightEffect.SetActive(false);
 			},66);
 			Single<TimeTaskManager>.m_Instance.AddAimTimeTask(1.5f,()=>{
-				this.houseLevel2.gameObject.SetActive(true);
+				houseLevel2.gameObject.SetActive(true);
 				houseLevel2.SetLocalScale(0f);
 				doorLightEffect.SetActive(true);
 				doorLightEffect.SetLocalScale(0f);

@@ -520,7 +520,7 @@ namespace CollectLogic
         /// </summary>
         public float GetMoveSpeed()
         {
-            return (this.mOnPath.Distance / this.mMoveTime) / this.mOnPath.defaultSpeed;
+            return (mOnPath.Distance / mMoveTime) / mOnPath.defaultSpeed;
         }
 
         public void SetScene(CollectScene scene)
@@ -555,7 +555,7 @@ namespace CollectLogic
                 audioName = GameDef.Audio_Scene_Collecting_ore_03;
             }
 
-            Single<ABAudioManagerDepend>.m_Instance.AddLimitDistanceSound(GameDef.Limit_Audio_work, audioName, this.m_GameObject.transform.position, mCurScene.mCamera.gameObject, 13, 35.0f,1.0f);
+            Single<ABAudioManagerDepend>.m_Instance.AddLimitDistanceSound(GameDef.Limit_Audio_work, audioName, m_GameObject.transform.position, mCurScene.mCamera.gameObject, 13, 35.0f,1.0f);
         }
 
         public void PlayRushSound()

@@ -210,7 +210,7 @@ namespace CollectLogic
         {
             // If the pig lags 2 units or more behind the human, it moves 15% faster so it can
             // catch up.
-            float dis = (mPigObj.transform.position - this.mGameObejct.transform.position).magnitude;
+            float dis = (mPigObj.transform.position - mGameObejct.transform.position).magnitude;
             if(dis < pigToHumanStandardDis)
             {
                 return 1.0f;
