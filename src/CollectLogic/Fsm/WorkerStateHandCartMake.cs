@@ -30,8 +30,8 @@ namespace CollectLogic.Fsm
             ProductTime = mHandCart.mProductTime;
             // Example: 6 s base with work-time buff 2 and transport buff 1 gives 3 s.
             ProductTime = ProductTime / SceneConfig.BuffForWorkTime * SceneConfig.BuffForTransports;
-            float threeTime = mHandCart.GetAnimationLength("work1") + mHandCart.GetAnimationLength("work2");
-            float playCount = ProductTime / threeTime;
+            float cycleTime = mHandCart.GetAnimationLength("work1") + mHandCart.GetAnimationLength("work2");
+            float playCount = ProductTime / cycleTime;
             playCount /= 3;
             // Rounds the number of cycles per stage, with a minimum of 1 so the stages always
             // advance. Example: 3 s over 0.5 s cycles is 6 cycles, 2 per stage, 6 in total.
@@ -50,7 +50,7 @@ namespace CollectLogic.Fsm
             isCheckWork2 = false;
             // Adjusts playback so the rounded number of cycles fills ProductTime exactly. Example:
             // 6 cycles of 0.5 s in 3 s gives 1.0.
-            speedRate = (theoryPlayCountInt * threeTime) / ProductTime;
+            speedRate = (theoryPlayCountInt * cycleTime) / ProductTime;
             mHandCart.PlayCrossFade("work1", speedRate, 0, 0.2f);
 
             // The chest type is rolled once per trip on entry; a value of 0 or less means no

@@ -35,9 +35,9 @@ namespace CollectLogic.Fsm
             ProductTime = mWorker.mProductTime;
             ProductTime = ProductTime / SceneConfig.BuffForWorkTime * SceneConfig.BuffForTransports;
 
-            float threeTime = mWorker.GetAnimationLength("work1") + mWorker.GetAnimationLength("work2");
+            float cycleTime = mWorker.GetAnimationLength("work1") + mWorker.GetAnimationLength("work2");
             // Example: 9 s over a 1.5 s cycle is 6 cycles, 2 per stage.
-            float playCount = ProductTime /threeTime;
+            float playCount = ProductTime /cycleTime;
             playCount /= 3;
             // Rounded to whole cycles per stage with a minimum of 1, then multiplied by 3 so every
             // stage has the same count.
@@ -57,7 +57,7 @@ namespace CollectLogic.Fsm
             isCheckWork2 = false;
             // Before the scene rate is applied, this makes the rounded cycles fill ProductTime
             // exactly.
-            speedRate = (theoryPlayCountInt * threeTime)/ ProductTime;
+            speedRate = (theoryPlayCountInt * cycleTime)/ ProductTime;
             mWorker.PlayCrossFade("work1", speedRate * mWorker.mCurScene.mWorkerTimeSpeedRate, 0, 0.2f);
 
             int chestBoxType = mWorker.mCurScene.RandomMakeChestBox();

@@ -32,12 +32,12 @@ namespace CollectLogic.Fsm
         {
             ProductTime = mPigCart.mProductTime;
             ProductTime = ProductTime / SceneConfig.BuffForWorkTime * SceneConfig.BuffForTransports;
-            float thirdTime = mPigCart.GetAnimationLength("work1") + mPigCart.GetAnimationLength("work2");
+            float cycleTime = mPigCart.GetAnimationLength("work1") + mPigCart.GetAnimationLength("work2");
             // Number of work1+work2 cycles that fit in the buffed product time, divided by three
             // stages and rounded to nearest, minimum one per stage.
-            float totalPlayCountInt = ProductTime / thirdTime;
-            totalPlayCountInt /= 3;
-            theoryPlayCountInt = (int)(totalPlayCountInt + 0.5f);
+            float playCount = ProductTime / cycleTime;
+            playCount /= 3;
+            theoryPlayCountInt = (int)(playCount + 0.5f);
             if (theoryPlayCountInt == 0)
             {
                 theoryPlayCountInt = 1;
@@ -54,7 +54,7 @@ namespace CollectLogic.Fsm
             isCheckWork2 = false;
             // Scales animation speed so the rounded cycle count still fills exactly ProductTime;
             // above, 9*1.2/10 gives a rate of 1.08.
-            speedRate = (theoryPlayCountInt * thirdTime) / ProductTime;
+            speedRate = (theoryPlayCountInt * cycleTime) / ProductTime;
             mPigCart.PlayCrossFade("work1", speedRate, 0, 0.2f);
             // The chest roll happens once per entry; a result of zero or less means no chest this
             // work session.
