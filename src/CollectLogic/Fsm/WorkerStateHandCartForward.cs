@@ -41,14 +41,14 @@ namespace CollectLogic.Fsm
             mHandCart.PlayRunEffect();
             // pParas[0] must be a bool; a missing or non-bool argument throws here. When true,
             // index, lerp and animations are left as they were so the trip resumes mid-path.
-            bool isBack = (bool)pParas[0];
+            bool isKeepDir = (bool)pParas[0];
             // Slope flags are cleared even on resume, so a tilt pending from before the
             // interruption is dropped.
             isUping = false;
             isDowning = false;
             isPreUping = false;
             isPreDowning = false;
-            if (isBack)
+            if (isKeepDir)
             {
             }
             else
