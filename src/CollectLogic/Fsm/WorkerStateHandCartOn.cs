@@ -13,7 +13,7 @@ namespace CollectLogic.Fsm
         float DirRotateDistanceRate = 0;
         bool isPreChangeDir = false;
         float workerRotateFixedRate;
-        bool isCheckCartDownAnimation;
+        bool isCheckCartUpAnimation;
         public WorkerStateHandCartOn(WorkerMachine machine)
             : base(machine, machine.mWorker, WorkerState.eHandCartWorkerOn)
         {
@@ -39,7 +39,7 @@ namespace CollectLogic.Fsm
             {
                 DirRotateDistanceRate = 1 - (tempTime / mLerp.mfAllTime);
             }
-            isCheckCartDownAnimation = false;
+            isCheckCartUpAnimation = false;
         }
 
         public override void Update(float pDeltaTime)
@@ -64,9 +64,9 @@ namespace CollectLogic.Fsm
             }
             // Checked before moving so no movement is applied on the frame the lift animation
             // ends.
-            if(isCheckCartDownAnimation && mHandCart.CheckCurAnimationIsFinishByStateName("carUp"))
+            if(isCheckCartUpAnimation && mHandCart.CheckCurAnimationIsFinishByStateName("carUp"))
             {
-                isCheckCartDownAnimation = false;
+                isCheckCartUpAnimation = false;
                 Debug.Log("推车抬起动作完成");
                 mMachine.ChangeState("back");
                 return;
@@ -79,7 +79,7 @@ namespace CollectLogic.Fsm
                 {
                     // CarUp runs once; the flag makes Update wait for the "carUp" clip instead.
                     mHandCart.CarUp();
-                    isCheckCartDownAnimation = true;
+                    isCheckCartUpAnimation = true;
                 }
             }
         }
