@@ -83,8 +83,8 @@ namespace CollectLogic.Fsm
             float angle = Mathf.Abs(mHandCart.GetOffDirAngle());
             // Turn time is angle divided by rotate speed; the turn starts early enough to finish
             // as the fragment ends.
-            float tempTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
-            if (tempTime > mLerp.mfAllTime)
+            float turnTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
+            if (turnTime > mLerp.mfAllTime)
             {
                 // If the turn takes longer than the whole fragment, it starts at once and Update
                 // speeds it up.
@@ -93,7 +93,7 @@ namespace CollectLogic.Fsm
             else
             {
                 // Example: a 1 s turn on a 4 s fragment starts at rate 0.75.
-                DirRotateDistanceRate = 1 - (tempTime / mLerp.mfAllTime);
+                DirRotateDistanceRate = 1 - (turnTime / mLerp.mfAllTime);
             }
         }
         /// <summary>
@@ -135,14 +135,14 @@ namespace CollectLogic.Fsm
             }
             isPreChangeDir = false;
             float angle = Mathf.Abs(mHandCart.GetChangeDirAngle());
-            float tempTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
-            if (tempTime > mLerp.mfAllTime)
+            float turnTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
+            if (turnTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - (tempTime / mLerp.mfAllTime);
+                DirRotateDistanceRate = 1 - (turnTime / mLerp.mfAllTime);
             }
         }
 
@@ -233,13 +233,13 @@ namespace CollectLogic.Fsm
                     {
                         mHandCart.BeginMoveRoate();
                     }
-                    float tempTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
-                    if (tempTime < mHandCart.mLerpForRotate.mfAllTime)
+                    float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                    if (leftTime < mHandCart.mLerpForRotate.mfAllTime)
                     {
                         // When less time is left than the turn needs, the turn is sped up by that
-                        // ratio. Example: a 0.6 s turn with 0.3 s left runs at 2x. tempTime is
+                        // ratio. Example: a 0.6 s turn with 0.3 s left runs at 2x. leftTime is
                         // never 0 here because the lerp has not finished yet.
-                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / tempTime;
+                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / leftTime;
                     }
                     else
                     {

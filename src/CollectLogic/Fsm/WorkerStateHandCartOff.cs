@@ -42,10 +42,10 @@ namespace CollectLogic.Fsm
                     Debug.Log("state CartOff rotateRate:" + DirRotateDistanceRate.ToString());
                     isPreChangeDir = true;
                     mHandCart.TurnToFragment(mHandCart.mOnPath.GetBackFragment(0));
-                    float tempTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
-                    if (tempTime < mHandCart.mLerpForRotate.mfAllTime)
+                    float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                    if (leftTime < mHandCart.mLerpForRotate.mfAllTime)
                     {
-                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / tempTime;
+                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / leftTime;
                     }
                     else
                     {

@@ -30,15 +30,15 @@ namespace CollectLogic.Fsm
             // last path fragment.
             mHandCart.ChangeDirectionByCollectFragment(mHandCart.mOnPath.HandCartBackFragment);
             float angle = Mathf.Abs(mHandCart.GetDirAngleByFragment(mHandCart.mOnPath.GetLastFragment()));
-            float tempTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
-            if (tempTime > mLerp.mfAllTime)
+            float turnTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
+            if (turnTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
                 // Example: a 0.5 s turn on a 2 s leg starts at rate 0.75.
-                DirRotateDistanceRate = 1 - (tempTime / mLerp.mfAllTime);
+                DirRotateDistanceRate = 1 - (turnTime / mLerp.mfAllTime);
             }
             isPreChangeDir = false;
         }
@@ -51,12 +51,12 @@ namespace CollectLogic.Fsm
                 {
                     isPreChangeDir = true;
                     mHandCart.TurnToFragment(mHandCart.mOnPath.GetLastFragment());
-                    float tempTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
-                    if (tempTime < mHandCart.mLerpForRotate.mfAllTime)
+                    float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                    if (leftTime < mHandCart.mLerpForRotate.mfAllTime)
                     {
                         // Speeds the turn up when less time is left than it needs, so it finishes
                         // on arrival.
-                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / tempTime;
+                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / leftTime;
                     }
                     else
                     {

@@ -30,14 +30,14 @@ namespace CollectLogic.Fsm
             isPreChangeDir = false;
             // The turn is timed to end facing HandCartGoFragment when the walk ends.
             float angle = Mathf.Abs(mHandCart.GetDirAngleByFragment(mHandCart.mOnPath.HandCartGoFragment));
-            float tempTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
-            if (tempTime > mLerp.mfAllTime)
+            float turnTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
+            if (turnTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - (tempTime / mLerp.mfAllTime);
+                DirRotateDistanceRate = 1 - (turnTime / mLerp.mfAllTime);
             }
             isCheckCartUpAnimation = false;
         }
@@ -51,10 +51,10 @@ namespace CollectLogic.Fsm
                     Debug.Log("state CartOff rotateRate:" + DirRotateDistanceRate.ToString());
                     isPreChangeDir = true;
                     mHandCart.TurnToFragment(mHandCart.mOnPath.HandCartGoFragment);
-                    float tempTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
-                    if (tempTime < mHandCart.mLerpForRotate.mfAllTime)
+                    float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                    if (leftTime < mHandCart.mLerpForRotate.mfAllTime)
                     {
-                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / tempTime;
+                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / leftTime;
                     }
                     else
                     {

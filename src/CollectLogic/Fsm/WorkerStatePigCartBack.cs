@@ -40,14 +40,14 @@ namespace CollectLogic.Fsm
             // Timing uses the back fragment at index 1, the first one after
             // NormalBackFirstFragment.
             float angle = Mathf.Abs(mPigCart.GetDirAngleByFragment(mPigCart.mOnPath.GetBackFragment(1)));
-            float tempTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
-            if (tempTime > mLerp.mfAllTime)
+            float turnTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
+            if (turnTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - (tempTime / mLerp.mfAllTime);
+                DirRotateDistanceRate = 1 - (turnTime / mLerp.mfAllTime);
             }
         }
 
@@ -75,14 +75,14 @@ namespace CollectLogic.Fsm
             {
                 angle = Mathf.Abs(mPigCart.GetBackChangeDirAngle());
             }
-            float tempTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
-            if (tempTime > mLerp.mfAllTime)
+            float turnTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
+            if (turnTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - (tempTime / mLerp.mfAllTime);
+                DirRotateDistanceRate = 1 - (turnTime / mLerp.mfAllTime);
             }
         }
 
@@ -107,10 +107,10 @@ namespace CollectLogic.Fsm
                     {
                         mPigCart.BeginBackMoveRoate();
                     }
-                    float tempTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
-                    if (tempTime < mPigCart.mLerpForRotate.mfAllTime)
+                    float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                    if (leftTime < mPigCart.mLerpForRotate.mfAllTime)
                     {
-                        workerRotateFixedRate = mPigCart.mLerpForRotate.mfAllTime / tempTime;
+                        workerRotateFixedRate = mPigCart.mLerpForRotate.mfAllTime / leftTime;
                     }
                     else
                     {

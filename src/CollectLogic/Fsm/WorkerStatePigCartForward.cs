@@ -47,14 +47,14 @@ namespace CollectLogic.Fsm
             mLerp.mbIsStarted = true;
             isPreChangeDir = false;
             float angle = Mathf.Abs(mPigCart.GetChangeDirAngle());
-            float tempTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
-            if (tempTime > mLerp.mfAllTime)
+            float turnTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
+            if (turnTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - (tempTime / mLerp.mfAllTime);
+                DirRotateDistanceRate = 1 - (turnTime / mLerp.mfAllTime);
             }
         }
 
@@ -69,10 +69,10 @@ namespace CollectLogic.Fsm
                     // This turns at every bend and has no cart-off special case, unlike the hand
                     // cart.
                     mPigCart.BeginMoveRoate();
-                    float tempTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
-                    if (tempTime < mPigCart.mLerpForRotate.mfAllTime)
+                    float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                    if (leftTime < mPigCart.mLerpForRotate.mfAllTime)
                     {
-                        workerRotateFixedRate = mPigCart.mLerpForRotate.mfAllTime / tempTime;
+                        workerRotateFixedRate = mPigCart.mLerpForRotate.mfAllTime / leftTime;
                     }
                     else
                     {
