@@ -82,17 +82,17 @@ namespace CollectLogic.Fsm
 
             mPigCart.TurnPigDir(mPigCart.mOnPath.mPigPauseBackBeginFragment.mEndNode);
             float pigDirChangeAngle = Mathf.Abs(mPigCart.GetPigDirAngleByFragment(mPigCart.mOnPath.GetBackFragment(1)));
-            float pigDirRotateDistance = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
+            float pigDirRotateTime = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
 
             // DirRotateDistanceRate is the lerp rate at which to begin turning so the turn ends
             // with the fragment; if the turn takes longer than the fragment, it starts at once.
-            if (pigDirRotateDistance > mLerp.mfAllTime)
+            if (pigDirRotateTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - pigDirRotateDistance / mLerp.mfAllTime;
+                DirRotateDistanceRate = 1 - pigDirRotateTime / mLerp.mfAllTime;
             }
         }
         /// <summary>
@@ -158,14 +158,14 @@ namespace CollectLogic.Fsm
             {
                 isPreChangeDir = true;
             }
-            float pigDirRotateDistance = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
-            if (pigDirRotateDistance > mLerp.mfAllTime)
+            float pigDirRotateTime = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
+            if (pigDirRotateTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - pigDirRotateDistance / mLerp.mfAllTime;
+                DirRotateDistanceRate = 1 - pigDirRotateTime / mLerp.mfAllTime;
             }
         }
 

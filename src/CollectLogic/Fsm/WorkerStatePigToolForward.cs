@@ -74,14 +74,14 @@ namespace CollectLogic.Fsm
 
             isPreChangeDir = false;
             float pigDirChangeAngle = Mathf.Abs(mPigCart.GetPigDirAngleByFragment(mPigCart.mOnPath.GetFirstFragment()));
-            float pigDirRotateDistance = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
-            if (pigDirRotateDistance > mLerp.mfAllTime)
+            float pigDirRotateTime = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
+            if (pigDirRotateTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - pigDirRotateDistance / mLerp.mfAllTime;
+                DirRotateDistanceRate = 1 - pigDirRotateTime / mLerp.mfAllTime;
             }
         }
 
@@ -95,14 +95,14 @@ namespace CollectLogic.Fsm
 
             isPreChangeDir = false;
             float pigDirChangeAngle = Mathf.Abs(mPigCart.GetPigDirAngleByFragment(mPigCart.mOnPath.GetFragment(1)));
-            float pigDirRotateDistance = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
-            if (pigDirRotateDistance > mLerp.mfAllTime)
+            float pigDirRotateTime = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
+            if (pigDirRotateTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - pigDirRotateDistance / mLerp.mfAllTime;
+                DirRotateDistanceRate = 1 - pigDirRotateTime / mLerp.mfAllTime;
             }
         }
         public void ResetLerp()
@@ -151,14 +151,14 @@ namespace CollectLogic.Fsm
             {
                 pigDirChangeAngle = Mathf.Abs(mPigCart.GetPigChangeDirAngle());
             }
-            float pigDirRotateDistance = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
-            if (pigDirRotateDistance > mLerp.mfAllTime)
+            float pigDirRotateTime = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
+            if (pigDirRotateTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - pigDirRotateDistance / mLerp.mfAllTime;
+                DirRotateDistanceRate = 1 - pigDirRotateTime / mLerp.mfAllTime;
             }
         }
 
@@ -180,14 +180,14 @@ namespace CollectLogic.Fsm
             float pigDirChangeAngle = 0;
             pigDirChangeAngle = Mathf.Abs(mPigCart.GetPigDirAngleByFragment(mPigCart.mOnPath.mPigPauseBackBeginFragment));
            
-            float pigDirRotateDistance = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
-            if (pigDirRotateDistance > mLerp.mfAllTime)
+            float pigDirRotateTime = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
+            if (pigDirRotateTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - pigDirRotateDistance / mLerp.mfAllTime;
+                DirRotateDistanceRate = 1 - pigDirRotateTime / mLerp.mfAllTime;
             }
         }
 
