@@ -137,12 +137,12 @@ namespace CollectLogic
             {
                 var strkey = "dx/gr_build_" + i;
                 var build = mGroundRoot.ExtFindChild(strkey);
-                List<Transform> l = new List<Transform>();
+                List<Transform> stageBuilds = new List<Transform>();
                 for (int j = 0; j < build.childCount; ++j)
                 {
-                    l.Add(build.GetChild(j));
+                    stageBuilds.Add(build.GetChild(j));
                 }
-                mBuildTotalList.Add(l);
+                mBuildTotalList.Add(stageBuilds);
             }
 			//递归设置成长点最后一阶段的缩放
 			int curBonusLevel = MergeGlobalData.GetInstance().GetBonusLevel(GameDef.BonusType.Bonus_6);
@@ -173,11 +173,11 @@ namespace CollectLogic
 			mPathMap = new Dictionary<int, CollectPath>();
 			for (int i=0;i<mPathRoot.childCount;++i)
 			{
-				var temp = mPathRoot.GetChild(i).gameObject;
+				var pathObj = mPathRoot.GetChild(i).gameObject;
 				// Every child under the path root must be named with an integer; that integer
 				// becomes the key RandomPath looks up. The second argument is a 1-based index, not
 				// the key.
-				mPathMap.Add(Int32.Parse(temp.name), new CollectPath(temp,i+1));
+				mPathMap.Add(Int32.Parse(pathObj.name), new CollectPath(pathObj,i+1));
 			}
 			//启动挖矿管理器
 			mWorkList = new List<CollectWorkerBase>();
@@ -817,21 +817,21 @@ namespace CollectLogic
 		//设置树的缩放
 		private void SetActiveTreeScale(int index,float scale)
 		{
-			var tempList = mActiveTreeRootList[index];
-			for (int i=0;i<tempList.childCount;++i)
+			var treeRoot = mActiveTreeRootList[index];
+			for (int i=0;i<treeRoot.childCount;++i)
 			{
-				tempList.GetChild(i).gameObject.SetLocalScale(scale);
+				treeRoot.GetChild(i).gameObject.SetLocalScale(scale);
 			}			
 		}
 		private void SetActiveTreeScaleByConfig(int index)
 		{
 			// Each tree must carry a TreeAttachScale; its mScale is the full-grown size.
-			var tempList = mActiveTreeRootList[index];
-			for (int i=0;i<tempList.childCount;++i)
+			var treeRoot = mActiveTreeRootList[index];
+			for (int i=0;i<treeRoot.childCount;++i)
 			{
-				var temp = tempList.GetChild(i);
-				var tempScale = temp.GetComponent<TreeAttachScale>().mScale;
-				temp.gameObject.SetLocalScale(tempScale);
+				var tree = treeRoot.GetChild(i);
+				var treeScale = tree.GetComponent<TreeAttachScale>().mScale;
+				tree.gameObject.SetLocalScale(treeScale);
 			}
 		}
 		//设置所有树的缩放
@@ -839,10 +839,10 @@ namespace CollectLogic
 		{
 			for (int i=0;i<mActiveTreeRootList.Count;++i)
 			{
-				var tempList = mActiveTreeRootList[i];
-				for (int j=0;j<tempList.childCount;++j)
+				var treeRoot = mActiveTreeRootList[i];
+				for (int j=0;j<treeRoot.childCount;++j)
 				{
-					tempList.GetChild(j).gameObject.SetLocalScale(scale);
+					treeRoot.GetChild(j).gameObject.SetLocalScale(scale);
 				}
 			}
 		}
@@ -971,8 +971,8 @@ namespace CollectLogic
 			coins *= SceneConfig.BuffForTransports;
 			coins *= SceneConfig.BuffForOutPutValue;
 			coins /= SceneConfig.WorkerTeamNum;
-			MergeCoin ss = new MergeCoin(coins);
-			Single<CollectTextManager>.m_Instance.CreateText("+"+ss.GetShowPrice(),2.5f,9.5f,2f);
+			MergeCoin mergeCoin = new MergeCoin(coins);
+			Single<CollectTextManager>.m_Instance.CreateText("+"+mergeCoin.GetShowPrice(),2.5f,9.5f,2f);
 			Single<MergeLogicManager>.m_Instance.BroadCastSubmitCoins(coins);
 			// The first coin delivered during the tutorial advances the guide and restores normal
 			// worker speed.
