@@ -308,8 +308,7 @@ namespace CollectLogic
 			float chestPerValue = (10f+1f*WorkerManager.m_Instance.GetTeamNum())/WorkerManager.m_Instance.GetTeamNum();
 			chestPerValue *= SceneConfig.BuffForTreasure;
 			chestPerValue *= 10f;
-			var tempValue = (int)chestPerValue;
-			var result = Extension.RandomResultWithSingleInt(tempValue,1000);
+			var result = Extension.RandomResultWithSingleInt((int)chestPerValue,1000);
 			if (result)
 			{
 				return Extension.RandomMultiItem(1,1,1);
@@ -1075,7 +1074,5 @@ namespace CollectLogic
 		public float mWorkerTimeSpeedRate;//矿工速度加速系数，该系数通过消除操作设置
 		
 		private bool mIsMustCreateGoldChest=false;//强制创建，用于新手引导
-
-		private static System.Action bu;
 	}
 }
