@@ -156,7 +156,7 @@ namespace CollectLogic
 
 			// Locked stages start at scale 0 with their gr_build_N root hidden. GrowUp re-enables
 			// the root when that stage is reached.
-			for (int i=curBonusLevel+1;i<=5;++i)
+			for (int i=curBonusLevel+1;i<=buildCount;++i)
 			{
 				SetBuildScale(i-1,0);
 				SetActiveTreeScale(i-1,0);
