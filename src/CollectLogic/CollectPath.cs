@@ -214,17 +214,17 @@ namespace CollectLogic
             // keep 0.
             if (mType == PathFragmentType.MoveUp)
             {
-                Vector3 startXZPos = mEndNode - mBeginNode;
-                startXZPos.y = 0;
+                Vector3 xzDir = mEndNode - mBeginNode;
+                xzDir.y = 0;
                 Vector3 dir = mEndNode - mBeginNode;
-                mAngle = -startXZPos.GetIncludedAngle(dir);
+                mAngle = -xzDir.GetIncludedAngle(dir);
             }
             else if (mType == PathFragmentType.MoveDown)
             {
-                Vector3 endXZPos = mEndNode - mBeginNode;
-                endXZPos.y = 0;
+                Vector3 xzDir = mEndNode - mBeginNode;
+                xzDir.y = 0;
                 Vector3 dir = mEndNode - mBeginNode;
-                mAngle = endXZPos.GetIncludedAngle(dir);
+                mAngle = xzDir.GetIncludedAngle(dir);
             }
         }
 
