@@ -281,15 +281,15 @@ public class WorkerManager : BaseManager<WorkerManager>
 		{
 			return;
 		}
-		List<CollectWorkerBase> list = mWorkMap[pos].CancelWorker();
-		for (int i = 0; i < list.Count; i++)
+		List<CollectWorkerBase> workers = mWorkMap[pos].CancelWorker();
+		for (int i = 0; i < workers.Count; i++)
 		{
-			CollectWorkerBase collectWorkerBase = list[i];
-			collectWorkerBase.Cancel();
+			CollectWorkerBase worker = workers[i];
+			worker.Cancel();
 			// Casting mType back to int finds the pool that GetWorker created for this id.
-			mWorkPool[(int)collectWorkerBase.mType].Add(collectWorkerBase);
+			mWorkPool[(int)worker.mType].Add(worker);
 		}
-		list.Clear();
+		workers.Clear();
 		mCurWorker--;
 	}
 
