@@ -237,12 +237,12 @@ namespace CollectLogic.Fsm
                 {
                     mPigCart.PigTurnToFragment(mPigCart.mOnPath.GetBackFragment(mPigCart.mCurPigPathFragmentIndex + 1));
                 }
-                float pLeftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
                 // If little time is left for the turn, speed the turn up, e.g. a 0.5 s turn with
                 // 0.25 s left gets a rate of 2.
-                if (pLeftTime < mPigCart.mLerpForPigRotate.mfAllTime)
+                if (leftTime < mPigCart.mLerpForPigRotate.mfAllTime)
                 {
-                    workerRotateFixedRate = mPigCart.mLerpForPigRotate.mfAllTime/pLeftTime;
+                    workerRotateFixedRate = mPigCart.mLerpForPigRotate.mfAllTime/leftTime;
                 }
                 else
                 {

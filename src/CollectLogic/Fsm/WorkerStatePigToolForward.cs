@@ -254,10 +254,10 @@ namespace CollectLogic.Fsm
                 {
                     mPigCart.PigTurnToFragment(mPigCart.mOnPath.GetFragment(mPigCart.mCurPigPathFragmentIndex + 1));
                 }
-                float pLeftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
-                if (pLeftTime < mPigCart.mLerpForPigRotate.mfAllTime)
+                float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                if (leftTime < mPigCart.mLerpForPigRotate.mfAllTime)
                 {
-                    workerRotateFixedRate = mPigCart.mLerpForPigRotate.mfAllTime / pLeftTime;
+                    workerRotateFixedRate = mPigCart.mLerpForPigRotate.mfAllTime / leftTime;
                 }
                 else
                 {
