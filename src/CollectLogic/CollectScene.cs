@@ -137,12 +137,12 @@ namespace CollectLogic
             {
                 var strkey = "dx/gr_build_" + i;
                 var build = mGroundRoot.ExtFindChild(strkey);
-                List<Transform> l = new List<Transform>();
+                List<Transform> stageBuilds = new List<Transform>();
                 for (int j = 0; j < build.childCount; ++j)
                 {
-                    l.Add(build.GetChild(j));
+                    stageBuilds.Add(build.GetChild(j));
                 }
-                mBuildTotalList.Add(l);
+                mBuildTotalList.Add(stageBuilds);
             }
 			//递归设置成长点最后一阶段的缩放
 			int curBonusLevel = MergeGlobalData.GetInstance().GetBonusLevel(GameDef.BonusType.Bonus_6);
@@ -156,7 +156,7 @@ namespace CollectLogic
 
 			// Locked stages start at scale 0 with their gr_build_N root hidden. GrowUp re-enables
 			// the root when that stage is reached.
-			for (int i=curBonusLevel+1;i<=5;++i)
+			for (int i=curBonusLevel+1;i<=buildCount;++i)
 			{
 				SetBuildScale(i-1,0);
 				SetActiveTreeScale(i-1,0);
@@ -173,11 +173,11 @@ namespace CollectLogic
 			mPathMap = new Dictionary<int, CollectPath>();
 			for (int i=0;i<mPathRoot.childCount;++i)
 			{
-				var temp = mPathRoot.GetChild(i).gameObject;
+				var pathObj = mPathRoot.GetChild(i).gameObject;
 				// Every child under the path root must be named with an integer; that integer
 				// becomes the key RandomPath looks up. The second argument is a 1-based index, not
 				// the key.
-				mPathMap.Add(Int32.Parse(temp.name), new CollectPath(temp,i+1));
+				mPathMap.Add(Int32.Parse(pathObj.name), new CollectPath(pathObj,i+1));
 			}
 			//启动挖矿管理器
 			mWorkList = new List<CollectWorkerBase>();
@@ -308,8 +308,7 @@ namespace CollectLogic
 			float chestPerValue = (10f+1f*WorkerManager.m_Instance.GetTeamNum())/WorkerManager.m_Instance.GetTeamNum();
 			chestPerValue *= SceneConfig.BuffForTreasure;
 			chestPerValue *= 10f;
-			var tempValue = (int)chestPerValue;
-			var result = Extension.RandomResultWithSingleInt(tempValue,1000);
+			var result = Extension.RandomResultWithSingleInt((int)chestPerValue,1000);
 			if (result)
 			{
 				return Extension.RandomMultiItem(1,1,1);
@@ -380,7 +379,7 @@ namespace CollectLogic
 				GameObject chestObject = Single<CollectModelManager>.m_Instance.CreateChestBox(type);
 				newChestBox = new ChestBoxBase(type,pos,chestObject,isNeedShowFinger);
 				chestObject.GetComponent<ChestBoxMono>().bindChestBox= newChestBox;
-				newChestBox.mFingerSr.GetComponent<BillBoard>().lookAtCamera = this.mCamera.GetComponent<Camera>();
+				newChestBox.mFingerSr.GetComponent<BillBoard>().lookAtCamera = mCamera.GetComponent<Camera>();
 			}
 			else
 			{
@@ -609,7 +608,7 @@ namespace CollectLogic
 		//更改runEffect
 		public void ChangeRunEffect(int level)
 		{
-			foreach(var kv in this.mWorkMap)
+			foreach(var kv in mWorkMap)
 			{
 				if (kv.Value!=null) kv.Value.ChangeRunEffect(level);
 			}
@@ -817,21 +816,21 @@ namespace CollectLogic
 		//设置树的缩放
 		private void SetActiveTreeScale(int index,float scale)
 		{
-			var tempList = mActiveTreeRootList[index];
-			for (int i=0;i<tempList.childCount;++i)
+			var treeRoot = mActiveTreeRootList[index];
+			for (int i=0;i<treeRoot.childCount;++i)
 			{
-				tempList.GetChild(i).gameObject.SetLocalScale(scale);
+				treeRoot.GetChild(i).gameObject.SetLocalScale(scale);
 			}			
 		}
 		private void SetActiveTreeScaleByConfig(int index)
 		{
 			// Each tree must carry a TreeAttachScale; its mScale is the full-grown size.
-			var tempList = mActiveTreeRootList[index];
-			for (int i=0;i<tempList.childCount;++i)
+			var treeRoot = mActiveTreeRootList[index];
+			for (int i=0;i<treeRoot.childCount;++i)
 			{
-				var temp = tempList.GetChild(i);
-				var tempScale = temp.GetComponent<TreeAttachScale>().mScale;
-				temp.gameObject.SetLocalScale(tempScale);
+				var tree = treeRoot.GetChild(i);
+				var treeScale = tree.GetComponent<TreeAttachScale>().mScale;
+				tree.gameObject.SetLocalScale(treeScale);
 			}
 		}
 		//设置所有树的缩放
@@ -839,10 +838,10 @@ namespace CollectLogic
 		{
 			for (int i=0;i<mActiveTreeRootList.Count;++i)
 			{
-				var tempList = mActiveTreeRootList[i];
-				for (int j=0;j<tempList.childCount;++j)
+				var treeRoot = mActiveTreeRootList[i];
+				for (int j=0;j<treeRoot.childCount;++j)
 				{
-					tempList.GetChild(j).gameObject.SetLocalScale(scale);
+					treeRoot.GetChild(j).gameObject.SetLocalScale(scale);
 				}
 			}
 		}
@@ -971,8 +970,8 @@ namespace CollectLogic
 			coins *= SceneConfig.BuffForTransports;
 			coins *= SceneConfig.BuffForOutPutValue;
 			coins /= SceneConfig.WorkerTeamNum;
-			MergeCoin ss = new MergeCoin(coins);
-			Single<CollectTextManager>.m_Instance.CreateText("+"+ss.GetShowPrice(),2.5f,9.5f,2f);
+			MergeCoin mergeCoin = new MergeCoin(coins);
+			Single<CollectTextManager>.m_Instance.CreateText("+"+mergeCoin.GetShowPrice(),2.5f,9.5f,2f);
 			Single<MergeLogicManager>.m_Instance.BroadCastSubmitCoins(coins);
 			// The first coin delivered during the tutorial advances the guide and restores normal
 			// worker speed.
@@ -1026,17 +1025,17 @@ namespace CollectLogic
 			// at the unshifted point.
 			if (curLevel==2) effectObj.transform.position +=  new Vector3(-0.29204607f,0f,1.351593f);
 			else if (curLevel==3) effectObj.transform.position += new Vector3(-0.492046f,0f,1.101593f);
-			effectObj.transform.eulerAngles = this.houseLevel1.transform.eulerAngles;
-			this.houseLevel1.gameObject.SetActive(true);
+			effectObj.transform.eulerAngles = houseLevel1.transform.eulerAngles;
+			houseLevel1.gameObject.SetActive(true);
 			doorLightEffect.SetLocalScale(1f);
-			this.houseLevel2.gameObject.SetActive(false);
+			houseLevel2.gameObject.SetActive(false);
 			//延时显示新的房子并形成生长动画	
 			Single<TimeTaskManager>.m_Instance.AddAimTimeTask(0.65f,()=>{
-				this.houseLevel1.gameObject.SetActive(false);
+				houseLevel1.gameObject.SetActive(false);
 				doorLightEffect.SetActive(false);
 			},66);
 			Single<TimeTaskManager>.m_Instance.AddAimTimeTask(1.5f,()=>{
-				this.houseLevel2.gameObject.SetActive(true);
+				houseLevel2.gameObject.SetActive(true);
 				houseLevel2.SetLocalScale(0f);
 				doorLightEffect.SetActive(true);
 				doorLightEffect.SetLocalScale(0f);
@@ -1075,7 +1074,5 @@ namespace CollectLogic
 		public float mWorkerTimeSpeedRate;//矿工速度加速系数，该系数通过消除操作设置
 		
 		private bool mIsMustCreateGoldChest=false;//强制创建，用于新手引导
-
-		private static System.Action bu;
 	}
 }

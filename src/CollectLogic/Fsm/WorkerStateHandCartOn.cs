@@ -13,7 +13,7 @@ namespace CollectLogic.Fsm
         float DirRotateDistanceRate = 0;
         bool isPreChangeDir = false;
         float workerRotateFixedRate;
-        bool isCheckCartDownAnimation;
+        bool isCheckCartUpAnimation;
         public WorkerStateHandCartOn(WorkerMachine machine)
             : base(machine, machine.mWorker, WorkerState.eHandCartWorkerOn)
         {
@@ -30,16 +30,16 @@ namespace CollectLogic.Fsm
             isPreChangeDir = false;
             // The turn is timed to end facing HandCartGoFragment when the walk ends.
             float angle = Mathf.Abs(mHandCart.GetDirAngleByFragment(mHandCart.mOnPath.HandCartGoFragment));
-            float tempTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
-            if (tempTime > mLerp.mfAllTime)
+            float turnTime = (angle / CollectWorkerBase.DirRotateSpeed) * 1.0f;
+            if (turnTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - (tempTime / mLerp.mfAllTime);
+                DirRotateDistanceRate = 1 - (turnTime / mLerp.mfAllTime);
             }
-            isCheckCartDownAnimation = false;
+            isCheckCartUpAnimation = false;
         }
 
         public override void Update(float pDeltaTime)
@@ -51,10 +51,10 @@ namespace CollectLogic.Fsm
                     Debug.Log("state CartOff rotateRate:" + DirRotateDistanceRate.ToString());
                     isPreChangeDir = true;
                     mHandCart.TurnToFragment(mHandCart.mOnPath.HandCartGoFragment);
-                    float tempTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
-                    if (tempTime < mHandCart.mLerpForRotate.mfAllTime)
+                    float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                    if (leftTime < mHandCart.mLerpForRotate.mfAllTime)
                     {
-                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / tempTime;
+                        workerRotateFixedRate = mHandCart.mLerpForRotate.mfAllTime / leftTime;
                     }
                     else
                     {
@@ -64,9 +64,9 @@ namespace CollectLogic.Fsm
             }
             // Checked before moving so no movement is applied on the frame the lift animation
             // ends.
-            if(isCheckCartDownAnimation && mHandCart.CheckCurAnimationIsFinishByStateName("carUp"))
+            if(isCheckCartUpAnimation && mHandCart.CheckCurAnimationIsFinishByStateName("carUp"))
             {
-                isCheckCartDownAnimation = false;
+                isCheckCartUpAnimation = false;
                 Debug.Log("推车抬起动作完成");
                 mMachine.ChangeState("back");
                 return;
@@ -79,7 +79,7 @@ namespace CollectLogic.Fsm
                 {
                     // CarUp runs once; the flag makes Update wait for the "carUp" clip instead.
                     mHandCart.CarUp();
-                    isCheckCartDownAnimation = true;
+                    isCheckCartUpAnimation = true;
                 }
             }
         }

@@ -82,17 +82,17 @@ namespace CollectLogic.Fsm
 
             mPigCart.TurnPigDir(mPigCart.mOnPath.mPigPauseBackBeginFragment.mEndNode);
             float pigDirChangeAngle = Mathf.Abs(mPigCart.GetPigDirAngleByFragment(mPigCart.mOnPath.GetBackFragment(1)));
-            float pigDirRotateDistance = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
+            float pigDirRotateTime = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
 
             // DirRotateDistanceRate is the lerp rate at which to begin turning so the turn ends
             // with the fragment; if the turn takes longer than the fragment, it starts at once.
-            if (pigDirRotateDistance > mLerp.mfAllTime)
+            if (pigDirRotateTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - pigDirRotateDistance / mLerp.mfAllTime;
+                DirRotateDistanceRate = 1 - pigDirRotateTime / mLerp.mfAllTime;
             }
         }
         /// <summary>
@@ -158,14 +158,14 @@ namespace CollectLogic.Fsm
             {
                 isPreChangeDir = true;
             }
-            float pigDirRotateDistance = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
-            if (pigDirRotateDistance > mLerp.mfAllTime)
+            float pigDirRotateTime = pigDirChangeAngle / CollectWorkerBase.PigRotateSpeed * 1f;
+            if (pigDirRotateTime > mLerp.mfAllTime)
             {
                 DirRotateDistanceRate = 0;
             }
             else
             {
-                DirRotateDistanceRate = 1 - pigDirRotateDistance / mLerp.mfAllTime;
+                DirRotateDistanceRate = 1 - pigDirRotateTime / mLerp.mfAllTime;
             }
         }
 
@@ -237,12 +237,12 @@ namespace CollectLogic.Fsm
                 {
                     mPigCart.PigTurnToFragment(mPigCart.mOnPath.GetBackFragment(mPigCart.mCurPigPathFragmentIndex + 1));
                 }
-                float pLeftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
+                float leftTime = (1 - mLerp.getRate()) * mLerp.mfAllTime;
                 // If little time is left for the turn, speed the turn up, e.g. a 0.5 s turn with
                 // 0.25 s left gets a rate of 2.
-                if (pLeftTime < mPigCart.mLerpForPigRotate.mfAllTime)
+                if (leftTime < mPigCart.mLerpForPigRotate.mfAllTime)
                 {
-                    workerRotateFixedRate = mPigCart.mLerpForPigRotate.mfAllTime/pLeftTime;
+                    workerRotateFixedRate = mPigCart.mLerpForPigRotate.mfAllTime/leftTime;
                 }
                 else
                 {
