@@ -1568,18 +1568,17 @@ namespace MergeLogic
 
 
             //两个小时后如果在半夜8点前会提示这个
-            int aa = 0;
-            int bb = nowMin;
-            int zz = 2;
-            aa = nowHour + zz;
+            int reminderHour = 0;
+            int hoursAhead = 2;
+            reminderHour = nowHour + hoursAhead;
             // If now + 2 h falls between 09:00 and 22:59, the reminder is sent 2 h from now.
             // Before 06:00 it moves to the next 09:00; for example, 03:40 plus 5 h 20 min. In all
             // other cases it goes to 08:00 the next morning; for example, 22:40 plus 9 h 20 min.
-            if(aa > 8 && aa < 23)
+            if(reminderHour > 8 && reminderHour < 23)
             {
                 IxlatorIAPSDK.startNotification(1003, 0, 2, 00, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
-            else if(nowHour < 8  && aa < 8)
+            else if(nowHour < 8  && reminderHour < 8)
             {
                 sendHour = 8 - nowHour;
                 sendMin = 60 - nowMin;
@@ -1595,13 +1594,13 @@ namespace MergeLogic
 
 
             //6个小时后如果在半夜8点前会提示这个
-            zz = 6;
-            aa = nowHour + zz;
-            if (aa > 8 && aa < 23)
+            hoursAhead = 6;
+            reminderHour = nowHour + hoursAhead;
+            if (reminderHour > 8 && reminderHour < 23)
             {
                 IxlatorIAPSDK.startNotification(1004, 0, 6, 00, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
-            else if(nowHour < 8 && aa < 8)
+            else if(nowHour < 8 && reminderHour < 8)
             {
                 sendHour = 8 - nowHour;
                 sendMin = 60 - nowMin;
@@ -1615,11 +1614,11 @@ namespace MergeLogic
             }
 
             //12小时后如果在半夜8点前会提示这个
-            zz = 12;
-            aa = nowHour + zz;
+            hoursAhead = 12;
+            reminderHour = nowHour + hoursAhead;
             // The 12-hour reminder is only sent as is for a morning start. Otherwise the fallback
             // under id 1010 is used.
-            if (nowHour < 12 && aa > 8 && aa < 23)
+            if (nowHour < 12 && reminderHour > 8 && reminderHour < 23)
             {
                 IxlatorIAPSDK.startNotification(1005, 0, 12, 00, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
@@ -1630,11 +1629,11 @@ namespace MergeLogic
                 IxlatorIAPSDK.startNotification(1010, 0, sendHour, sendMin, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
 
-            zz = 24;
-            aa = nowHour + zz;
-            // aa - 24 is simply the current hour, so the 24-hour reminder lands at the same time
-            // tomorrow if that hour is between 09 and 22.
-            if (aa - 24 > 8 && aa - 24 < 23)
+            hoursAhead = 24;
+            reminderHour = nowHour + hoursAhead;
+            // reminderHour - 24 is simply the current hour, so the 24-hour reminder lands at the same
+            // time tomorrow if that hour is between 09 and 22.
+            if (reminderHour - 24 > 8 && reminderHour - 24 < 23)
             {
                 IxlatorIAPSDK.startNotification(1006, 0, 24, 00, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
