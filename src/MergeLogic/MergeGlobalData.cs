@@ -201,9 +201,9 @@ namespace MergeLogic
             {
                 _curPlayerLevel[i] = UserFileData.GetInstance().GetIntForKey("id_2_" + i, 1);
                 // The stored level is clamped to the 50-level cap used throughout.
-                if(_curPlayerLevel[i] > 50)
+                if(_curPlayerLevel[i] > MaxPlayerLevel)
                 {
-                    _curPlayerLevel[i] = 50;
+                    _curPlayerLevel[i] = MaxPlayerLevel;
                 }
                 _curTileLevelUnlockCount[i] = _playerLevelConfig[i][_curPlayerLevel[i].ToString()].getIntForKey("TileCount");
                 _curAllExp[i] = UserFileData.GetInstance().GetFloatForKey("id_4_" + i, 0);
@@ -278,7 +278,7 @@ namespace MergeLogic
         {
             LevelUpInfo info = new LevelUpInfo();
             int lv = GetMergeScenePlayerLevel(curMergeScene);
-            if (lv >= 50)
+            if (lv >= MaxPlayerLevel)
             {
                 return info;
             }
@@ -294,7 +294,7 @@ namespace MergeLogic
             info.addExp = exp * 1;
             info.curUpNeedExp = needExp * 1;
             // This reads the next level's row only while it is within the 50-level cap.
-            if(info.curLevel + 1 <= 50)
+            if(info.curLevel + 1 <= MaxPlayerLevel)
             {
                 info.nextUpNeedExp = _playerLevelConfig[curMergeScene][(info.curLevel + 1).ToString()].getFloatForKey("Exp");
             }
@@ -329,7 +329,7 @@ namespace MergeLogic
         {
             ifGetMaxMap = false;
             //20个格子已经全部解锁
-            if (GetMergeSceneTileCount(curMergeScene) >= 20)
+            if (GetMergeSceneTileCount(curMergeScene) >= MaxTileCount)
             {
                 return -1;
             }
@@ -707,7 +707,7 @@ namespace MergeLogic
                 //没有就创建一个且存在里面
                 MergeCoin price = new MergeCoin(GetRoleProperty(curMergeScene, type + 1, 2));
                 float multiple = GetRoleProperty(curMergeScene, type, 3);
-                MergeCoin initial = price * (int)type * multiple * 12;
+                MergeCoin initial = price * (int)type * multiple * Itemprice_Ratio;
                 _curAllItemCount[curMergeScene].Add(type, new ShopItemDataKV( 1, initial.GetPriceNum(), initial.GetPriceUnit()));
 
                 return initial;
@@ -969,7 +969,7 @@ namespace MergeLogic
                     {
                         if((int)type >= 1 && (int)type < 17)
                         {
-                            output += 15 * GetRoleProperty(curMergeScene, type, 2);
+                            output += Output_Ratio * GetRoleProperty(curMergeScene, type, 2);
                         }
                     }
                 }
@@ -1032,7 +1032,7 @@ namespace MergeLogic
 
         public MergeCoin GetRealItemOutPut(int curMergeScene,MergeItemType type)
         {
-            return 15 * new MergeCoin(GetRoleProperty(curMergeScene, type, 2));
+            return Output_Ratio * new MergeCoin(GetRoleProperty(curMergeScene, type, 2));
         }
 
         public float GetCurExp()
@@ -1124,7 +1124,7 @@ namespace MergeLogic
         /// </summary>
         public int GetRoleLvToUnlockPlayLv(int rolelv)
         {
-            for(int i = 1;i <= 50; ++i)
+            for(int i = 1;i <= MaxPlayerLevel; ++i)
             {
                 int lv = _playerLevelConfig[CurSceneIndex][i.ToString()].getIntForKey("CanBuyItem");
                 if(lv == rolelv)
@@ -1133,12 +1133,12 @@ namespace MergeLogic
                 }
             }
 
-            return 50;
+            return MaxPlayerLevel;
         }
 
         public float GetItemBonusOutPut(int curMergeScene,MergeItemType type)
         {
-            float outPut = 15 * GetRoleProperty(curMergeScene,type,2);
+            float outPut = Output_Ratio * GetRoleProperty(curMergeScene,type,2);
             float move = GetRoleProperty(curMergeScene, type, 8);
             float product = GetRoleProperty(curMergeScene, type, 9);
 
