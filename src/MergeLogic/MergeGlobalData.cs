@@ -228,30 +228,30 @@ namespace MergeLogic
             // Both layouts put the lowest logic indexes in the centre. The 4x5 layout is the 3x4
             // one shifted one column right, with 12–19 added on the left column and bottom row. An
             // existing logic index therefore keeps its place in the pattern when the map grows.
-            int[,] temp1 = new int[,] { { 8, 0, 1, 9 }, { 6, 2, 3, 7 }, { 10, 4, 5, 11 } };
-            int[,] temp2 = new int[,] { { 12, 8, 0, 1, 9 }, { 13, 6, 2, 3, 7 }, { 14, 10, 4, 5, 11 }, { 18, 16, 15, 17, 19 } };
+            int[,] smallLayout = new int[,] { { 8, 0, 1, 9 }, { 6, 2, 3, 7 }, { 10, 4, 5, 11 } };
+            int[,] largeLayout = new int[,] { { 12, 8, 0, 1, 9 }, { 13, 6, 2, 3, 7 }, { 14, 10, 4, 5, 11 }, { 18, 16, 15, 17, 19 } };
 
             // The per-scene flag id_7_n chooses the small 3x4 layout, drawn at scale 1.28, or the
             // large 4x5 layout at scale 1.
             if (!UserFileData.GetInstance().GetBoolForKey("id_7_0", false))
             {
-                _mapIndex_1 = temp1;
+                _mapIndex_1 = smallLayout;
                 _mapItemScale[0] = 1.28f;
             }
             else
             {
-                _mapIndex_1 = temp2;
+                _mapIndex_1 = largeLayout;
                 _mapItemScale[0] = 1f;
             }
 
             if (!UserFileData.GetInstance().GetBoolForKey("id_7_1", false))
             {
-                _mapIndex_2 = temp1;
+                _mapIndex_2 = smallLayout;
                 _mapItemScale[1] = 1.28f;
             }
             else
             {
-                _mapIndex_2 = temp2;
+                _mapIndex_2 = largeLayout;
                 _mapItemScale[1] = 1f;
             }
 
@@ -458,10 +458,10 @@ namespace MergeLogic
                 for(int j = 0;j < mapRowAndCol[i].Count; ++j)
                 {
                     MergeItemState state = mapRowAndCol[i][j].ItemState;
-                    string save1 = ((int)state).ToString();
+                    string stateText = ((int)state).ToString();
                     
             
-                    string save2 = ((int)0).ToString();
+                    string typeText = ((int)0).ToString();
                     // Locked, empty and NULL tiles store type 0. Every other tile's Item must carry
                     // a MergeBaseItem component.
                     if (state != MergeItemState.TILE_LOCK && state != MergeItemState.NO_ITEM && state != MergeItemState.NULL)
@@ -469,17 +469,17 @@ namespace MergeLogic
                         // An item caught mid-drag is stored as UPGRADE so it is not lost.
                         if(state == MergeItemState.DRAG)
                         {
-                            save1 = ((int)MergeItemState.UPGRADE).ToString();
+                            stateText = ((int)MergeItemState.UPGRADE).ToString();
                         }
-                        save2 = ((int)(mapRowAndCol[i][j].Item.GetComponent<MergeBaseItem>().BaseItemType)).ToString();
+                        typeText = ((int)(mapRowAndCol[i][j].Item.GetComponent<MergeBaseItem>().BaseItemType)).ToString();
                     }
                     if(j != mapRowAndCol[i].Count - 1)
                     {
-                        tempRowInfo.Append(save1 + "*" + save2 + "-");
+                        tempRowInfo.Append(stateText + "*" + typeText + "-");
                     }
                     else
                     {
-                        tempRowInfo.Append(save1 + "*" + save2);
+                        tempRowInfo.Append(stateText + "*" + typeText);
                     }
                 }
 
@@ -675,18 +675,18 @@ namespace MergeLogic
 
         private void GetAllShopItemBuyCount(int curMergeScene)
         {
-            string Save_3 = UserFileData.GetInstance().GetStringForKey("id_5_" + curMergeScene, string.Empty);
-            if (Save_3 == string.Empty)
+            string savedCounts = UserFileData.GetInstance().GetStringForKey("id_5_" + curMergeScene, string.Empty);
+            if (savedCounts == string.Empty)
             {
                 return;
             }
 
-            string[] temp = Save_3.Split(new char[] { ',' });
-            for (int i = 0; i < temp.Length; ++i)
+            string[] entries = savedCounts.Split(new char[] { ',' });
+            for (int i = 0; i < entries.Length; ++i)
             {
-                string[] temp1 = temp[i].Split(new char[] { '*' });
+                string[] fields = entries[i].Split(new char[] { '*' });
 
-                _curAllItemCount[curMergeScene].Add((MergeItemType)int.Parse(temp1[0]), new ShopItemDataKV(int.Parse(temp1[1]), float.Parse(temp1[2], CultureInfo.InvariantCulture), char.Parse(temp1[3])));
+                _curAllItemCount[curMergeScene].Add((MergeItemType)int.Parse(fields[0]), new ShopItemDataKV(int.Parse(fields[1]), float.Parse(fields[2], CultureInfo.InvariantCulture), char.Parse(fields[3])));
             }
         }
 
@@ -723,7 +723,7 @@ namespace MergeLogic
             _curAllItemCount[curMergeScene][type].count = GetShopItemBuyCount(type, curMergeScene) + 1;
 
             //id_5 a1*1*1.1e,a2*3*3.5B
-            StringBuilder save3 = new StringBuilder(512);
+            StringBuilder saveText = new StringBuilder(512);
             int pos = 0;
             foreach (var item in _curAllItemCount[curMergeScene])
             {
@@ -739,12 +739,12 @@ namespace MergeLogic
                     addData += ",";
                 }
 
-                save3.Append(addData);
+                saveText.Append(addData);
                 pos++;
             }
             if (pos > 0)
             {
-                UserFileData.GetInstance().SetStringForKey("id_5_"+ curMergeScene, save3.ToString());
+                UserFileData.GetInstance().SetStringForKey("id_5_"+ curMergeScene, saveText.ToString());
                 MySdkTool.GetInstance().MyFireBaseEvent("BuyMiner_" + (1000 + _curAllItemCount[curMergeScene].Count));
                 MySdkTool.GetInstance().MyTGAEvent("BuyMiner",new string[] { "LV"}, new string[] { (1000 + _curAllItemCount[curMergeScene].Count).ToString() });
             }
@@ -807,12 +807,12 @@ namespace MergeLogic
             {
                 return;
             }
-            string[] temp = loadBonusInfo.Split(new char[] { ',' });
+            string[] entries = loadBonusInfo.Split(new char[] { ',' });
 
-            for(int i = 0;i < temp.Length; ++i)
+            for(int i = 0;i < entries.Length; ++i)
             {
-                string[] temp1 = temp[i].Split(new char[] { '*' });
-                _curBonusLevel.Add((BonusType)(int.Parse(temp1[0])),temp1[1]);
+                string[] fields = entries[i].Split(new char[] { '*' });
+                _curBonusLevel.Add((BonusType)(int.Parse(fields[0])),fields[1]);
             }
         }
 
@@ -853,7 +853,7 @@ namespace MergeLogic
                 _curBonusLevel[type] = id;
             }
 
-            StringBuilder save3 = new StringBuilder(512);
+            StringBuilder saveText = new StringBuilder(512);
             int pos = 0;
             foreach (var item in _curBonusLevel)
             {
@@ -867,12 +867,12 @@ namespace MergeLogic
                     addData += ",";
                 }
 
-                save3.Append(addData);
+                saveText.Append(addData);
                 pos++;
             }
             if (pos > 0)
             {
-                UserFileData.GetInstance().SetStringForKey("id_6", save3.ToString());
+                UserFileData.GetInstance().SetStringForKey("id_6", saveText.ToString());
             }
             else
             {
@@ -919,20 +919,20 @@ namespace MergeLogic
 
         public int GetBonusPrice(BonusType type)
         {
-            string ll = GetBonusLeveld(type);
-            return _bonusInfoConfig[ll].getIntForKey("Price");
+            string levelId = GetBonusLeveld(type);
+            return _bonusInfoConfig[levelId].getIntForKey("Price");
         }
 
         public int GetBonusCur(BonusType type)
         {
-            string ll = GetBonusLeveld(type);
-            return _bonusInfoConfig[ll].getIntForKey("Cur");
+            string levelId = GetBonusLeveld(type);
+            return _bonusInfoConfig[levelId].getIntForKey("Cur");
         }
 
         public int GetBonusLevel(BonusType type)
         {
-            string ll = GetBonusLeveld(type);
-            return _bonusInfoConfig[ll].getIntForKey("Level");
+            string levelId = GetBonusLeveld(type);
+            return _bonusInfoConfig[levelId].getIntForKey("Level");
         }
 
         public float GetMapItemScale(int curMergeScene)
