@@ -101,12 +101,12 @@ namespace GameProject
         }
         public static MergeCoin operator +(MergeCoin tmp1, float tmp2)
         {
-            MergeCoin tmp3 = tmp1 + new MergeCoin((double)tmp2);
+            MergeCoin tmp3 = tmp1 + new MergeCoin(tmp2);
             return tmp3;
         }
         public static MergeCoin operator +(float tmp2, MergeCoin tmp1)
         {
-            MergeCoin tmp3 = tmp1 + new MergeCoin((double)tmp2);
+            MergeCoin tmp3 = tmp1 + new MergeCoin(tmp2);
             return tmp3;
         }
         /// <summary>
@@ -128,7 +128,7 @@ namespace GameProject
 
             if (tmp1.CoinUnit > tmp2.CoinUnit)
             {
-                tmp1.CoinNum += (float)tmp2.CoinNum / 1000;
+                tmp1.CoinNum += tmp2.CoinNum / 1000;
             }
             else if (tmp1.CoinUnit == tmp2.CoinUnit)
             {
@@ -167,7 +167,7 @@ namespace GameProject
 
             if (tmp1.CoinUnit > tmp2.CoinUnit)
             {
-                tmp1.CoinNum -= (float)tmp2.CoinNum / 1000;
+                tmp1.CoinNum -= tmp2.CoinNum / 1000;
             }
             else if (tmp1.CoinUnit == tmp2.CoinUnit)
             {
@@ -192,12 +192,12 @@ namespace GameProject
         }
         public static MergeCoin operator -(MergeCoin tmp1, float tmp2)
         {
-            MergeCoin tmp3 = tmp1 - new MergeCoin((double)tmp2);
+            MergeCoin tmp3 = tmp1 - new MergeCoin(tmp2);
             return tmp3;
         }
         public static MergeCoin operator -(float tmp2, MergeCoin tmp1)
         {
-            MergeCoin tmp3 = new MergeCoin((double)tmp2) - tmp1;
+            MergeCoin tmp3 = new MergeCoin(tmp2) - tmp1;
             return tmp3;
         }
         /// <summary>
@@ -214,11 +214,11 @@ namespace GameProject
         }
         public static bool operator >(float tmp1, MergeCoin tmp2)
         {
-            return new MergeCoin((double)tmp1) > tmp2;
+            return new MergeCoin(tmp1) > tmp2;
         }
         public static bool operator >(MergeCoin tmp1, float tmp2)
         {
-            return tmp1 > new MergeCoin((double)tmp2);
+            return tmp1 > new MergeCoin(tmp2);
         }
         public static bool operator >=(MergeCoin tmp1, MergeCoin tmp2)
         {
@@ -230,11 +230,11 @@ namespace GameProject
         }
         public static bool operator >=(float tmp1, MergeCoin tmp2)
         {
-            return new MergeCoin((double)tmp1) >= tmp2;
+            return new MergeCoin(tmp1) >= tmp2;
         }
         public static bool operator >=(MergeCoin tmp1, float tmp2)
         {
-            return tmp1 >= new MergeCoin((double)tmp2);
+            return tmp1 >= new MergeCoin(tmp2);
         }
         public static bool operator <(MergeCoin tmp1, MergeCoin tmp2)
         {
@@ -246,11 +246,11 @@ namespace GameProject
         }
         public static bool operator <(float tmp1, MergeCoin tmp2)
         {
-            return new MergeCoin((double)tmp1) < tmp2;
+            return new MergeCoin(tmp1) < tmp2;
         }
         public static bool operator <(MergeCoin tmp1, float tmp2)
         {
-            return tmp1 < new MergeCoin((double)tmp2);
+            return tmp1 < new MergeCoin(tmp2);
         }
         public static bool operator <=(MergeCoin tmp1, MergeCoin tmp2)
         {
@@ -262,11 +262,11 @@ namespace GameProject
         }
         public static bool operator <=(float tmp1, MergeCoin tmp2)
         {
-            return new MergeCoin((double)tmp1) <= tmp2;
+            return new MergeCoin(tmp1) <= tmp2;
         }
         public static bool operator <=(MergeCoin tmp1, float tmp2)
         {
-            return tmp1 <= new MergeCoin((double)tmp2);
+            return tmp1 <= new MergeCoin(tmp2);
         }
         public static MergeCoin operator *(MergeCoin tmp1In, float num)
         {

@@ -461,7 +461,7 @@ namespace MergeLogic
                     string stateText = ((int)state).ToString();
                     
             
-                    string typeText = ((int)0).ToString();
+                    string typeText = 0.ToString();
                     // Locked, empty and NULL tiles store type 0. Every other tile's Item must carry
                     // a MergeBaseItem component.
                     if (state != MergeItemState.TILE_LOCK && state != MergeItemState.NO_ITEM && state != MergeItemState.NULL)

@@ -261,7 +261,7 @@ namespace MergeLogic
             tmpTile.MapIndex_x = xIndex;
             tmpTile.MapIndex_y = yIndex;
             // Items sit at z -100 so they draw in front of the tile backgrounds at z 0.
-            tmpTile.Pos = new Vector3((float)pos.x, (float)pos.y, 0 - 100f);
+            tmpTile.Pos = new Vector3(pos.x, pos.y, 0 - 100f);
             if (tileData == null)
             {
                 tmpTile.LogicIndex = -1;
