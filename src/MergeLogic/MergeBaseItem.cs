@@ -44,10 +44,10 @@ namespace MergeLogic
 
             // These are the loop targets for the idle run animations: 7..11 and 9..14, because the
             // int upper bound is exclusive.
-            _TargetPlayIdle_1 = UnityEngine.Random.Range(7, 12);
-            _TargetPlayIdle_2 = UnityEngine.Random.Range(9, 15);
+            _TargetPlayIdle_1 = UnityEngine.Random.Range(MergeDef.MinPlayIdle_1, MergeDef.MaxPlayIdle_1);
+            _TargetPlayIdle_2 = UnityEngine.Random.Range(MergeDef.MinPlayIdle_2, MergeDef.MaxPlayIdle_2);
 
-            _boxShakeTime = UnityEngine.Random.Range(5, 11);
+            _boxShakeTime = UnityEngine.Random.Range(MergeDef.MinBoxIdle, MergeDef.MaxBoxIdle);
         }
         void Start()
         {
@@ -226,11 +226,11 @@ namespace MergeLogic
                 // by a 1920 reference height. For example, with Screen.height 960, a 100 px move
                 // becomes 200 units.
                 dis.x *= MergeDef.VisibleWidth / Screen.width;
-                dis.y *= (1920f / Screen.height);
+                dis.y *= (MergeDef.ResolutionHeight / Screen.height);
                 MoveDis = dis;
                 // lastPos was saved before the pointer-down lift, so _activeDisY is added back to
                 // keep the worker raised while dragging. A z of -250 matches SetItemPosZFront.
-                this.transform.localPosition = new UnityEngine.Vector3(lastPos.x + dis.x, lastPos.y + dis.y + _activeDisY, -250);
+                this.transform.localPosition = new UnityEngine.Vector3(lastPos.x + dis.x, lastPos.y + dis.y + _activeDisY, MergeDef.DragItemPosZ);
             }
         }
 
@@ -400,7 +400,7 @@ namespace MergeLogic
                 if (_curBoxTime >= _boxShakeTime)
                 {
                     _curBoxTime = 0;
-                    _boxShakeTime = UnityEngine.Random.Range(5, 11);
+                    _boxShakeTime = UnityEngine.Random.Range(MergeDef.MinBoxIdle, MergeDef.MaxBoxIdle);
                     _boxAnimator.SetTrigger("shake");
                 }
             }
@@ -488,7 +488,7 @@ namespace MergeLogic
                     {
                         _curPlayIdleTime_1 = 0;
                         _roleAnimator.SetTrigger("idle1runend");
-                        _TargetPlayIdle_1 = UnityEngine.Random.Range(7, 12);
+                        _TargetPlayIdle_1 = UnityEngine.Random.Range(MergeDef.MinPlayIdle_1, MergeDef.MaxPlayIdle_1);
                     }
                     else
                         _roleAnimator.SetTrigger("idle1run");
@@ -504,7 +504,7 @@ namespace MergeLogic
                     {
                         _curPlayIdleTime_2 = 0;
                         _roleAnimator.SetTrigger("idle2runend");
-                        _TargetPlayIdle_2 = UnityEngine.Random.Range(9, 15);
+                        _TargetPlayIdle_2 = UnityEngine.Random.Range(MergeDef.MinPlayIdle_2, MergeDef.MaxPlayIdle_2);
                     }
                     else
                         _roleAnimator.SetTrigger("idle2run");
@@ -535,7 +535,7 @@ namespace MergeLogic
             boxBoomParticle = _boxBoomObj.GetComponentsInChildren<ParticleSystem>();
             _boxBoomObj.transform.parent = this.gameObject.transform.parent;
             // A z of -300 puts the burst ahead of the front z (-250) that is used while dragging.
-            _boxBoomObj.transform.localPosition = new Vector3(this.gameObject.transform.localPosition.x, this.gameObject.transform.localPosition.y, -300);
+            _boxBoomObj.transform.localPosition = new Vector3(this.gameObject.transform.localPosition.x, this.gameObject.transform.localPosition.y, MergeDef.BoxBoomPosZ);
             for (int i = 0; i < boxBoomParticle.Length; i++)
             {
                 boxBoomParticle[i].Play();
@@ -628,11 +628,11 @@ namespace MergeLogic
 
         private void SetItemPosZFront()
         {
-            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, -250f);
+            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, MergeDef.DragItemPosZ);
         }
         private void SetItemPosZMid()
         {
-            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, -200f);
+            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, MergeDef.BoxShowPosZ);
         }
         private void SetItemPosZDefault()
         {
@@ -640,7 +640,7 @@ namespace MergeLogic
             // event tries to lower it.
             if (CurTile.ItemState == MergeItemState.DRAG)
                 return;
-            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, -100f);
+            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, MergeDef.ItemPosZ);
         }
         private void SetShadow()
         {
