@@ -261,7 +261,7 @@ namespace MergeLogic
             tmpTile.MapIndex_x = xIndex;
             tmpTile.MapIndex_y = yIndex;
             // Items sit at z -100 so they draw in front of the tile backgrounds at z 0.
-            tmpTile.Pos = new Vector3(pos.x, pos.y, 0 - 100f);
+            tmpTile.Pos = new Vector3(pos.x, pos.y, MergeDef.ItemPosZ);
             if (tileData == null)
             {
                 tmpTile.LogicIndex = -1;
@@ -721,7 +721,7 @@ namespace MergeLogic
             }
             // Any release in the top 40% of the screen sends the item to work; the item stays on
             // its tile, shown as a shadow with a back icon and in WORK state.
-            if (eventData.position.y > Screen.height * 0.6f)
+            if (eventData.position.y > Screen.height * MergeDef.ShowGameViewPortY)
             {
                 //如果是入场的新手引导的话
                 if (MergeGlobalData.GetInstance().IfNewPlayerGuide && MergeGlobalData.GetInstance().GetNewPlayerGuide() == (int)MergeDef.MergeTutorialState.T_4)
@@ -1057,10 +1057,10 @@ namespace MergeLogic
             // Screen coordinates are scaled into a VisibleWidth by 1920 design space so they can
             // be compared with _removePos.
             Vector2 eventPos = new Vector2(eventData.position.x * (MergeDef.VisibleWidth / Screen.width),
-                eventData.position.y * (1920f / Screen.height));
+                eventData.position.y * (MergeDef.ResolutionHeight / Screen.height));
             // _removePos is relative to the centre, so half the design width and height are added
             // to move it into the same bottom-left space as eventPos.
-            Vector2 removeBtPos = new Vector2(_removePos.x + MergeDef.VisibleWidth / 2f, _removePos.y + 1920 / 2f);
+            Vector2 removeBtPos = new Vector2(_removePos.x + MergeDef.VisibleWidth / 2f, _removePos.y + MergeDef.ResolutionHeight / 2f);
             float dis = (eventPos - removeBtPos).magnitude;
             // A drop counts as a delete only if it lands within 60 design units of the remove
             // button.
@@ -1325,12 +1325,12 @@ namespace MergeLogic
         private void CreateNextUnlockTile(int logicIndex = -1)
         {
             //如果地图已满，屏蔽掉
-            if (MergeGlobalData.GetInstance().GetMergeSceneTileCount(CurMergeSceneIndex) >= 20 && logicIndex == -1)
+            if (MergeGlobalData.GetInstance().GetMergeSceneTileCount(CurMergeSceneIndex) >= MergeDef.MaxTileCount && logicIndex == -1)
             {
                 return;
             }
             // Logic indices run 0 to 19, the most that a 4 by 5 map can hold.
-            if (logicIndex >= 20)
+            if (logicIndex >= MergeDef.MaxTileCount)
             {
                 return;
             }
@@ -1399,7 +1399,7 @@ namespace MergeLogic
             List<float> dimItemYPos = GetItemPosY();
             for (int i = 0; i < mapTileRow.Count; i++)
             {
-                mapTileRow[i].Pos = new Vector3(dimItemXPos[i], dimItemYPos[rowIndex],0 - 100f);
+                mapTileRow[i].Pos = new Vector3(dimItemXPos[i], dimItemYPos[rowIndex],MergeDef.ItemPosZ);
                 // Backgrounds stay at z 0; only items use the -100 depth from Pos.
                 Vector3 tmpBgPos = new Vector3(dimItemXPos[i],dimItemYPos[rowIndex],0);
                 
@@ -1588,7 +1588,7 @@ namespace MergeLogic
             // the map must grow to 4 by 5.
             int index = MergeGlobalData.GetInstance().GetMergeSceneTileCount(CurMergeSceneIndex) - 1;
             //如果地图已满，屏蔽掉
-            if (index >= 20)
+            if (index >= MergeDef.MaxTileCount)
             {
                 return;
             }
@@ -1612,7 +1612,7 @@ namespace MergeLogic
             int tileCount = MergeGlobalData.GetInstance().GetMergeSceneTileCount(CurMergeSceneIndex);
             int lastCount = tileCount - addTile;
             //如果地图已满，屏蔽掉
-            if (lastCount >= 20)
+            if (lastCount >= MergeDef.MaxTileCount)
             {
                 _bonusTileUnlockAnim = false;
                 _mergePlayState = MergeDef.MergePlayState.RUN;
