@@ -676,7 +676,6 @@ namespace MergeLogic
             }
             
             
-            int nextAct = 0;
             // While the delete confirm tip is open every drop snaps back, so a second item cannot
             // be dragged into a half-finished removal.
             if (MergeGlobalData.GetInstance().CurLayerIndex == GameUIDef.UILAYERINDEX.REMOVETIP)
@@ -701,7 +700,7 @@ namespace MergeLogic
             }else if (IfRomoveItem(selectItem,eventData))
             {
                 HideSameItemIcon();
-            }else if((nextAct = SelectMerge(selectItem)) > 0)
+            }else if(SelectMerge(selectItem) > 0)
             {
                 MsgSaveMapData();
                 HideSameItemIcon();
@@ -2125,7 +2124,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();  
                 ifCircleAnim = false;
             }
@@ -2202,7 +2200,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
             }
             
@@ -2225,7 +2222,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
                 ifCircleAnim = false;
             }
@@ -2426,7 +2422,6 @@ namespace MergeLogic
             }
             
             _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-            Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
             _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
             _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -1000f);
             _circleMask.SetPosAndSize(new Vector2(0,0),0, false);
@@ -2439,7 +2434,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
                 _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -1000f);
                 _circleMask.SetPosAndSize(new Vector2(0,0),0, false);
@@ -2458,7 +2452,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
                 _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -1000f);
                 _circleMask.SetPosAndSize(new Vector2(0,0),0, false);
@@ -2526,7 +2519,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
                 _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -1000f);
                 _circleMask.SetPosAndSize(new Vector2(0,0),0, false);
