@@ -971,9 +971,9 @@ namespace MergeLogic
                     
                     // Any other drag still in progress is cancelled because a popup is about to
                     // cover the board.
-                    foreach (KeyValuePair<string,MergeBaseItem> tmopDrag in curDragItem)
+                    foreach (KeyValuePair<string,MergeBaseItem> drag in curDragItem)
                     {   
-                        tmopDrag.Value.OnCancel(null);
+                        drag.Value.OnCancel(null);
                     }
                 }
             }
@@ -998,9 +998,9 @@ namespace MergeLogic
                     MySdkTool.GetInstance().MyTGAEvent("MaxMinerDay",new string[]{"Day"},new string[]{"D" + (MergeGlobalData.GetInstance().GameDay + 1000).ToString()});
                 }
                 
-                foreach (KeyValuePair<string,MergeBaseItem> tmopDrag in curDragItem)
+                foreach (KeyValuePair<string,MergeBaseItem> drag in curDragItem)
                 {   
-                    tmopDrag.Value.OnCancel(null);
+                    drag.Value.OnCancel(null);
                 }
             }
             if (ifNoShowNewItem)
@@ -1262,8 +1262,8 @@ namespace MergeLogic
             for (int i = 0; i < _preToSHowItwem.Count; i++)
             {
                 MergeDef.MergeMapTile tmpTile = _preToSHowItwem[i];
-                MergeBaseItem tmp = tmpTile.Item.gameObject.GetComponent<MergeBaseItem>();
-                tmp.PlayBoxFall();
+                MergeBaseItem boxItem = tmpTile.Item.gameObject.GetComponent<MergeBaseItem>();
+                boxItem.PlayBoxFall();
                 yield return new WaitForSeconds(0.05f);
             }
             _preToSHowItwem.Clear();
@@ -2074,14 +2074,14 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
+                Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
-                _circleMask.SetPosAndSize(new Vector2(clath.x + _tileItemSize.x / 2,clath.y),_tileItemSize.x*1.2f);
+                _circleMask.SetPosAndSize(new Vector2(tilePos.x + _tileItemSize.x / 2,tilePos.y),_tileItemSize.x*1.2f);
             }
             else
             {
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
-                _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x + _tileItemSize.x / 2,clath.y),_tileItemSize.x*1.2f,0.5f);
+                Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
+                _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x + _tileItemSize.x / 2,tilePos.y),_tileItemSize.x*1.2f,0.5f);
             }
             
             _circleMaskObj.transform.localPosition = Vector3.zero;
@@ -2140,26 +2140,26 @@ namespace MergeLogic
                     if (mapRowAndCol[i][j].ItemState == MergeDef.MergeItemState.IDLE ||
                         mapRowAndCol[i][j].ItemState == MergeDef.MergeItemState.IDLE_SHOW)
                     {
-                        Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[i][j].TileBg.transform.position);
+                        Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[i][j].TileBg.transform.position);
 
                         if (MergeDef.GetInstance().IsFuLLScreen)
                         {
                             if (ifCircleAnim)
                             {
-                                _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x, clath.y + 200), _tileItemSize.x * 1.6f,1f);   
+                                _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x, tilePos.y + 200), _tileItemSize.x * 1.6f,1f);   
                             }
                             else
                             {
-                                _circleMask.SetPosAndSize(new Vector2(clath.x, clath.y + 200), _tileItemSize.x * 1.6f);    
+                                _circleMask.SetPosAndSize(new Vector2(tilePos.x, tilePos.y + 200), _tileItemSize.x * 1.6f);    
                             }
                         }
                         else if (ifCircleAnim)
                         {
-                            _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x, clath.y + 220), _tileItemSize.x * 1.4f,1f);   
+                            _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x, tilePos.y + 220), _tileItemSize.x * 1.4f,1f);   
                         }
                         else
                         {
-                            _circleMask.SetPosAndSize(new Vector2(clath.x, clath.y + 220), _tileItemSize.x * 1.4f);    
+                            _circleMask.SetPosAndSize(new Vector2(tilePos.x, tilePos.y + 220), _tileItemSize.x * 1.4f);    
                         }
                         
                         _guideHand.transform.SetParent(mapRowAndCol[i][j].TileBg.transform);
@@ -2239,14 +2239,14 @@ namespace MergeLogic
                 {
                     if (mapRowAndCol[i][j].ItemState == MergeDef.MergeItemState.WORK)
                     {
-                        Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[i][j].TileBg.transform.position);
+                        Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[i][j].TileBg.transform.position);
                         if (ifCircleAnim)
                         {
-                            _circleMask.SetPosAndSizeAnim(new Vector2(0,0),800f,new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f);   
+                            _circleMask.SetPosAndSizeAnim(new Vector2(0,0),800f,new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f);   
                         }
                         else
                         {
-                            _circleMask.SetPosAndSize(new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f); 
+                            _circleMask.SetPosAndSize(new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f); 
                         }
                         
                         CreateGuideHand(mapRowAndCol[i][j].TileBg);
@@ -2293,14 +2293,14 @@ namespace MergeLogic
                         ) && 
                         tileRow[j].Item.GetComponent<MergeBaseItem>().BaseItemType == MergeItemType.LV_2)
                     {
-                        Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(tileRow[j].TileBg.transform.position);
+                        Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(tileRow[j].TileBg.transform.position);
                         if (ifCircleAnim)
                         {
-                            _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f,0.5f);   
+                            _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f,0.5f);   
                         }
                         else
                         {
-                            _circleMask.SetPosAndSize(new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f); 
+                            _circleMask.SetPosAndSize(new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f); 
                         }
                         
                         CreateGuideHand(tileRow[j].TileBg);
@@ -2375,13 +2375,13 @@ namespace MergeLogic
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(firstNode.transform.position);
-                _circleMask.SetPosAndSize(new Vector2( clath.x + _tileItemSize.x / 2,clath.y),_tileItemSize.x*1.2f);
+                Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(firstNode.transform.position);
+                _circleMask.SetPosAndSize(new Vector2( tilePos.x + _tileItemSize.x / 2,tilePos.y),_tileItemSize.x*1.2f);
             }
             else
             {
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(firstNode.transform.position);
-                _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x + _tileItemSize.x / 2,clath.y),_tileItemSize.x*1.2f,0.5f);
+                Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(firstNode.transform.position);
+                _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x + _tileItemSize.x / 2,tilePos.y),_tileItemSize.x*1.2f,0.5f);
             }
             
             _circleMaskObj.transform.localPosition = Vector3.zero;
@@ -2615,9 +2615,9 @@ namespace MergeLogic
             
             //灰化削弱效果
             _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-            Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(dragObj.transform.position);
+            Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(dragObj.transform.position);
             _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
-            _circleMask.SetPosAndSizeAnim(new Vector2(clath.x,clath.y), 800f,new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f, 0.5f);
+            _circleMask.SetPosAndSizeAnim(new Vector2(tilePos.x,tilePos.y), 800f,new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f, 0.5f);
             _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -250f);
         }
         
