@@ -286,26 +286,26 @@ namespace MergeLogic
             {
                 _roleAnimator.SetTrigger("quickbuy");
                 _idleTypeNext = 1;
-                Vector3 temp = this.gameObject.transform.localScale;
+                Vector3 baseScale = this.gameObject.transform.localScale;
 
                 // The bounce goes +0.5, -0.3, +0.2, then back to the base scale, at 0.1 s per step
                 // (0.4 s in all). OnComplete sets the exact starting scale again so no float drift
                 // remains.
-                DOTween.Sequence().Append(this.gameObject.transform.DOScale(temp + new Vector3(0.5f, 0.5f, 0.5f), 0.1f))
-                    .Append(this.gameObject.transform.DOScale(temp - new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
-                    .Append(this.gameObject.transform.DOScale(temp + new Vector3(0.2f, 0.2f, 0.2f), 0.1f))
-                    .Append(this.gameObject.transform.DOScale(temp, 0.1f))
-                    .OnComplete(() => { this.gameObject.transform.localScale = temp; });
+                DOTween.Sequence().Append(this.gameObject.transform.DOScale(baseScale + new Vector3(0.5f, 0.5f, 0.5f), 0.1f))
+                    .Append(this.gameObject.transform.DOScale(baseScale - new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
+                    .Append(this.gameObject.transform.DOScale(baseScale + new Vector3(0.2f, 0.2f, 0.2f), 0.1f))
+                    .Append(this.gameObject.transform.DOScale(baseScale, 0.1f))
+                    .OnComplete(() => { this.gameObject.transform.localScale = baseScale; });
 
                 // The level background is reset to ItemBgLvSc before the tween, so an unfinished
                 // earlier bounce cannot become the new base. Its bounce starts 0.1 s after the
                 // worker's and lasts 0.5 s in all.
                 Transform itembg = UnityHelper.FindTheChildNode(CurTile.TileBg, "lvbg");
                 itembg.localScale = MergeDef.GetInstance().ItemBgLvSc;
-                Vector3 temp2 = MergeDef.GetInstance().ItemBgLvSc;
-                DOTween.Sequence().AppendInterval(0.1f).Append(itembg.DOScale(temp2 + new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
-                    .Append(itembg.DOScale(temp2 - new Vector3(0.2f, 0.2f, 0.2f), 0.15f))
-                    .Append(itembg.DOScale(temp2, 0.15f))
+                Vector3 lvBgScale = MergeDef.GetInstance().ItemBgLvSc;
+                DOTween.Sequence().AppendInterval(0.1f).Append(itembg.DOScale(lvBgScale + new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
+                    .Append(itembg.DOScale(lvBgScale - new Vector3(0.2f, 0.2f, 0.2f), 0.15f))
+                    .Append(itembg.DOScale(lvBgScale, 0.15f))
                     .OnComplete(() => { itembg.localScale = MergeDef.GetInstance().ItemBgLvSc; });
             }
             else
@@ -323,20 +323,20 @@ namespace MergeLogic
                     _idleTypeNext = 2;
                 }
                 PlayRoleShowParticle();
-                Vector3 temp = this.gameObject.transform.localScale;
+                Vector3 baseScale = this.gameObject.transform.localScale;
 
-                DOTween.Sequence().Append(this.gameObject.transform.DOScale(temp + new Vector3(0.5f, 0.5f, 0.5f), 0.1f))
-                   .Append(this.gameObject.transform.DOScale(temp - new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
-                   .Append(this.gameObject.transform.DOScale(temp + new Vector3(0.2f, 0.2f, 0.2f), 0.1f))
-                   .Append(this.gameObject.transform.DOScale(temp, 0.1f))
-                   .OnComplete(() => { this.gameObject.transform.localScale = temp; });
+                DOTween.Sequence().Append(this.gameObject.transform.DOScale(baseScale + new Vector3(0.5f, 0.5f, 0.5f), 0.1f))
+                   .Append(this.gameObject.transform.DOScale(baseScale - new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
+                   .Append(this.gameObject.transform.DOScale(baseScale + new Vector3(0.2f, 0.2f, 0.2f), 0.1f))
+                   .Append(this.gameObject.transform.DOScale(baseScale, 0.1f))
+                   .OnComplete(() => { this.gameObject.transform.localScale = baseScale; });
 
                 Transform itembg = UnityHelper.FindTheChildNode(CurTile.TileBg, "lvbg");
                 itembg.localScale = MergeDef.GetInstance().ItemBgLvSc;
-                Vector3 temp2 = MergeDef.GetInstance().ItemBgLvSc;
-                DOTween.Sequence().AppendInterval(0.1f).Append(itembg.DOScale(temp2 + new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
-                    .Append(itembg.DOScale(temp2 - new Vector3(0.2f, 0.2f, 0.2f), 0.15f))
-                    .Append(itembg.DOScale(temp2, 0.15f))
+                Vector3 lvBgScale = MergeDef.GetInstance().ItemBgLvSc;
+                DOTween.Sequence().AppendInterval(0.1f).Append(itembg.DOScale(lvBgScale + new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
+                    .Append(itembg.DOScale(lvBgScale - new Vector3(0.2f, 0.2f, 0.2f), 0.15f))
+                    .Append(itembg.DOScale(lvBgScale, 0.15f))
                     .OnComplete(() => { itembg.localScale = MergeDef.GetInstance().ItemBgLvSc; });
 
                 GameObject liuguang = UnityHelper.FindTheChildNode(itembg.gameObject, "liuguang").gameObject;
@@ -525,12 +525,12 @@ namespace MergeLogic
                 _boxBoomObj = GameObjectPoolManager.GetInstance().GetPool("BoxboomParticleShop").New();
             if (_boxBoomObj == null)
             {
-                GameObject temp;
+                GameObject prefab;
                 if (_boxType == 0)
-                    temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom", false, true);
+                    prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom", false, true);
                 else
-                    temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom_shop", false, true);
-                _boxBoomObj = GameObject.Instantiate(temp);
+                    prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom_shop", false, true);
+                _boxBoomObj = GameObject.Instantiate(prefab);
             }
             boxBoomParticle = _boxBoomObj.GetComponentsInChildren<ParticleSystem>();
             _boxBoomObj.transform.parent = this.gameObject.transform.parent;
@@ -596,8 +596,8 @@ namespace MergeLogic
             _roleShowParticleObj = GameObjectPoolManager.GetInstance().GetPool("RoleShowParticle").New();
             if (_roleShowParticleObj == null)
             {
-                GameObject temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_hecheng", false, true);
-                _roleShowParticleObj = GameObject.Instantiate(temp);
+                GameObject prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_hecheng", false, true);
+                _roleShowParticleObj = GameObject.Instantiate(prefab);
             }
             roleShowParticle = _roleShowParticleObj.GetComponentsInChildren<ParticleSystem>();
             _roleShowParticleObj.transform.parent = this.gameObject.transform.parent;
@@ -660,10 +660,10 @@ namespace MergeLogic
                 if (_idleType != _idleTypeNext)
                 {
                     _idleType = _idleTypeNext;
-                    Sprite temp = ResourcesMgr.GetInstance().LoadSpResource("merge_worker_tex", "role_item_tex", "role_" + (int)this.BaseItemType + "_" + _idleType, false);
-                    Image tx = UnityHelper.FindTheChildNode(this.CurTile.ItemShadow, "role").gameObject.GetComponent<Image>();
-                    tx.sprite = temp;
-                    tx.SetNativeSize();
+                    Sprite shadowSprite = ResourcesMgr.GetInstance().LoadSpResource("merge_worker_tex", "role_item_tex", "role_" + (int)this.BaseItemType + "_" + _idleType, false);
+                    Image shadowImage = UnityHelper.FindTheChildNode(this.CurTile.ItemShadow, "role").gameObject.GetComponent<Image>();
+                    shadowImage.sprite = shadowSprite;
+                    shadowImage.SetNativeSize();
                 }
             }
         }
@@ -683,16 +683,16 @@ namespace MergeLogic
                     _BoxObj = GameObjectPoolManager.GetInstance().GetPool("merge_box_normal").New();
                     if (_BoxObj == null)
                     {
-                        GameObject temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_normal", false, true);
-                        _BoxObj = GameObject.Instantiate(temp);
+                        GameObject prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_normal", false, true);
+                        _BoxObj = GameObject.Instantiate(prefab);
                     }
                     break;
                 case 1:
                     _BoxObj = GameObjectPoolManager.GetInstance().GetPool("merge_box_shop").New();
                     if (_BoxObj == null)
                     {
-                        GameObject temp1 = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_shop", false, true);
-                        _BoxObj = GameObject.Instantiate(temp1);
+                        GameObject prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_shop", false, true);
+                        _BoxObj = GameObject.Instantiate(prefab);
                     }
                     break;
             }
