@@ -101,13 +101,11 @@ namespace GameProject
         }
         public static MergeCoin operator +(MergeCoin tmp1, float tmp2)
         {
-            MergeCoin tmp3 = tmp1 + new MergeCoin(tmp2);
-            return tmp3;
+            return tmp1 + new MergeCoin(tmp2);
         }
         public static MergeCoin operator +(float tmp2, MergeCoin tmp1)
         {
-            MergeCoin tmp3 = tmp1 + new MergeCoin(tmp2);
-            return tmp3;
+            return tmp1 + new MergeCoin(tmp2);
         }
         /// <summary>
         /// Both operands are copied first so that the caller's objects are never changed.
@@ -192,13 +190,11 @@ namespace GameProject
         }
         public static MergeCoin operator -(MergeCoin tmp1, float tmp2)
         {
-            MergeCoin tmp3 = tmp1 - new MergeCoin(tmp2);
-            return tmp3;
+            return tmp1 - new MergeCoin(tmp2);
         }
         public static MergeCoin operator -(float tmp2, MergeCoin tmp1)
         {
-            MergeCoin tmp3 = new MergeCoin(tmp2) - tmp1;
-            return tmp3;
+            return new MergeCoin(tmp2) - tmp1;
         }
         /// <summary>
         /// Every comparison subtracts and looks only at the sign of the difference, so a gap of two
