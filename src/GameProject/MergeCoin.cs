@@ -23,10 +23,10 @@ namespace GameProject
         {
             Init(num);
         }
-        public MergeCoin(MergeCoin tmp)
+        public MergeCoin(MergeCoin other)
         {
-            CoinNum = tmp.CoinNum;
-            CoinUnit = tmp.CoinUnit;
+            CoinNum = other.CoinNum;
+            CoinUnit = other.CoinUnit;
         }
         /// <summary>
         /// Scales the value down by 1000 per unit step until it is below 1000, then rounds to three
@@ -43,8 +43,8 @@ namespace GameProject
             // The half-up rounding only works for positive values, and it overflows int once num
             // goes past about 2.1 million. Past that point the loop above has already brought num
             // below 1000.
-            int tmpNum = (int)(num * 1000 + 0.5);
-            CoinNum = (float)tmpNum / 1000;
+            int thousandths = (int)(num * 1000 + 0.5);
+            CoinNum = (float)thousandths / 1000;
             // Rounding can carry 999.9997 up to 1000, which moves to the next unit.
             if (CoinNum >= 1000)
             {
@@ -93,202 +93,202 @@ namespace GameProject
         /// This also writes the rounded value back into the coin that is passed in. Callers hand it
         /// only working copies.
         /// </summary>
-        public static float GetAcc(MergeCoin tmpCoin)
+        public static float GetAcc(MergeCoin coin)
         {
-            int tmpNum = (int)(tmpCoin.CoinNum * 1000 + 0.5f);
-            tmpCoin.CoinNum = (float)tmpNum / 1000;
-            return tmpCoin.CoinNum;
+            int thousandths = (int)(coin.CoinNum * 1000 + 0.5f);
+            coin.CoinNum = (float)thousandths / 1000;
+            return coin.CoinNum;
         }
-        public static MergeCoin operator +(MergeCoin tmp1, float tmp2)
+        public static MergeCoin operator +(MergeCoin coin, float num)
         {
-            return tmp1 + new MergeCoin(tmp2);
+            return coin + new MergeCoin(num);
         }
-        public static MergeCoin operator +(float tmp2, MergeCoin tmp1)
+        public static MergeCoin operator +(float num, MergeCoin coin)
         {
-            return tmp1 + new MergeCoin(tmp2);
+            return coin + new MergeCoin(num);
         }
         /// <summary>
         /// Both operands are copied first so that the caller's objects are never changed.
         /// </summary>
-        public static MergeCoin operator +(MergeCoin tmp1in, MergeCoin tmp2in)
+        public static MergeCoin operator +(MergeCoin left, MergeCoin right)
         {
-            MergeCoin tmp1 = new MergeCoin(tmp1in);
-            MergeCoin tmp2 = new MergeCoin(tmp2in);
+            MergeCoin sum = new MergeCoin(left);
+            MergeCoin addend = new MergeCoin(right);
             // Two or more unit steps apart means the smaller side is under a millionth of the
             // larger one, so only the larger value is kept.
-            if (Math.Abs(tmp1.CoinUnit - tmp2.CoinUnit) >= 2)
+            if (Math.Abs(sum.CoinUnit - addend.CoinUnit) >= 2)
             {
-                if (tmp1.CoinUnit > tmp2.CoinUnit)
-                    return tmp1;
+                if (sum.CoinUnit > addend.CoinUnit)
+                    return sum;
                 else
-                    return tmp2;
+                    return addend;
             }
 
-            if (tmp1.CoinUnit > tmp2.CoinUnit)
+            if (sum.CoinUnit > addend.CoinUnit)
             {
-                tmp1.CoinNum += tmp2.CoinNum / 1000;
+                sum.CoinNum += addend.CoinNum / 1000;
             }
-            else if (tmp1.CoinUnit == tmp2.CoinUnit)
+            else if (sum.CoinUnit == addend.CoinUnit)
             {
-                tmp1.CoinNum += tmp2.CoinNum;
+                sum.CoinNum += addend.CoinNum;
             }
             else
             {
-                tmp1.CoinNum = tmp2.CoinNum + tmp1.CoinNum / 1000;
-                tmp1.CoinUnit = tmp2.CoinUnit;
+                sum.CoinNum = addend.CoinNum + sum.CoinNum / 1000;
+                sum.CoinUnit = addend.CoinUnit;
             }
             // Two values below 1000 of the same unit add up to less than 2000, so one carry step
             // is enough.
-            if (tmp1.CoinNum >= 1000)
+            if (sum.CoinNum >= 1000)
             {
-                tmp1.CoinNum /= 1000;
-                tmp1.CoinUnit += (char)1;
+                sum.CoinNum /= 1000;
+                sum.CoinUnit += (char)1;
             }
-            tmp1.CoinNum = GetAcc(tmp1);
+            sum.CoinNum = GetAcc(sum);
 
-            return tmp1;
+            return sum;
         }
-        public static MergeCoin operator -(MergeCoin tmp1in, MergeCoin tmp2in)
+        public static MergeCoin operator -(MergeCoin left, MergeCoin right)
         {
 
-            MergeCoin tmp1 = new MergeCoin(tmp1in);
-            MergeCoin tmp2 = new MergeCoin(tmp2in);
+            MergeCoin difference = new MergeCoin(left);
+            MergeCoin subtrahend = new MergeCoin(right);
             // When the units are two or more steps apart, the smaller side is dropped. Here 1 - 5B
             // gives -5B.
-            if (Math.Abs(tmp1.CoinUnit - tmp2.CoinUnit) >= 2)
+            if (Math.Abs(difference.CoinUnit - subtrahend.CoinUnit) >= 2)
             {
-                if (tmp1.CoinUnit > tmp2.CoinUnit)
-                    return tmp1;
+                if (difference.CoinUnit > subtrahend.CoinUnit)
+                    return difference;
                 else
-                    return new MergeCoin(-tmp2.CoinNum, tmp2.CoinUnit);//结果界于－1000~1000
+                    return new MergeCoin(-subtrahend.CoinNum, subtrahend.CoinUnit);//结果界于－1000~1000
             }
 
-            if (tmp1.CoinUnit > tmp2.CoinUnit)
+            if (difference.CoinUnit > subtrahend.CoinUnit)
             {
-                tmp1.CoinNum -= tmp2.CoinNum / 1000;
+                difference.CoinNum -= subtrahend.CoinNum / 1000;
             }
-            else if (tmp1.CoinUnit == tmp2.CoinUnit)
+            else if (difference.CoinUnit == subtrahend.CoinUnit)
             {
-                tmp1.CoinNum -= tmp2.CoinNum;
+                difference.CoinNum -= subtrahend.CoinNum;
             }
             else
             {
                 // The result keeps the larger unit, and its mantissa is negative or small.
-                tmp1.CoinNum = tmp1.CoinNum / 1000 - tmp2.CoinNum;//界于－1000~1000
-                tmp1.CoinUnit = tmp2.CoinUnit;
+                difference.CoinNum = difference.CoinNum / 1000 - subtrahend.CoinNum;//界于－1000~1000
+                difference.CoinUnit = subtrahend.CoinUnit;
             }
             // If the mantissa falls below 1, one unit step is borrowed back so the number keeps
             // its precision. For example, 0.5B becomes 500A. This happens only once, and never
             // below 'A'.
-            if (tmp1.CoinUnit >= 'A' && (Math.Abs(tmp1.CoinNum) < 1))
+            if (difference.CoinUnit >= 'A' && (Math.Abs(difference.CoinNum) < 1))
             {
-                tmp1.CoinNum *= 1000;
-                tmp1.CoinUnit--;
+                difference.CoinNum *= 1000;
+                difference.CoinUnit--;
             }
-            tmp1.CoinNum = GetAcc(tmp1);
-            return tmp1;
+            difference.CoinNum = GetAcc(difference);
+            return difference;
         }
-        public static MergeCoin operator -(MergeCoin tmp1, float tmp2)
+        public static MergeCoin operator -(MergeCoin coin, float num)
         {
-            return tmp1 - new MergeCoin(tmp2);
+            return coin - new MergeCoin(num);
         }
-        public static MergeCoin operator -(float tmp2, MergeCoin tmp1)
+        public static MergeCoin operator -(float num, MergeCoin coin)
         {
-            return new MergeCoin(tmp2) - tmp1;
+            return new MergeCoin(num) - coin;
         }
         /// <summary>
         /// Every comparison subtracts and looks only at the sign of the difference, so a gap of two
         /// or more units is decided by the larger side alone.
         /// </summary>
-        public static bool operator >(MergeCoin tmp1, MergeCoin tmp2)
+        public static bool operator >(MergeCoin left, MergeCoin right)
         {
-            MergeCoin tmpCoin3 = tmp1 - tmp2;
-            if (tmpCoin3.CoinNum > 0)
+            MergeCoin diff = left - right;
+            if (diff.CoinNum > 0)
                 return true;
             else
                 return false;
         }
-        public static bool operator >(float tmp1, MergeCoin tmp2)
+        public static bool operator >(float num, MergeCoin coin)
         {
-            return new MergeCoin(tmp1) > tmp2;
+            return new MergeCoin(num) > coin;
         }
-        public static bool operator >(MergeCoin tmp1, float tmp2)
+        public static bool operator >(MergeCoin coin, float num)
         {
-            return tmp1 > new MergeCoin(tmp2);
+            return coin > new MergeCoin(num);
         }
-        public static bool operator >=(MergeCoin tmp1, MergeCoin tmp2)
+        public static bool operator >=(MergeCoin left, MergeCoin right)
         {
-            MergeCoin tmpCoin3 = tmp1 - tmp2;
-            if (tmpCoin3.CoinNum >= 0)
+            MergeCoin diff = left - right;
+            if (diff.CoinNum >= 0)
                 return true;
             else
                 return false;
         }
-        public static bool operator >=(float tmp1, MergeCoin tmp2)
+        public static bool operator >=(float num, MergeCoin coin)
         {
-            return new MergeCoin(tmp1) >= tmp2;
+            return new MergeCoin(num) >= coin;
         }
-        public static bool operator >=(MergeCoin tmp1, float tmp2)
+        public static bool operator >=(MergeCoin coin, float num)
         {
-            return tmp1 >= new MergeCoin(tmp2);
+            return coin >= new MergeCoin(num);
         }
-        public static bool operator <(MergeCoin tmp1, MergeCoin tmp2)
+        public static bool operator <(MergeCoin left, MergeCoin right)
         {
-            MergeCoin tmpCoin3 = tmp1 - tmp2;
-            if (tmpCoin3.CoinNum < 0)
+            MergeCoin diff = left - right;
+            if (diff.CoinNum < 0)
                 return true;
             else
                 return false;
         }
-        public static bool operator <(float tmp1, MergeCoin tmp2)
+        public static bool operator <(float num, MergeCoin coin)
         {
-            return new MergeCoin(tmp1) < tmp2;
+            return new MergeCoin(num) < coin;
         }
-        public static bool operator <(MergeCoin tmp1, float tmp2)
+        public static bool operator <(MergeCoin coin, float num)
         {
-            return tmp1 < new MergeCoin(tmp2);
+            return coin < new MergeCoin(num);
         }
-        public static bool operator <=(MergeCoin tmp1, MergeCoin tmp2)
+        public static bool operator <=(MergeCoin left, MergeCoin right)
         {
-            MergeCoin tmpCoin3 = tmp1 - tmp2;
-            if (tmpCoin3.CoinNum <= 0)
+            MergeCoin diff = left - right;
+            if (diff.CoinNum <= 0)
                 return true;
             else
                 return false;
         }
-        public static bool operator <=(float tmp1, MergeCoin tmp2)
+        public static bool operator <=(float num, MergeCoin coin)
         {
-            return new MergeCoin(tmp1) <= tmp2;
+            return new MergeCoin(num) <= coin;
         }
-        public static bool operator <=(MergeCoin tmp1, float tmp2)
+        public static bool operator <=(MergeCoin coin, float num)
         {
-            return tmp1 <= new MergeCoin(tmp2);
+            return coin <= new MergeCoin(num);
         }
-        public static MergeCoin operator *(MergeCoin tmp1In, float num)
+        public static MergeCoin operator *(MergeCoin coin, float num)
         {
-            MergeCoin tmp3 = new MergeCoin(tmp1In);
-            tmp3.CoinNum *= num;
+            MergeCoin result = new MergeCoin(coin);
+            result.CoinNum *= num;
             // A growing result is carried upward in a loop. A factor below 1 never steps the unit
             // down, so the mantissa can drop below 1.
-            while (tmp3.CoinNum >= 1000)
+            while (result.CoinNum >= 1000)
             {
-                tmp3.CoinNum /= 1000;
-                tmp3.CoinUnit++;
+                result.CoinNum /= 1000;
+                result.CoinUnit++;
             }
-            tmp3.CoinNum = GetAcc(tmp3);
-            return tmp3;
+            result.CoinNum = GetAcc(result);
+            return result;
         }
-        public static MergeCoin operator *(float num, MergeCoin tmp1In)
+        public static MergeCoin operator *(float num, MergeCoin coin)
         {
-            MergeCoin tmp3 = new MergeCoin(tmp1In);
-            tmp3.CoinNum *= num;
-            while (tmp3.CoinNum >= 1000)
+            MergeCoin result = new MergeCoin(coin);
+            result.CoinNum *= num;
+            while (result.CoinNum >= 1000)
             {
-                tmp3.CoinNum /= 1000;
-                tmp3.CoinUnit++;
+                result.CoinNum /= 1000;
+                result.CoinUnit++;
             }
-            tmp3.CoinNum = GetAcc(tmp3);
-            return tmp3;
+            result.CoinNum = GetAcc(result);
+            return result;
         }
     }
 }
