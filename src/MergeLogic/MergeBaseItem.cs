@@ -673,7 +673,7 @@ namespace MergeLogic
         /// type 0 gets the normal box and type 1 the shop box. The same value later chooses the
         /// burst effect, the box states and the pool used when storing.
         /// </summary>
-        public void SetItemBoxType(MergeItemBoxType type, bool ifActive = true)
+        public void SetItemBoxType(MergeItemBoxType type, bool ifShow = true)
         {
             _boxType = (int)type;
             //0常规商店宝箱 1上级商店宝箱 
@@ -704,7 +704,7 @@ namespace MergeLogic
             _BoxObj.transform.rotation = tf.rotation;
             _BoxObj.transform.localScale = tf.localScale;
             _boxAnimator = _BoxObj.GetComponent<Animator>();
-            if (!ifActive)
+            if (!ifShow)
                 _BoxObj.SetActive(false);
             else
                 _BoxObj.SetActive(true);

@@ -1708,12 +1708,12 @@ namespace MergeLogic
         /// value to 5 seconds; for example, 2 unlocks after about 3 s. Other negative values lock
         /// clicks until another call, because CheckUnlockCanClick only counts from 0 upward.
         /// </summary>
-        public void DelayUnlockCanClick(float type = 0)
+        public void DelayUnlockCanClick(float startTime = 0)
         {
             //等待时间
-            _CheckCanClickTime = type;
+            _CheckCanClickTime = startTime;
             //0代表正常情况，不可点而已
-            if(type == -1)
+            if(startTime == -1)
             {
                 CanClick = true;
             }

@@ -1747,7 +1747,7 @@ namespace MergeLogic
             
             List<MergeItemType> workTypeList = new List<MergeItemType>();
             List<int> workLogicIndex = new List<int>();
-            double navValue = 0;
+            double workOutput = 0;
             double nowBonusValue = 0;
             foreach (List<MergeDef.MergeMapTile> tileRow in mapRowAndCol)
             {
@@ -1759,7 +1759,7 @@ namespace MergeLogic
                         MergeItemType type = tileRow[i].Item.GetComponent<MergeBaseItem>().BaseItemType;
                         workTypeList.Add(type);
                         workLogicIndex.Add(tileRow[i].LogicIndex);
-                        navValue += MergeGlobalData.GetInstance().GetItemBonusOutPut(MergeGlobalData.GetInstance().CurSceneIndex,type);
+                        workOutput += MergeGlobalData.GetInstance().GetItemBonusOutPut(MergeGlobalData.GetInstance().CurSceneIndex,type);
                     }
                     // Tiles with states from BOX_IDLE to BOX_IDLE_SHOP give the offline rate; this
                     // relies on those states being next to each other in the enum.
@@ -1772,14 +1772,14 @@ namespace MergeLogic
             }
             //检查当前是否有正在工作的物体
             Messenger.Broadcast<List<MergeItemType>,List<int>>("MSG_GAMGSTART_CHECK_WORKER", workTypeList, workLogicIndex);
-            Messenger.Broadcast<double>("MSG_GAMECOLLECT_OUTPUT", navValue);
+            Messenger.Broadcast<double>("MSG_GAMECOLLECT_OUTPUT", workOutput);
             CkeckShowOffLineLayer(nowBonusValue);
             MsgRandTimeChange();
         }
 
         private void CheckGameCollectOutPut()
         {
-            double navValue = 0;
+            double workOutput = 0;
             foreach (List<MergeDef.MergeMapTile> tileRow in mapRowAndCol)
             {
                 
@@ -1788,11 +1788,11 @@ namespace MergeLogic
                     if (tileRow[i].ItemState == MergeDef.MergeItemState.WORK)
                     {
                         MergeItemType type = tileRow[i].Item.GetComponent<MergeBaseItem>().BaseItemType;
-                        navValue += MergeGlobalData.GetInstance().GetItemBonusOutPut(MergeGlobalData.GetInstance().CurSceneIndex,type);
+                        workOutput += MergeGlobalData.GetInstance().GetItemBonusOutPut(MergeGlobalData.GetInstance().CurSceneIndex,type);
                     }
                 }
             }
-            Messenger.Broadcast<double>("MSG_GAMECOLLECT_OUTPUT", navValue);
+            Messenger.Broadcast<double>("MSG_GAMECOLLECT_OUTPUT", workOutput);
         } 
         
         private double GetItemBonusOutPut()
