@@ -274,7 +274,7 @@ namespace MergeLogic
             }
             GameObject tmpBg = GameObject.Instantiate(_tileBg);
             tmpBg.transform.parent = MergeRoot.transform;
-            tmpBg.transform.localPosition = new Vector3(tmpTile.Pos.x, tmpTile.Pos.y, 0f);
+            tmpBg.transform.localPosition = new Vector3(tmpTile.Pos.x, tmpTile.Pos.y, MergeDef.TitlePosZ);
 			tmpTile.TileBg = tmpBg;
             tmpTile.ItemLv = UnityHelper.FindTheChildNode(tmpBg, "lvbg").gameObject;
 			Image tileImg = UnityHelper.FindTheChildNode (tmpBg, "bg").GetComponent<Image> ();
@@ -1400,7 +1400,7 @@ namespace MergeLogic
             {
                 mapTileRow[i].Pos = new Vector3(dimItemXPos[i], dimItemYPos[rowIndex],MergeDef.ItemPosZ);
                 // Backgrounds stay at z 0; only items use the -100 depth from Pos.
-                Vector3 tmpBgPos = new Vector3(dimItemXPos[i],dimItemYPos[rowIndex],0);
+                Vector3 tmpBgPos = new Vector3(dimItemXPos[i],dimItemYPos[rowIndex],MergeDef.TitlePosZ);
                 
                 
                 
