@@ -44,10 +44,10 @@ namespace MergeLogic
 
             // These are the loop targets for the idle run animations: 7..11 and 9..14, because the
             // int upper bound is exclusive.
-            _TargetPlayIdle_1 = UnityEngine.Random.Range(7, 12);
-            _TargetPlayIdle_2 = UnityEngine.Random.Range(9, 15);
+            _TargetPlayIdle_1 = UnityEngine.Random.Range(MergeDef.MinPlayIdle_1, MergeDef.MaxPlayIdle_1);
+            _TargetPlayIdle_2 = UnityEngine.Random.Range(MergeDef.MinPlayIdle_2, MergeDef.MaxPlayIdle_2);
 
-            _boxShakeTime = UnityEngine.Random.Range(5, 11);
+            _boxShakeTime = UnityEngine.Random.Range(MergeDef.MinBoxIdle, MergeDef.MaxBoxIdle);
         }
         void Start()
         {
@@ -226,11 +226,11 @@ namespace MergeLogic
                 // by a 1920 reference height. For example, with Screen.height 960, a 100 px move
                 // becomes 200 units.
                 dis.x *= MergeDef.VisibleWidth / Screen.width;
-                dis.y *= (1920f / Screen.height);
+                dis.y *= (MergeDef.ResolutionHeight / Screen.height);
                 MoveDis = dis;
                 // lastPos was saved before the pointer-down lift, so _activeDisY is added back to
                 // keep the worker raised while dragging. A z of -250 matches SetItemPosZFront.
-                this.transform.localPosition = new UnityEngine.Vector3(lastPos.x + dis.x, lastPos.y + dis.y + _activeDisY, -250);
+                this.transform.localPosition = new UnityEngine.Vector3(lastPos.x + dis.x, lastPos.y + dis.y + _activeDisY, MergeDef.DragItemPosZ);
             }
         }
 
@@ -286,26 +286,26 @@ namespace MergeLogic
             {
                 _roleAnimator.SetTrigger("quickbuy");
                 _idleTypeNext = 1;
-                Vector3 temp = this.gameObject.transform.localScale;
+                Vector3 baseScale = this.gameObject.transform.localScale;
 
                 // The bounce goes +0.5, -0.3, +0.2, then back to the base scale, at 0.1 s per step
                 // (0.4 s in all). OnComplete sets the exact starting scale again so no float drift
                 // remains.
-                DOTween.Sequence().Append(this.gameObject.transform.DOScale(temp + new Vector3(0.5f, 0.5f, 0.5f), 0.1f))
-                    .Append(this.gameObject.transform.DOScale(temp - new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
-                    .Append(this.gameObject.transform.DOScale(temp + new Vector3(0.2f, 0.2f, 0.2f), 0.1f))
-                    .Append(this.gameObject.transform.DOScale(temp, 0.1f))
-                    .OnComplete(() => { this.gameObject.transform.localScale = temp; });
+                DOTween.Sequence().Append(this.gameObject.transform.DOScale(baseScale + new Vector3(0.5f, 0.5f, 0.5f), 0.1f))
+                    .Append(this.gameObject.transform.DOScale(baseScale - new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
+                    .Append(this.gameObject.transform.DOScale(baseScale + new Vector3(0.2f, 0.2f, 0.2f), 0.1f))
+                    .Append(this.gameObject.transform.DOScale(baseScale, 0.1f))
+                    .OnComplete(() => { this.gameObject.transform.localScale = baseScale; });
 
                 // The level background is reset to ItemBgLvSc before the tween, so an unfinished
                 // earlier bounce cannot become the new base. Its bounce starts 0.1 s after the
                 // worker's and lasts 0.5 s in all.
                 Transform itembg = UnityHelper.FindTheChildNode(CurTile.TileBg, "lvbg");
                 itembg.localScale = MergeDef.GetInstance().ItemBgLvSc;
-                Vector3 temp2 = MergeDef.GetInstance().ItemBgLvSc;
-                DOTween.Sequence().AppendInterval(0.1f).Append(itembg.DOScale(temp2 + new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
-                    .Append(itembg.DOScale(temp2 - new Vector3(0.2f, 0.2f, 0.2f), 0.15f))
-                    .Append(itembg.DOScale(temp2, 0.15f))
+                Vector3 lvBgScale = MergeDef.GetInstance().ItemBgLvSc;
+                DOTween.Sequence().AppendInterval(0.1f).Append(itembg.DOScale(lvBgScale + new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
+                    .Append(itembg.DOScale(lvBgScale - new Vector3(0.2f, 0.2f, 0.2f), 0.15f))
+                    .Append(itembg.DOScale(lvBgScale, 0.15f))
                     .OnComplete(() => { itembg.localScale = MergeDef.GetInstance().ItemBgLvSc; });
             }
             else
@@ -323,20 +323,20 @@ namespace MergeLogic
                     _idleTypeNext = 2;
                 }
                 PlayRoleShowParticle();
-                Vector3 temp = this.gameObject.transform.localScale;
+                Vector3 baseScale = this.gameObject.transform.localScale;
 
-                DOTween.Sequence().Append(this.gameObject.transform.DOScale(temp + new Vector3(0.5f, 0.5f, 0.5f), 0.1f))
-                   .Append(this.gameObject.transform.DOScale(temp - new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
-                   .Append(this.gameObject.transform.DOScale(temp + new Vector3(0.2f, 0.2f, 0.2f), 0.1f))
-                   .Append(this.gameObject.transform.DOScale(temp, 0.1f))
-                   .OnComplete(() => { this.gameObject.transform.localScale = temp; });
+                DOTween.Sequence().Append(this.gameObject.transform.DOScale(baseScale + new Vector3(0.5f, 0.5f, 0.5f), 0.1f))
+                   .Append(this.gameObject.transform.DOScale(baseScale - new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
+                   .Append(this.gameObject.transform.DOScale(baseScale + new Vector3(0.2f, 0.2f, 0.2f), 0.1f))
+                   .Append(this.gameObject.transform.DOScale(baseScale, 0.1f))
+                   .OnComplete(() => { this.gameObject.transform.localScale = baseScale; });
 
                 Transform itembg = UnityHelper.FindTheChildNode(CurTile.TileBg, "lvbg");
                 itembg.localScale = MergeDef.GetInstance().ItemBgLvSc;
-                Vector3 temp2 = MergeDef.GetInstance().ItemBgLvSc;
-                DOTween.Sequence().AppendInterval(0.1f).Append(itembg.DOScale(temp2 + new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
-                    .Append(itembg.DOScale(temp2 - new Vector3(0.2f, 0.2f, 0.2f), 0.15f))
-                    .Append(itembg.DOScale(temp2, 0.15f))
+                Vector3 lvBgScale = MergeDef.GetInstance().ItemBgLvSc;
+                DOTween.Sequence().AppendInterval(0.1f).Append(itembg.DOScale(lvBgScale + new Vector3(0.3f, 0.3f, 0.3f), 0.1f))
+                    .Append(itembg.DOScale(lvBgScale - new Vector3(0.2f, 0.2f, 0.2f), 0.15f))
+                    .Append(itembg.DOScale(lvBgScale, 0.15f))
                     .OnComplete(() => { itembg.localScale = MergeDef.GetInstance().ItemBgLvSc; });
 
                 GameObject liuguang = UnityHelper.FindTheChildNode(itembg.gameObject, "liuguang").gameObject;
@@ -400,7 +400,7 @@ namespace MergeLogic
                 if (_curBoxTime >= _boxShakeTime)
                 {
                     _curBoxTime = 0;
-                    _boxShakeTime = UnityEngine.Random.Range(5, 11);
+                    _boxShakeTime = UnityEngine.Random.Range(MergeDef.MinBoxIdle, MergeDef.MaxBoxIdle);
                     _boxAnimator.SetTrigger("shake");
                 }
             }
@@ -488,7 +488,7 @@ namespace MergeLogic
                     {
                         _curPlayIdleTime_1 = 0;
                         _roleAnimator.SetTrigger("idle1runend");
-                        _TargetPlayIdle_1 = UnityEngine.Random.Range(7, 12);
+                        _TargetPlayIdle_1 = UnityEngine.Random.Range(MergeDef.MinPlayIdle_1, MergeDef.MaxPlayIdle_1);
                     }
                     else
                         _roleAnimator.SetTrigger("idle1run");
@@ -504,7 +504,7 @@ namespace MergeLogic
                     {
                         _curPlayIdleTime_2 = 0;
                         _roleAnimator.SetTrigger("idle2runend");
-                        _TargetPlayIdle_2 = UnityEngine.Random.Range(9, 15);
+                        _TargetPlayIdle_2 = UnityEngine.Random.Range(MergeDef.MinPlayIdle_2, MergeDef.MaxPlayIdle_2);
                     }
                     else
                         _roleAnimator.SetTrigger("idle2run");
@@ -525,17 +525,17 @@ namespace MergeLogic
                 _boxBoomObj = GameObjectPoolManager.GetInstance().GetPool("BoxboomParticleShop").New();
             if (_boxBoomObj == null)
             {
-                GameObject temp;
+                GameObject prefab;
                 if (_boxType == 0)
-                    temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom", false, true);
+                    prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom", false, true);
                 else
-                    temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom_shop", false, true);
-                _boxBoomObj = GameObject.Instantiate(temp);
+                    prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_boxboom_shop", false, true);
+                _boxBoomObj = GameObject.Instantiate(prefab);
             }
             boxBoomParticle = _boxBoomObj.GetComponentsInChildren<ParticleSystem>();
             _boxBoomObj.transform.parent = this.gameObject.transform.parent;
             // A z of -300 puts the burst ahead of the front z (-250) that is used while dragging.
-            _boxBoomObj.transform.localPosition = new Vector3(this.gameObject.transform.localPosition.x, this.gameObject.transform.localPosition.y, -300);
+            _boxBoomObj.transform.localPosition = new Vector3(this.gameObject.transform.localPosition.x, this.gameObject.transform.localPosition.y, MergeDef.BoxBoomPosZ);
             for (int i = 0; i < boxBoomParticle.Length; i++)
             {
                 boxBoomParticle[i].Play();
@@ -596,8 +596,8 @@ namespace MergeLogic
             _roleShowParticleObj = GameObjectPoolManager.GetInstance().GetPool("RoleShowParticle").New();
             if (_roleShowParticleObj == null)
             {
-                GameObject temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_hecheng", false, true);
-                _roleShowParticleObj = GameObject.Instantiate(temp);
+                GameObject prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_effect_1", "merge_hecheng", false, true);
+                _roleShowParticleObj = GameObject.Instantiate(prefab);
             }
             roleShowParticle = _roleShowParticleObj.GetComponentsInChildren<ParticleSystem>();
             _roleShowParticleObj.transform.parent = this.gameObject.transform.parent;
@@ -628,11 +628,11 @@ namespace MergeLogic
 
         private void SetItemPosZFront()
         {
-            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, -250f);
+            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, MergeDef.DragItemPosZ);
         }
         private void SetItemPosZMid()
         {
-            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, -200f);
+            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, MergeDef.BoxShowPosZ);
         }
         private void SetItemPosZDefault()
         {
@@ -640,7 +640,7 @@ namespace MergeLogic
             // event tries to lower it.
             if (CurTile.ItemState == MergeItemState.DRAG)
                 return;
-            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, -100f);
+            this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, MergeDef.ItemPosZ);
         }
         private void SetShadow()
         {
@@ -660,10 +660,10 @@ namespace MergeLogic
                 if (_idleType != _idleTypeNext)
                 {
                     _idleType = _idleTypeNext;
-                    Sprite temp = ResourcesMgr.GetInstance().LoadSpResource("merge_worker_tex", "role_item_tex", "role_" + (int)this.BaseItemType + "_" + _idleType, false);
-                    Image tx = UnityHelper.FindTheChildNode(this.CurTile.ItemShadow, "role").gameObject.GetComponent<Image>();
-                    tx.sprite = temp;
-                    tx.SetNativeSize();
+                    Sprite shadowSprite = ResourcesMgr.GetInstance().LoadSpResource("merge_worker_tex", "role_item_tex", "role_" + (int)this.BaseItemType + "_" + _idleType, false);
+                    Image shadowImage = UnityHelper.FindTheChildNode(this.CurTile.ItemShadow, "role").gameObject.GetComponent<Image>();
+                    shadowImage.sprite = shadowSprite;
+                    shadowImage.SetNativeSize();
                 }
             }
         }
@@ -673,7 +673,7 @@ namespace MergeLogic
         /// type 0 gets the normal box and type 1 the shop box. The same value later chooses the
         /// burst effect, the box states and the pool used when storing.
         /// </summary>
-        public void SetItemBoxType(MergeItemBoxType type, bool ifActive = true)
+        public void SetItemBoxType(MergeItemBoxType type, bool ifShow = true)
         {
             _boxType = (int)type;
             //0常规商店宝箱 1上级商店宝箱 
@@ -683,16 +683,16 @@ namespace MergeLogic
                     _BoxObj = GameObjectPoolManager.GetInstance().GetPool("merge_box_normal").New();
                     if (_BoxObj == null)
                     {
-                        GameObject temp = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_normal", false, true);
-                        _BoxObj = GameObject.Instantiate(temp);
+                        GameObject prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_normal", false, true);
+                        _BoxObj = GameObject.Instantiate(prefab);
                     }
                     break;
                 case 1:
                     _BoxObj = GameObjectPoolManager.GetInstance().GetPool("merge_box_shop").New();
                     if (_BoxObj == null)
                     {
-                        GameObject temp1 = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_shop", false, true);
-                        _BoxObj = GameObject.Instantiate(temp1);
+                        GameObject prefab = ResourcesMgr.GetInstance().LoadResource<GameObject>("merge_worker_preb", "merge_box_shop", false, true);
+                        _BoxObj = GameObject.Instantiate(prefab);
                     }
                     break;
             }
@@ -704,7 +704,7 @@ namespace MergeLogic
             _BoxObj.transform.rotation = tf.rotation;
             _BoxObj.transform.localScale = tf.localScale;
             _boxAnimator = _BoxObj.GetComponent<Animator>();
-            if (!ifActive)
+            if (!ifShow)
                 _BoxObj.SetActive(false);
             else
                 _BoxObj.SetActive(true);

@@ -201,9 +201,9 @@ namespace MergeLogic
             {
                 _curPlayerLevel[i] = UserFileData.GetInstance().GetIntForKey("id_2_" + i, 1);
                 // The stored level is clamped to the 50-level cap used throughout.
-                if(_curPlayerLevel[i] > 50)
+                if(_curPlayerLevel[i] > MaxPlayerLevel)
                 {
-                    _curPlayerLevel[i] = 50;
+                    _curPlayerLevel[i] = MaxPlayerLevel;
                 }
                 _curTileLevelUnlockCount[i] = _playerLevelConfig[i][_curPlayerLevel[i].ToString()].getIntForKey("TileCount");
                 _curAllExp[i] = UserFileData.GetInstance().GetFloatForKey("id_4_" + i, 0);
@@ -228,30 +228,30 @@ namespace MergeLogic
             // Both layouts put the lowest logic indexes in the centre. The 4x5 layout is the 3x4
             // one shifted one column right, with 12–19 added on the left column and bottom row. An
             // existing logic index therefore keeps its place in the pattern when the map grows.
-            int[,] temp1 = new int[,] { { 8, 0, 1, 9 }, { 6, 2, 3, 7 }, { 10, 4, 5, 11 } };
-            int[,] temp2 = new int[,] { { 12, 8, 0, 1, 9 }, { 13, 6, 2, 3, 7 }, { 14, 10, 4, 5, 11 }, { 18, 16, 15, 17, 19 } };
+            int[,] smallLayout = new int[,] { { 8, 0, 1, 9 }, { 6, 2, 3, 7 }, { 10, 4, 5, 11 } };
+            int[,] largeLayout = new int[,] { { 12, 8, 0, 1, 9 }, { 13, 6, 2, 3, 7 }, { 14, 10, 4, 5, 11 }, { 18, 16, 15, 17, 19 } };
 
             // The per-scene flag id_7_n chooses the small 3x4 layout, drawn at scale 1.28, or the
             // large 4x5 layout at scale 1.
             if (!UserFileData.GetInstance().GetBoolForKey("id_7_0", false))
             {
-                _mapIndex_1 = temp1;
+                _mapIndex_1 = smallLayout;
                 _mapItemScale[0] = 1.28f;
             }
             else
             {
-                _mapIndex_1 = temp2;
+                _mapIndex_1 = largeLayout;
                 _mapItemScale[0] = 1f;
             }
 
             if (!UserFileData.GetInstance().GetBoolForKey("id_7_1", false))
             {
-                _mapIndex_2 = temp1;
+                _mapIndex_2 = smallLayout;
                 _mapItemScale[1] = 1.28f;
             }
             else
             {
-                _mapIndex_2 = temp2;
+                _mapIndex_2 = largeLayout;
                 _mapItemScale[1] = 1f;
             }
 
@@ -278,7 +278,7 @@ namespace MergeLogic
         {
             LevelUpInfo info = new LevelUpInfo();
             int lv = GetMergeScenePlayerLevel(curMergeScene);
-            if (lv >= 50)
+            if (lv >= MaxPlayerLevel)
             {
                 return info;
             }
@@ -294,7 +294,7 @@ namespace MergeLogic
             info.addExp = exp * 1;
             info.curUpNeedExp = needExp * 1;
             // This reads the next level's row only while it is within the 50-level cap.
-            if(info.curLevel + 1 <= 50)
+            if(info.curLevel + 1 <= MaxPlayerLevel)
             {
                 info.nextUpNeedExp = _playerLevelConfig[curMergeScene][(info.curLevel + 1).ToString()].getFloatForKey("Exp");
             }
@@ -329,7 +329,7 @@ namespace MergeLogic
         {
             ifGetMaxMap = false;
             //20个格子已经全部解锁
-            if (GetMergeSceneTileCount(curMergeScene) >= 20)
+            if (GetMergeSceneTileCount(curMergeScene) >= MaxTileCount)
             {
                 return -1;
             }
@@ -458,10 +458,10 @@ namespace MergeLogic
                 for(int j = 0;j < mapRowAndCol[i].Count; ++j)
                 {
                     MergeItemState state = mapRowAndCol[i][j].ItemState;
-                    string save1 = ((int)state).ToString();
+                    string stateText = ((int)state).ToString();
                     
             
-                    string save2 = ((int)0).ToString();
+                    string typeText = 0.ToString();
                     // Locked, empty and NULL tiles store type 0. Every other tile's Item must carry
                     // a MergeBaseItem component.
                     if (state != MergeItemState.TILE_LOCK && state != MergeItemState.NO_ITEM && state != MergeItemState.NULL)
@@ -469,17 +469,17 @@ namespace MergeLogic
                         // An item caught mid-drag is stored as UPGRADE so it is not lost.
                         if(state == MergeItemState.DRAG)
                         {
-                            save1 = ((int)MergeItemState.UPGRADE).ToString();
+                            stateText = ((int)MergeItemState.UPGRADE).ToString();
                         }
-                        save2 = ((int)(mapRowAndCol[i][j].Item.GetComponent<MergeBaseItem>().BaseItemType)).ToString();
+                        typeText = ((int)(mapRowAndCol[i][j].Item.GetComponent<MergeBaseItem>().BaseItemType)).ToString();
                     }
                     if(j != mapRowAndCol[i].Count - 1)
                     {
-                        tempRowInfo.Append(save1 + "*" + save2 + "-");
+                        tempRowInfo.Append(stateText + "*" + typeText + "-");
                     }
                     else
                     {
-                        tempRowInfo.Append(save1 + "*" + save2);
+                        tempRowInfo.Append(stateText + "*" + typeText);
                     }
                 }
 
@@ -675,18 +675,18 @@ namespace MergeLogic
 
         private void GetAllShopItemBuyCount(int curMergeScene)
         {
-            string Save_3 = UserFileData.GetInstance().GetStringForKey("id_5_" + curMergeScene, string.Empty);
-            if (Save_3 == string.Empty)
+            string savedCounts = UserFileData.GetInstance().GetStringForKey("id_5_" + curMergeScene, string.Empty);
+            if (savedCounts == string.Empty)
             {
                 return;
             }
 
-            string[] temp = Save_3.Split(new char[] { ',' });
-            for (int i = 0; i < temp.Length; ++i)
+            string[] entries = savedCounts.Split(new char[] { ',' });
+            for (int i = 0; i < entries.Length; ++i)
             {
-                string[] temp1 = temp[i].Split(new char[] { '*' });
+                string[] fields = entries[i].Split(new char[] { '*' });
 
-                _curAllItemCount[curMergeScene].Add((MergeItemType)int.Parse(temp1[0]), new ShopItemDataKV(int.Parse(temp1[1]), float.Parse(temp1[2], CultureInfo.InvariantCulture), char.Parse(temp1[3])));
+                _curAllItemCount[curMergeScene].Add((MergeItemType)int.Parse(fields[0]), new ShopItemDataKV(int.Parse(fields[1]), float.Parse(fields[2], CultureInfo.InvariantCulture), char.Parse(fields[3])));
             }
         }
 
@@ -707,7 +707,7 @@ namespace MergeLogic
                 //没有就创建一个且存在里面
                 MergeCoin price = new MergeCoin(GetRoleProperty(curMergeScene, type + 1, 2));
                 float multiple = GetRoleProperty(curMergeScene, type, 3);
-                MergeCoin initial = price * (int)type * multiple * 12;
+                MergeCoin initial = price * (int)type * multiple * Itemprice_Ratio;
                 _curAllItemCount[curMergeScene].Add(type, new ShopItemDataKV( 1, initial.GetPriceNum(), initial.GetPriceUnit()));
 
                 return initial;
@@ -723,7 +723,7 @@ namespace MergeLogic
             _curAllItemCount[curMergeScene][type].count = GetShopItemBuyCount(type, curMergeScene) + 1;
 
             //id_5 a1*1*1.1e,a2*3*3.5B
-            StringBuilder save3 = new StringBuilder(512);
+            StringBuilder saveText = new StringBuilder(512);
             int pos = 0;
             foreach (var item in _curAllItemCount[curMergeScene])
             {
@@ -739,12 +739,12 @@ namespace MergeLogic
                     addData += ",";
                 }
 
-                save3.Append(addData);
+                saveText.Append(addData);
                 pos++;
             }
             if (pos > 0)
             {
-                UserFileData.GetInstance().SetStringForKey("id_5_"+ curMergeScene, save3.ToString());
+                UserFileData.GetInstance().SetStringForKey("id_5_"+ curMergeScene, saveText.ToString());
                 MySdkTool.GetInstance().MyFireBaseEvent("BuyMiner_" + (1000 + _curAllItemCount[curMergeScene].Count));
                 MySdkTool.GetInstance().MyTGAEvent("BuyMiner",new string[] { "LV"}, new string[] { (1000 + _curAllItemCount[curMergeScene].Count).ToString() });
             }
@@ -807,12 +807,12 @@ namespace MergeLogic
             {
                 return;
             }
-            string[] temp = loadBonusInfo.Split(new char[] { ',' });
+            string[] entries = loadBonusInfo.Split(new char[] { ',' });
 
-            for(int i = 0;i < temp.Length; ++i)
+            for(int i = 0;i < entries.Length; ++i)
             {
-                string[] temp1 = temp[i].Split(new char[] { '*' });
-                _curBonusLevel.Add((BonusType)(int.Parse(temp1[0])),temp1[1]);
+                string[] fields = entries[i].Split(new char[] { '*' });
+                _curBonusLevel.Add((BonusType)(int.Parse(fields[0])),fields[1]);
             }
         }
 
@@ -853,7 +853,7 @@ namespace MergeLogic
                 _curBonusLevel[type] = id;
             }
 
-            StringBuilder save3 = new StringBuilder(512);
+            StringBuilder saveText = new StringBuilder(512);
             int pos = 0;
             foreach (var item in _curBonusLevel)
             {
@@ -867,12 +867,12 @@ namespace MergeLogic
                     addData += ",";
                 }
 
-                save3.Append(addData);
+                saveText.Append(addData);
                 pos++;
             }
             if (pos > 0)
             {
-                UserFileData.GetInstance().SetStringForKey("id_6", save3.ToString());
+                UserFileData.GetInstance().SetStringForKey("id_6", saveText.ToString());
             }
             else
             {
@@ -919,20 +919,20 @@ namespace MergeLogic
 
         public int GetBonusPrice(BonusType type)
         {
-            string ll = GetBonusLeveld(type);
-            return _bonusInfoConfig[ll].getIntForKey("Price");
+            string levelId = GetBonusLeveld(type);
+            return _bonusInfoConfig[levelId].getIntForKey("Price");
         }
 
         public int GetBonusCur(BonusType type)
         {
-            string ll = GetBonusLeveld(type);
-            return _bonusInfoConfig[ll].getIntForKey("Cur");
+            string levelId = GetBonusLeveld(type);
+            return _bonusInfoConfig[levelId].getIntForKey("Cur");
         }
 
         public int GetBonusLevel(BonusType type)
         {
-            string ll = GetBonusLeveld(type);
-            return _bonusInfoConfig[ll].getIntForKey("Level");
+            string levelId = GetBonusLeveld(type);
+            return _bonusInfoConfig[levelId].getIntForKey("Level");
         }
 
         public float GetMapItemScale(int curMergeScene)
@@ -969,7 +969,7 @@ namespace MergeLogic
                     {
                         if((int)type >= 1 && (int)type < 17)
                         {
-                            output += 15 * GetRoleProperty(curMergeScene, type, 2);
+                            output += Output_Ratio * GetRoleProperty(curMergeScene, type, 2);
                         }
                     }
                 }
@@ -1032,7 +1032,7 @@ namespace MergeLogic
 
         public MergeCoin GetRealItemOutPut(int curMergeScene,MergeItemType type)
         {
-            return 15 * new MergeCoin(GetRoleProperty(curMergeScene, type, 2));
+            return Output_Ratio * new MergeCoin(GetRoleProperty(curMergeScene, type, 2));
         }
 
         public float GetCurExp()
@@ -1124,7 +1124,7 @@ namespace MergeLogic
         /// </summary>
         public int GetRoleLvToUnlockPlayLv(int rolelv)
         {
-            for(int i = 1;i <= 50; ++i)
+            for(int i = 1;i <= MaxPlayerLevel; ++i)
             {
                 int lv = _playerLevelConfig[CurSceneIndex][i.ToString()].getIntForKey("CanBuyItem");
                 if(lv == rolelv)
@@ -1133,12 +1133,12 @@ namespace MergeLogic
                 }
             }
 
-            return 50;
+            return MaxPlayerLevel;
         }
 
         public float GetItemBonusOutPut(int curMergeScene,MergeItemType type)
         {
-            float outPut = 15 * GetRoleProperty(curMergeScene,type,2);
+            float outPut = Output_Ratio * GetRoleProperty(curMergeScene,type,2);
             float move = GetRoleProperty(curMergeScene, type, 8);
             float product = GetRoleProperty(curMergeScene, type, 9);
 
@@ -1568,18 +1568,17 @@ namespace MergeLogic
 
 
             //两个小时后如果在半夜8点前会提示这个
-            int aa = 0;
-            int bb = nowMin;
-            int zz = 2;
-            aa = nowHour + zz;
+            int reminderHour = 0;
+            int hoursAhead = 2;
+            reminderHour = nowHour + hoursAhead;
             // If now + 2 h falls between 09:00 and 22:59, the reminder is sent 2 h from now.
             // Before 06:00 it moves to the next 09:00; for example, 03:40 plus 5 h 20 min. In all
             // other cases it goes to 08:00 the next morning; for example, 22:40 plus 9 h 20 min.
-            if(aa > 8 && aa < 23)
+            if(reminderHour > 8 && reminderHour < 23)
             {
                 IxlatorIAPSDK.startNotification(1003, 0, 2, 00, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
-            else if(nowHour < 8  && aa < 8)
+            else if(nowHour < 8  && reminderHour < 8)
             {
                 sendHour = 8 - nowHour;
                 sendMin = 60 - nowMin;
@@ -1595,13 +1594,13 @@ namespace MergeLogic
 
 
             //6个小时后如果在半夜8点前会提示这个
-            zz = 6;
-            aa = nowHour + zz;
-            if (aa > 8 && aa < 23)
+            hoursAhead = 6;
+            reminderHour = nowHour + hoursAhead;
+            if (reminderHour > 8 && reminderHour < 23)
             {
                 IxlatorIAPSDK.startNotification(1004, 0, 6, 00, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
-            else if(nowHour < 8 && aa < 8)
+            else if(nowHour < 8 && reminderHour < 8)
             {
                 sendHour = 8 - nowHour;
                 sendMin = 60 - nowMin;
@@ -1615,11 +1614,11 @@ namespace MergeLogic
             }
 
             //12小时后如果在半夜8点前会提示这个
-            zz = 12;
-            aa = nowHour + zz;
+            hoursAhead = 12;
+            reminderHour = nowHour + hoursAhead;
             // The 12-hour reminder is only sent as is for a morning start. Otherwise the fallback
             // under id 1010 is used.
-            if (nowHour < 12 && aa > 8 && aa < 23)
+            if (nowHour < 12 && reminderHour > 8 && reminderHour < 23)
             {
                 IxlatorIAPSDK.startNotification(1005, 0, 12, 00, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
@@ -1630,11 +1629,11 @@ namespace MergeLogic
                 IxlatorIAPSDK.startNotification(1010, 0, sendHour, sendMin, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
 
-            zz = 24;
-            aa = nowHour + zz;
-            // aa - 24 is simply the current hour, so the 24-hour reminder lands at the same time
-            // tomorrow if that hour is between 09 and 22.
-            if (aa - 24 > 8 && aa - 24 < 23)
+            hoursAhead = 24;
+            reminderHour = nowHour + hoursAhead;
+            // reminderHour - 24 is simply the current hour, so the 24-hour reminder lands at the same
+            // time tomorrow if that hour is between 09 and 22.
+            if (reminderHour - 24 > 8 && reminderHour - 24 < 23)
             {
                 IxlatorIAPSDK.startNotification(1006, 0, 24, 00, "Happy Miners", LauguageMgr.GetInstance().ShowText("push_notifytion_2"));
             }
@@ -1709,12 +1708,12 @@ namespace MergeLogic
         /// value to 5 seconds; for example, 2 unlocks after about 3 s. Other negative values lock
         /// clicks until another call, because CheckUnlockCanClick only counts from 0 upward.
         /// </summary>
-        public void DelayUnlockCanClick(float type = 0)
+        public void DelayUnlockCanClick(float startTime = 0)
         {
             //等待时间
-            _CheckCanClickTime = type;
+            _CheckCanClickTime = startTime;
             //0代表正常情况，不可点而已
-            if(type == -1)
+            if(startTime == -1)
             {
                 CanClick = true;
             }

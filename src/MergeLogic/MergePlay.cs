@@ -261,7 +261,7 @@ namespace MergeLogic
             tmpTile.MapIndex_x = xIndex;
             tmpTile.MapIndex_y = yIndex;
             // Items sit at z -100 so they draw in front of the tile backgrounds at z 0.
-            tmpTile.Pos = new Vector3((float)pos.x, (float)pos.y, 0 - 100f);
+            tmpTile.Pos = new Vector3(pos.x, pos.y, MergeDef.ItemPosZ);
             if (tileData == null)
             {
                 tmpTile.LogicIndex = -1;
@@ -274,7 +274,7 @@ namespace MergeLogic
             }
             GameObject tmpBg = GameObject.Instantiate(_tileBg);
             tmpBg.transform.parent = MergeRoot.transform;
-            tmpBg.transform.localPosition = new Vector3(tmpTile.Pos.x, tmpTile.Pos.y, 0f);
+            tmpBg.transform.localPosition = new Vector3(tmpTile.Pos.x, tmpTile.Pos.y, MergeDef.TitlePosZ);
 			tmpTile.TileBg = tmpBg;
             tmpTile.ItemLv = UnityHelper.FindTheChildNode(tmpBg, "lvbg").gameObject;
 			Image tileImg = UnityHelper.FindTheChildNode (tmpBg, "bg").GetComponent<Image> ();
@@ -676,7 +676,6 @@ namespace MergeLogic
             }
             
             
-            int nextAct = 0;
             // While the delete confirm tip is open every drop snaps back, so a second item cannot
             // be dragged into a half-finished removal.
             if (MergeGlobalData.GetInstance().CurLayerIndex == GameUIDef.UILAYERINDEX.REMOVETIP)
@@ -701,7 +700,7 @@ namespace MergeLogic
             }else if (IfRomoveItem(selectItem,eventData))
             {
                 HideSameItemIcon();
-            }else if((nextAct = SelectMerge(selectItem)) > 0)
+            }else if(SelectMerge(selectItem) > 0)
             {
                 MsgSaveMapData();
                 HideSameItemIcon();
@@ -721,7 +720,7 @@ namespace MergeLogic
             }
             // Any release in the top 40% of the screen sends the item to work; the item stays on
             // its tile, shown as a shadow with a back icon and in WORK state.
-            if (eventData.position.y > Screen.height * 0.6f)
+            if (eventData.position.y > Screen.height * MergeDef.ShowGameViewPortY)
             {
                 //如果是入场的新手引导的话
                 if (MergeGlobalData.GetInstance().IfNewPlayerGuide && MergeGlobalData.GetInstance().GetNewPlayerGuide() == (int)MergeDef.MergeTutorialState.T_4)
@@ -972,9 +971,9 @@ namespace MergeLogic
                     
                     // Any other drag still in progress is cancelled because a popup is about to
                     // cover the board.
-                    foreach (KeyValuePair<string,MergeBaseItem> tmopDrag in curDragItem)
+                    foreach (KeyValuePair<string,MergeBaseItem> drag in curDragItem)
                     {   
-                        tmopDrag.Value.OnCancel(null);
+                        drag.Value.OnCancel(null);
                     }
                 }
             }
@@ -999,9 +998,9 @@ namespace MergeLogic
                     MySdkTool.GetInstance().MyTGAEvent("MaxMinerDay",new string[]{"Day"},new string[]{"D" + (MergeGlobalData.GetInstance().GameDay + 1000).ToString()});
                 }
                 
-                foreach (KeyValuePair<string,MergeBaseItem> tmopDrag in curDragItem)
+                foreach (KeyValuePair<string,MergeBaseItem> drag in curDragItem)
                 {   
-                    tmopDrag.Value.OnCancel(null);
+                    drag.Value.OnCancel(null);
                 }
             }
             if (ifNoShowNewItem)
@@ -1057,10 +1056,10 @@ namespace MergeLogic
             // Screen coordinates are scaled into a VisibleWidth by 1920 design space so they can
             // be compared with _removePos.
             Vector2 eventPos = new Vector2(eventData.position.x * (MergeDef.VisibleWidth / Screen.width),
-                eventData.position.y * (1920f / Screen.height));
+                eventData.position.y * (MergeDef.ResolutionHeight / Screen.height));
             // _removePos is relative to the centre, so half the design width and height are added
             // to move it into the same bottom-left space as eventPos.
-            Vector2 removeBtPos = new Vector2(_removePos.x + MergeDef.VisibleWidth / 2f, _removePos.y + 1920 / 2f);
+            Vector2 removeBtPos = new Vector2(_removePos.x + MergeDef.VisibleWidth / 2f, _removePos.y + MergeDef.ResolutionHeight / 2f);
             float dis = (eventPos - removeBtPos).magnitude;
             // A drop counts as a delete only if it lands within 60 design units of the remove
             // button.
@@ -1263,8 +1262,8 @@ namespace MergeLogic
             for (int i = 0; i < _preToSHowItwem.Count; i++)
             {
                 MergeDef.MergeMapTile tmpTile = _preToSHowItwem[i];
-                MergeBaseItem tmp = tmpTile.Item.gameObject.GetComponent<MergeBaseItem>();
-                tmp.PlayBoxFall();
+                MergeBaseItem boxItem = tmpTile.Item.gameObject.GetComponent<MergeBaseItem>();
+                boxItem.PlayBoxFall();
                 yield return new WaitForSeconds(0.05f);
             }
             _preToSHowItwem.Clear();
@@ -1325,12 +1324,12 @@ namespace MergeLogic
         private void CreateNextUnlockTile(int logicIndex = -1)
         {
             //如果地图已满，屏蔽掉
-            if (MergeGlobalData.GetInstance().GetMergeSceneTileCount(CurMergeSceneIndex) >= 20 && logicIndex == -1)
+            if (MergeGlobalData.GetInstance().GetMergeSceneTileCount(CurMergeSceneIndex) >= MergeDef.MaxTileCount && logicIndex == -1)
             {
                 return;
             }
             // Logic indices run 0 to 19, the most that a 4 by 5 map can hold.
-            if (logicIndex >= 20)
+            if (logicIndex >= MergeDef.MaxTileCount)
             {
                 return;
             }
@@ -1399,9 +1398,9 @@ namespace MergeLogic
             List<float> dimItemYPos = GetItemPosY();
             for (int i = 0; i < mapTileRow.Count; i++)
             {
-                mapTileRow[i].Pos = new Vector3(dimItemXPos[i], dimItemYPos[rowIndex],0 - 100f);
+                mapTileRow[i].Pos = new Vector3(dimItemXPos[i], dimItemYPos[rowIndex],MergeDef.ItemPosZ);
                 // Backgrounds stay at z 0; only items use the -100 depth from Pos.
-                Vector3 tmpBgPos = new Vector3(dimItemXPos[i],dimItemYPos[rowIndex],0);
+                Vector3 tmpBgPos = new Vector3(dimItemXPos[i],dimItemYPos[rowIndex],MergeDef.TitlePosZ);
                 
                 
                 
@@ -1588,7 +1587,7 @@ namespace MergeLogic
             // the map must grow to 4 by 5.
             int index = MergeGlobalData.GetInstance().GetMergeSceneTileCount(CurMergeSceneIndex) - 1;
             //如果地图已满，屏蔽掉
-            if (index >= 20)
+            if (index >= MergeDef.MaxTileCount)
             {
                 return;
             }
@@ -1612,7 +1611,7 @@ namespace MergeLogic
             int tileCount = MergeGlobalData.GetInstance().GetMergeSceneTileCount(CurMergeSceneIndex);
             int lastCount = tileCount - addTile;
             //如果地图已满，屏蔽掉
-            if (lastCount >= 20)
+            if (lastCount >= MergeDef.MaxTileCount)
             {
                 _bonusTileUnlockAnim = false;
                 _mergePlayState = MergeDef.MergePlayState.RUN;
@@ -1748,7 +1747,7 @@ namespace MergeLogic
             
             List<MergeItemType> workTypeList = new List<MergeItemType>();
             List<int> workLogicIndex = new List<int>();
-            double navValue = 0;
+            double workOutput = 0;
             double nowBonusValue = 0;
             foreach (List<MergeDef.MergeMapTile> tileRow in mapRowAndCol)
             {
@@ -1760,7 +1759,7 @@ namespace MergeLogic
                         MergeItemType type = tileRow[i].Item.GetComponent<MergeBaseItem>().BaseItemType;
                         workTypeList.Add(type);
                         workLogicIndex.Add(tileRow[i].LogicIndex);
-                        navValue += MergeGlobalData.GetInstance().GetItemBonusOutPut(MergeGlobalData.GetInstance().CurSceneIndex,type);
+                        workOutput += MergeGlobalData.GetInstance().GetItemBonusOutPut(MergeGlobalData.GetInstance().CurSceneIndex,type);
                     }
                     // Tiles with states from BOX_IDLE to BOX_IDLE_SHOP give the offline rate; this
                     // relies on those states being next to each other in the enum.
@@ -1773,14 +1772,14 @@ namespace MergeLogic
             }
             //检查当前是否有正在工作的物体
             Messenger.Broadcast<List<MergeItemType>,List<int>>("MSG_GAMGSTART_CHECK_WORKER", workTypeList, workLogicIndex);
-            Messenger.Broadcast<double>("MSG_GAMECOLLECT_OUTPUT", navValue);
+            Messenger.Broadcast<double>("MSG_GAMECOLLECT_OUTPUT", workOutput);
             CkeckShowOffLineLayer(nowBonusValue);
             MsgRandTimeChange();
         }
 
         private void CheckGameCollectOutPut()
         {
-            double navValue = 0;
+            double workOutput = 0;
             foreach (List<MergeDef.MergeMapTile> tileRow in mapRowAndCol)
             {
                 
@@ -1789,11 +1788,11 @@ namespace MergeLogic
                     if (tileRow[i].ItemState == MergeDef.MergeItemState.WORK)
                     {
                         MergeItemType type = tileRow[i].Item.GetComponent<MergeBaseItem>().BaseItemType;
-                        navValue += MergeGlobalData.GetInstance().GetItemBonusOutPut(MergeGlobalData.GetInstance().CurSceneIndex,type);
+                        workOutput += MergeGlobalData.GetInstance().GetItemBonusOutPut(MergeGlobalData.GetInstance().CurSceneIndex,type);
                     }
                 }
             }
-            Messenger.Broadcast<double>("MSG_GAMECOLLECT_OUTPUT", navValue);
+            Messenger.Broadcast<double>("MSG_GAMECOLLECT_OUTPUT", workOutput);
         } 
         
         private double GetItemBonusOutPut()
@@ -2075,14 +2074,14 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
+                Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
-                _circleMask.SetPosAndSize(new Vector2(clath.x + _tileItemSize.x / 2,clath.y),_tileItemSize.x*1.2f);
+                _circleMask.SetPosAndSize(new Vector2(tilePos.x + _tileItemSize.x / 2,tilePos.y),_tileItemSize.x*1.2f);
             }
             else
             {
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
-                _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x + _tileItemSize.x / 2,clath.y),_tileItemSize.x*1.2f,0.5f);
+                Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
+                _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x + _tileItemSize.x / 2,tilePos.y),_tileItemSize.x*1.2f,0.5f);
             }
             
             _circleMaskObj.transform.localPosition = Vector3.zero;
@@ -2125,7 +2124,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();  
                 ifCircleAnim = false;
             }
@@ -2142,26 +2140,26 @@ namespace MergeLogic
                     if (mapRowAndCol[i][j].ItemState == MergeDef.MergeItemState.IDLE ||
                         mapRowAndCol[i][j].ItemState == MergeDef.MergeItemState.IDLE_SHOW)
                     {
-                        Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[i][j].TileBg.transform.position);
+                        Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[i][j].TileBg.transform.position);
 
                         if (MergeDef.GetInstance().IsFuLLScreen)
                         {
                             if (ifCircleAnim)
                             {
-                                _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x, clath.y + 200), _tileItemSize.x * 1.6f,1f);   
+                                _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x, tilePos.y + 200), _tileItemSize.x * 1.6f,1f);   
                             }
                             else
                             {
-                                _circleMask.SetPosAndSize(new Vector2(clath.x, clath.y + 200), _tileItemSize.x * 1.6f);    
+                                _circleMask.SetPosAndSize(new Vector2(tilePos.x, tilePos.y + 200), _tileItemSize.x * 1.6f);    
                             }
                         }
                         else if (ifCircleAnim)
                         {
-                            _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x, clath.y + 220), _tileItemSize.x * 1.4f,1f);   
+                            _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x, tilePos.y + 220), _tileItemSize.x * 1.4f,1f);   
                         }
                         else
                         {
-                            _circleMask.SetPosAndSize(new Vector2(clath.x, clath.y + 220), _tileItemSize.x * 1.4f);    
+                            _circleMask.SetPosAndSize(new Vector2(tilePos.x, tilePos.y + 220), _tileItemSize.x * 1.4f);    
                         }
                         
                         _guideHand.transform.SetParent(mapRowAndCol[i][j].TileBg.transform);
@@ -2202,7 +2200,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
             }
             
@@ -2225,7 +2222,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
                 ifCircleAnim = false;
             }
@@ -2243,14 +2239,14 @@ namespace MergeLogic
                 {
                     if (mapRowAndCol[i][j].ItemState == MergeDef.MergeItemState.WORK)
                     {
-                        Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[i][j].TileBg.transform.position);
+                        Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[i][j].TileBg.transform.position);
                         if (ifCircleAnim)
                         {
-                            _circleMask.SetPosAndSizeAnim(new Vector2(0,0),800f,new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f);   
+                            _circleMask.SetPosAndSizeAnim(new Vector2(0,0),800f,new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f);   
                         }
                         else
                         {
-                            _circleMask.SetPosAndSize(new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f); 
+                            _circleMask.SetPosAndSize(new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f); 
                         }
                         
                         CreateGuideHand(mapRowAndCol[i][j].TileBg);
@@ -2297,14 +2293,14 @@ namespace MergeLogic
                         ) && 
                         tileRow[j].Item.GetComponent<MergeBaseItem>().BaseItemType == MergeItemType.LV_2)
                     {
-                        Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(tileRow[j].TileBg.transform.position);
+                        Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(tileRow[j].TileBg.transform.position);
                         if (ifCircleAnim)
                         {
-                            _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f,0.5f);   
+                            _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f,0.5f);   
                         }
                         else
                         {
-                            _circleMask.SetPosAndSize(new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f); 
+                            _circleMask.SetPosAndSize(new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f); 
                         }
                         
                         CreateGuideHand(tileRow[j].TileBg);
@@ -2379,13 +2375,13 @@ namespace MergeLogic
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(firstNode.transform.position);
-                _circleMask.SetPosAndSize(new Vector2( clath.x + _tileItemSize.x / 2,clath.y),_tileItemSize.x*1.2f);
+                Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(firstNode.transform.position);
+                _circleMask.SetPosAndSize(new Vector2( tilePos.x + _tileItemSize.x / 2,tilePos.y),_tileItemSize.x*1.2f);
             }
             else
             {
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(firstNode.transform.position);
-                _circleMask.SetPosAndSizeAnimTo(new Vector2(clath.x + _tileItemSize.x / 2,clath.y),_tileItemSize.x*1.2f,0.5f);
+                Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(firstNode.transform.position);
+                _circleMask.SetPosAndSizeAnimTo(new Vector2(tilePos.x + _tileItemSize.x / 2,tilePos.y),_tileItemSize.x*1.2f,0.5f);
             }
             
             _circleMaskObj.transform.localPosition = Vector3.zero;
@@ -2426,7 +2422,6 @@ namespace MergeLogic
             }
             
             _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-            Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
             _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
             _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -1000f);
             _circleMask.SetPosAndSize(new Vector2(0,0),0, false);
@@ -2439,7 +2434,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
                 _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -1000f);
                 _circleMask.SetPosAndSize(new Vector2(0,0),0, false);
@@ -2458,7 +2452,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
                 _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -1000f);
                 _circleMask.SetPosAndSize(new Vector2(0,0),0, false);
@@ -2526,7 +2519,6 @@ namespace MergeLogic
             if (_circleMaskObj == null)
             {
                 _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-                Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(mapRowAndCol[0][1].TileBg.transform.position);
                 _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
                 _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -1000f);
                 _circleMask.SetPosAndSize(new Vector2(0,0),0, false);
@@ -2623,9 +2615,9 @@ namespace MergeLogic
             
             //灰化削弱效果
             _circleMaskObj = UIManager.GetInstance().ShowUIForms("CircleMask", "merge_ui_1");
-            Vector3 clath = _circleMaskObj.transform.InverseTransformPoint(dragObj.transform.position);
+            Vector3 tilePos = _circleMaskObj.transform.InverseTransformPoint(dragObj.transform.position);
             _circleMask = _circleMaskObj.GetComponent<CircleMask>();   
-            _circleMask.SetPosAndSizeAnim(new Vector2(clath.x,clath.y), 800f,new Vector2(clath.x,clath.y), _tileItemSize.x * 0.8f, 0.5f);
+            _circleMask.SetPosAndSizeAnim(new Vector2(tilePos.x,tilePos.y), 800f,new Vector2(tilePos.x,tilePos.y), _tileItemSize.x * 0.8f, 0.5f);
             _circleMaskObj.transform.localPosition = new Vector3(0,0, 0 -250f);
         }
         
